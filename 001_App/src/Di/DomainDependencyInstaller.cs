@@ -1,0 +1,261 @@
+using Domain.Contracts;
+using Domain.Contracts.Cache;
+using Domain.Entities;
+using Domain.UseCases;
+using Domain.UseCases.Api;
+using Domain.UseCases.AuthCases;
+using Domain.UseCases.CachingCases;
+using Domain.UseCases.EstateCases;
+using Domain.UseCases.Playing;
+using Domain.UseCases.TourCases;
+using Domain.UseCases.Authorization;
+using App.Interactor;
+using App.Gateways;
+using App.Gateways.Server;
+using UnityEngine;
+using Zenject;
+using Cfg = Domain.Entities.Cfg;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System.Collections.Generic;
+using Domain.Contracts.Legacy;
+
+namespace App.Di
+{
+    using Database = Gateways.Database.Database;
+
+    /// <summary>
+    /// Binds the domain use cases, repositories and interactors. It resolves the database, caches
+    /// and gateway services, so those must already be bound by earlier installers.
+    /// </summary>
+    public class DomainDependencyInstaller : MonoInstaller
+    {
+        private const string ApiClientType = "windowsplayer";
+        private const string ApiVersion = "2.0";
+
+        public override void InstallBindings()
+        {
+            var api = new Api(
+                Configuration.Value<string>(Cfg.BaseApiUrl),
+                Configuration.Value<string>(Cfg.TourManagerUrl),
+                ApiClientType,
+                Application.version,
+                ApiVersion,
+                Configuration.Value<string>(Cfg.Language),
+                new ProjectDependencyMonoInstaller.JsonConverter<UsersDotAuthorizeResponse>());
+            // One Api instance serves every use case built below, so all of them share the same
+            // base URLs, client type, app version, API version and language.
+            Container.BindInterfacesAndSelfTo<Api>().FromInstance(api).AsSingle();
+
+
+            // Resolving here instead of injecting lets the use cases below be built by hand with
+            // the same cached database instance.
+            var database = Container.Resolve<Database>();
+            Container.Bind<CheckIfTourDeprecated>().FromInstance(new CheckIfTourDeprecated(database, api)).AsSingle();
+            var stringCache = Container.Resolve<ICache<string, string>>();
+            var getTourFilesUseCase = new GetTourFiles(api, stringCache, DeserializeTourFiles);
+            Container.Bind<GetTourFiles>().FromInstance(getTourFilesUseCase).AsSingle();
+            var tourMetaCache = new Gateways.Cache.TourMetaCache(database);
+            var getTourMetaUseCase = new GetTourMeta(api, tourMetaCache);
+            Container.Bind<GetTourMeta>().FromInstance(getTourMetaUseCase).AsSingle();
+            var addTourMetaToCacheUseCase = new AddTourMetaToCache(tourMetaCache);
+            Container.Bind<AddTourMetaToCache>().FromInstance(addTourMetaToCacheUseCase).AsSingle();
+            Container
+                .Bind<GetEstatesList>()
+                .FromInstance(new GetEstatesList(api, stringCache, new ProjectDependencyMonoInstaller.JsonConverter<Estate[]>()))
+                .AsSingle();
+            Container.Bind<GetPortfolioEstatesList>()
+                .FromInstance(new GetPortfolioEstatesList(api, stringCache, new ProjectDependencyMonoInstaller.JsonConverter<Estate[]>()))
+                .AsSingle();
+
+            // This is a second StringCache over the same database, separate from the bound
+            // ICache<string, string> used by the estate lists above.
+            var stringCacheRepository = new Gateways.Cache.StringCache(database);
+            Container.Bind<GetToursList>()
+                .FromInstance(new GetToursList(api, stringCacheRepository,
+                    new ProjectDependencyMonoInstaller.JsonConverter<TourBadge[]>()))
+                .AsSingle();
+            Container.Bind<GetPortfolioToursList>()
+                .FromInstance(new GetPortfolioToursList(api, stringCacheRepository,
+                    new ProjectDependencyMonoInstaller.JsonConverter<TourBadge[]>()))
+                .AsSingle();
+
+            var currentTourMetaFile = Container.Resolve<ICurrentMetaRepository>();
+            var tourLauncherService = Container.Resolve<ITourLauncherService>();
+            var tourStateObservableRepository = Container.Resolve<ITourStateObservableRepository>();
+            Container.Bind<LaunchTourUseCase>()
+                .FromInstance(new LaunchTourUseCase(tourLauncherService, tourStateObservableRepository,
+                    currentTourMetaFile, getTourMetaUseCase, database))
+                .AsSingle();
+            Container.Bind<StopTourUseCase>()
+                .FromInstance(new StopTourUseCase(tourStateObservableRepository, tourLauncherService, currentTourMetaFile))
+                .AsSingle();
+
+            Container.Bind<LoginUseCase>()
+                .FromInstance(new LoginUseCase(api))
+                .AsSingle();
+            Container.Bind<LogoutUseCase>()
+                .FromInstance(new LogoutUseCase(api))
+                .AsSingle();
+
+            var textureCache = Container.Resolve<ICache<System.Uri, Texture2D>>();
+            Container.Bind<GetPreviewImageUseCase>()
+                .FromInstance(new GetPreviewImageUseCase(textureCache))
+                .AsSingle();
+
+            var updateInfoRepository = Container.Resolve<IUpdateInfoRepository>();
+            Container.Bind<AppUpdateUseCase>()
+                .FromInstance(new AppUpdateUseCase(updateInfoRepository))
+                .AsSingle();
+
+            var binaryCache = Container.Resolve<ICache<System.Uri, byte[]>>();
+            // The database is passed twice because it fills two separate constructor roles,
+            // presumably two of the interfaces it is bound to in InnerDependencyInstaller.
+            var cacheTourFilesUseCase = new CacheTourFiles(
+                getTourFilesUseCase,
+                binaryCache,
+                database,
+                database,
+                getTourMetaUseCase,
+                addTourMetaToCacheUseCase);
+
+            Container.Bind<CacheTourFiles>()
+                .FromInstance(cacheTourFilesUseCase)
+                .AsSingle();
+            Container.Bind<QueueCacheTourFiles>()
+                .FromInstance(new QueueCacheTourFiles(
+                    cacheTourFilesUseCase))
+                .AsSingle();
+
+            var deleteTourCacheUseCase = new DeleteTourCache(database, database, database);
+            Container.Bind<DeleteTourCache>()
+                .FromInstance(deleteTourCacheUseCase)
+                .AsSingle();
+
+            // gateways
+            var authService = new AuthServiceImpl(api);
+            // The gateway repositories below all read through this one wrapper over the tour meta
+            // cache and the database.
+            var imaginaryDatabase = new ImaginaryDatabase(tourMetaCache, database);
+            var estatesRepository = new EstatesRepositoryImpl(imaginaryDatabase);
+            var hierarchyRepository = new HierarchyRepositoryImpl();
+            var api2 = new ServerApiImpl(api);
+            var tourMetaRepository = new TourMetaRepository(imaginaryDatabase);
+            var tourPersistenceHandle = new TourPersistenceHandleImpl(database, binaryCache, authService, getTourFilesUseCase);
+            var toursRepository = new ToursRepositoryImpl(imaginaryDatabase);
+
+            // some use cases
+            var refreshDataRenameMePleaseUseCase =
+                new RefreshDataRenameMePlease(toursRepository, estatesRepository, hierarchyRepository, authService, api2);
+            // Unlike the other bindings this one has no AsSingle, but it is bound FromInstance, so
+            // every injection still receives the same object.
+            Container
+                .Bind<RefreshDataRenameMePlease>()
+                .FromInstance(refreshDataRenameMePleaseUseCase);
+
+            Container
+                .Bind<GetCredentials>()
+                .FromInstance(new GetCredentials(authService))
+                .AsSingle();
+            Container
+                .Bind<Login>()
+                .FromInstance(new Login(authService, refreshDataRenameMePleaseUseCase))
+                .AsSingle();
+            // Kept as a variable because EstateInteractor also takes it.
+            var logoutUseCase2 = new Logout(authService, hierarchyRepository, toursRepository);
+            Container
+                .Bind<Logout>()
+                .FromInstance(logoutUseCase2)
+                .AsSingle();
+            var getTourBadgeChanges = new GetTourBadgeChanges(hierarchyRepository, toursRepository);
+            Container
+                .Bind<GetTourBadgeChanges>()
+                .FromInstance(getTourBadgeChanges)
+                .AsSingle();
+            var cancelTourDownloading = new CancelTourDownloading(toursRepository);
+            Container
+                .Bind<CancelTourDownloading>()
+                .FromInstance(cancelTourDownloading)
+                .AsSingle();
+            var deleteTourUseCase = new DeleteTour(toursRepository, database, database, database);
+            Container
+                .Bind<DeleteTour>()
+                .FromInstance(deleteTourUseCase)
+                .AsSingle();
+
+
+            var scheduleSystem = new ScheduleSystemImpl();
+            // The download pipeline is built in dependency order: persistence and server access
+            // first, then the worker, then DownloadTour, which schedules it.
+            var actialDownloading = new ActualDownloading(tourPersistenceHandle, api2, tourMetaRepository, toursRepository, getTourBadgeChanges);
+            var downloadTourUseCase = new DownloadTour(scheduleSystem, toursRepository, actialDownloading, deleteTourUseCase);
+            Container
+                .Bind<DownloadTour>()
+                .FromInstance(downloadTourUseCase)
+                .AsSingle();
+
+            var getPortfolioEstates = new GetPortfolioEstates(estatesRepository, hierarchyRepository);
+            Container
+                .Bind<GetPortfolioEstates>()
+                .FromInstance(getPortfolioEstates)
+                .AsSingle();
+            var getUserEstates = new GetUserEstates(estatesRepository, hierarchyRepository);
+            Container
+                .Bind<GetUserEstates>()
+                .FromInstance(getUserEstates)
+                .AsSingle();
+            var getToursOfEstate = new GetToursOfEstate(toursRepository, hierarchyRepository);
+            Container
+                .Bind<GetToursOfEstate>()
+                .FromInstance(getToursOfEstate)
+                .AsSingle();
+
+            var downloadManagerInteractor = new DownloadManagerInteractor(downloadTourUseCase, cancelTourDownloading, deleteTourUseCase, getTourBadgeChanges);
+            Container
+                .Bind<IDownloadManagerInteractor>()
+                .FromInstance(downloadManagerInteractor)
+                .AsSingle();
+            var settingsInteractor = new SettingsInteractor(getTourBadgeChanges);
+            Container
+                .Bind<ISettingsInteractor>()
+                .FromInstance(settingsInteractor)
+                .AsSingle();
+            var estateInteractor = new EstateInteractor(getUserEstates, getPortfolioEstates, refreshDataRenameMePleaseUseCase, logoutUseCase2);
+            Container
+                .Bind<IEstateInteractor>()
+                .FromInstance(estateInteractor)
+                .AsSingle();
+            var tourInteractor = new TourInteractor(getUserEstates, getToursOfEstate, getTourBadgeChanges, deleteTourUseCase, downloadTourUseCase, cancelTourDownloading);
+            Container
+                .Bind<ITourInteractor>()
+                .FromInstance(tourInteractor)
+                .AsSingle();
+            var blockInteractor = new BlockInteractor(deleteTourUseCase);
+            Container
+                .Bind<IBlockInteractor>()
+                .FromInstance(blockInteractor)
+                .AsSingle();
+
+            // This runs last, once every binding exists, so downloads left unfinished by an
+            // earlier run resume during installation.
+            tourInteractor.RestoreDownloadingTours();
+        }
+
+        /// <summary>
+        /// Expects a JSON array whose first element has a "files" array. An empty top-level array
+        /// or a missing "files" key throws here instead of returning an empty list.
+        /// </summary>
+        private static IEnumerable<TourFile> DeserializeTourFiles(string raw)
+        {
+            var jArray = JArray.Parse(raw);
+            var files = jArray.First["files"] as JArray;
+            var tourFiles = new List<TourFile>();
+            foreach (var jToken in files)
+            {
+                var tourFile = jToken.ToObject<TourFile>();
+                tourFiles.Add(tourFile);
+            }
+            return tourFiles;
+        }
+    }
+}

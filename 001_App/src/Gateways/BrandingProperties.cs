@@ -1,0 +1,9 @@
+using Core.Utils.TourMetaDataDeserializing;
+
+namespace App.Gateways
+{
+	public class BrandingProperties
+	{
+		public JsonTourMetaData.VelvovexQuaternion LobbyCubemapQuaternion { get; set; }
+	}
+}

@@ -1,0 +1,67 @@
+using App.Presentation.Minimap.Input;
+using UniRx;
+using UniRx.Async;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace App.Presentation
+{
+    /// <summary>
+    /// VR variant of the minimap: raycast clicks are forwarded to the current data source.
+    /// </summary>
+    public class VrMinimapWrapper : MinimapWrapper
+    {
+        [SerializeField]
+        private RaycastInput vrInput;
+
+        [SerializeField]
+        private GameObject container;
+
+        [SerializeField]
+        private LayoutElement floorSelectorElement;
+
+        private void Start()
+        {
+            type = Minimap.MinimapImageType.Large;
+            
+            // Every non-null data source adds one more subscription to vrInput.Click, and earlier
+            // ones are not disposed.
+            DataSource.Where(x => x != null)
+                .Subscribe(source =>
+                {
+                    vrInput.Click.Subscribe(v2 =>
+                    {
+                        Debug.Log($"source.Click {v2}");
+                        source.Click.Execute(v2);
+                    });
+                });
+            vrInput.Click.Subscribe(v2 => { Debug.Log($"VrInput.Click {v2}"); });
+        }
+
+        protected override async UniTask<bool> SyncMinimapTexture()
+        {
+            var data = await base.SyncMinimapTexture();
+            // If the sync returns true, the floor selector is 140 wide; otherwise it is 280.
+            floorSelectorElement.preferredWidth = data ? 140 : 280;
+            return data;
+        }
+
+        public void BottomRightAlign2()
+        {
+            var tr = (RectTransform) container.transform;
+            tr.pivot = Vector2.zero;
+            tr.anchorMin = new Vector2(1, 0);
+            tr.anchorMax = new Vector2(1, 0);
+            tr.anchoredPosition = Vector2.zero;
+        }
+        
+        public void BottomLeftAlign2()
+        {
+            var tr = (RectTransform) container.transform;
+            tr.pivot = new Vector2(1, 0);
+            tr.anchorMin = new Vector2(1, 0);
+            tr.anchorMax = new Vector2(0, 0);
+            tr.anchoredPosition = Vector2.zero;
+        }
+    }
+}

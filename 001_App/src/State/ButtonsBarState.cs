@@ -1,0 +1,9 @@
+using App.Presentation.BadgesComponents;
+
+namespace App.State
+{
+    public class ButtonsBarState : IState
+    {
+        public ButtonsBarState() : base() {}
+    }
+}

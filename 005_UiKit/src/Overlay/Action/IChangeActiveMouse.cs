@@ -1,0 +1,13 @@
+using System;
+using UiKit.UI.LoaderUI;
+
+namespace UiKit.Overlay.Action
+{
+    /// <summary>
+    /// Toggles the TV-mode active colour.
+    /// </summary>
+    public interface IChangeActiveMouse
+    {
+        void SetActiveColorTV(bool active);
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using UiKit.UI.LoaderUI;
+
+namespace UiKit.Overlay.Action
+{
+    /// <summary>
+    /// Toggles the VR-mode active colour.
+    /// </summary>
+    public interface IChangeActiveWorld
+    {
+        void SetActiveColorVR(bool active);
+    }
+}

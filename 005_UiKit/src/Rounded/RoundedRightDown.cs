@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace UiKit.Rounded
+{
+    public class RoundedRightDown : BaseRounded
+    {
+        /// <summary>
+        /// Radius 9 on the z component only. The rest are 0.
+        /// </summary>
+        public override Vector4 R { get; } = new Vector4(0, 0, 9, 0);
+    }
+}

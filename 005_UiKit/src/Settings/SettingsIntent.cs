@@ -1,0 +1,50 @@
+using UiKit.Base;
+using Unit = Domain.Entities.Cfg;
+
+namespace UiKit.Settings
+{
+    /// <summary>
+    /// Unit here aliases Domain.Entities.Cfg, not UniRx's Unit. Each subclass fixes which Cfg key
+    /// its value is written under, so views pass only the value.
+    /// </summary>
+    public abstract class SettingsIntent : IIntent
+    {
+        /// <summary>
+        /// T must match the type that Configuration.Value&lt;T&gt; reads back for the same key in
+        /// SettingsPresenter.
+        /// </summary>
+        public abstract class ChangeSettings<T>: SettingsIntent
+        {
+            public readonly Unit Cfg;
+            public readonly T Value;
+            public ChangeSettings(Unit cfg, T value)
+            {
+                Cfg = cfg;
+                Value = value;
+            }
+        }
+
+        public class ChangeLanguage : ChangeSettings<string>
+        {
+            public ChangeLanguage(string value) : base(Unit.language, value) { }
+        }
+
+        public class ChangeUseAzimuth : ChangeSettings<bool>
+        {
+            public ChangeUseAzimuth(bool value) : base(Unit.compassAsAzimuth, value) { }
+        }
+        
+        public class ChangeTeleport : ChangeSettings<bool> {
+            public ChangeTeleport(bool value) : base(Unit.teleport, value) { }
+        }
+
+        public class ChangeTeleportDistance : ChangeSettings<float> {
+            public ChangeTeleportDistance(float value) : base(Unit.teleportDistance, value) { }
+        }
+        
+        /// <summary>
+        /// Carries no value. It only asks for the current config to be reread and pushed as state.
+        /// </summary>
+        public class UpdateState : SettingsIntent { }
+    }
+}
