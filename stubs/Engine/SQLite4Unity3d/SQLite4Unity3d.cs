@@ -1,0 +1,185 @@
+// Stand-in for SQLite4Unity3d (namespace SQLite4Unity3d): a thin adapter over sqlite-net-pcl's
+// SQLite.SQLiteConnection. It keeps SQLite4Unity3d's constructor (storeDateTimeAsTicks defaults to
+// false there), its open flags, its TraceEvent (sqlite-net-pcl's Tracer) and its mapping
+// attributes. sqlite-net-pcl finds PrimaryKey, AutoIncrement and NotNull by their exact type, so
+// this connection applies SQLite4Unity3d's ones to a type's table mapping before the ORM calls
+// (CreateTable, Insert, InsertOrReplace, Update, Delete, Get, Find) use it; Unique works as is.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using SQLite;
+
+namespace SQLite4Unity3d
+{
+    [Flags]
+    public enum SQLiteOpenFlags
+    {
+        ReadOnly = 1,
+        ReadWrite = 2,
+        Create = 4,
+        NoMutex = 0x8000,
+        FullMutex = 0x10000,
+        SharedCache = 0x20000,
+        PrivateCache = 0x40000
+    }
+
+    public class SQLiteConnection : SQLite.SQLiteConnection
+    {
+        public SQLiteConnection(string databasePath, SQLiteOpenFlags openFlags, bool storeDateTimeAsTicks = false)
+            : base(databasePath, (SQLite.SQLiteOpenFlags)openFlags, storeDateTimeAsTicks)
+        {
+        }
+
+        public SQLiteConnection(string databasePath, bool storeDateTimeAsTicks = false)
+            : this(databasePath, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create, storeDateTimeAsTicks)
+        {
+        }
+
+        /// <summary>Receives each traced statement while Trace is true.</summary>
+        public event Action<string> TraceEvent
+        {
+            add => Tracer += value;
+            remove => Tracer -= value;
+        }
+
+        public new TableMapping GetMapping(Type type, CreateFlags createFlags = CreateFlags.None) => Mapping(type, createFlags);
+
+        public new TableMapping GetMapping<T>(CreateFlags createFlags = CreateFlags.None) => Mapping(typeof(T), createFlags);
+
+        public new CreateTableResult CreateTable<T>(CreateFlags createFlags = CreateFlags.None)
+        {
+            Mapping(typeof(T), createFlags);
+            return base.CreateTable<T>(createFlags);
+        }
+
+        public new CreateTableResult CreateTable(Type ty, CreateFlags createFlags = CreateFlags.None)
+        {
+            Mapping(ty, createFlags);
+            return base.CreateTable(ty, createFlags);
+        }
+
+        public new int Insert(object obj)
+        {
+            if (obj != null) Mapping(obj.GetType());
+            return base.Insert(obj);
+        }
+
+        public new int InsertOrReplace(object obj)
+        {
+            if (obj != null) Mapping(obj.GetType());
+            return base.InsertOrReplace(obj);
+        }
+
+        public new int InsertAll(IEnumerable objects, bool runInTransaction = true)
+        {
+            foreach (var type in objects.Cast<object>().Where(o => o != null).Select(o => o.GetType()).Distinct()) Mapping(type);
+            return base.InsertAll(objects, runInTransaction);
+        }
+
+        public new int Update(object obj)
+        {
+            if (obj != null) Mapping(obj.GetType());
+            return base.Update(obj);
+        }
+
+        public new int Delete(object objectToDelete)
+        {
+            if (objectToDelete != null) Mapping(objectToDelete.GetType());
+            return base.Delete(objectToDelete);
+        }
+
+        public new T Get<T>(object pk) where T : new()
+        {
+            Mapping(typeof(T));
+            return base.Get<T>(pk);
+        }
+
+        public new T Find<T>(object pk) where T : new()
+        {
+            Mapping(typeof(T));
+            return base.Find<T>(pk);
+        }
+
+        // ----- Mapping SQLite4Unity3d's attributes onto sqlite-net-pcl's table mapping ----------
+
+        private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic;
+        private static readonly ConditionalWeakTable<TableMapping, object> adjusted = new ConditionalWeakTable<TableMapping, object>();
+
+        private TableMapping Mapping(Type type, CreateFlags createFlags = CreateFlags.None)
+        {
+            var map = base.GetMapping(type, createFlags);
+            lock (adjusted)
+            {
+                if (adjusted.TryGetValue(map, out _)) return map;
+                Adjust(map);
+                adjusted.Add(map, null);
+            }
+            return map;
+        }
+
+        private static void Adjust(TableMapping map)
+        {
+            var changed = false;
+            foreach (var column in map.Columns)
+            {
+                var member = (MemberInfo)column.PropertyInfo ?? typeof(TableMapping.Column).GetField("_member", Fields)?.GetValue(column) as MemberInfo;
+                if (member == null) continue;
+                var pk = member.IsDefined(typeof(PrimaryKeyAttribute), true);
+                var autoInc = member.IsDefined(typeof(AutoIncrementAttribute), true);
+                var notNull = member.IsDefined(typeof(NotNullAttribute), true);
+                if (!pk && !autoInc && !notNull) continue;
+                changed = true;
+                if (pk) Set(column, nameof(TableMapping.Column.IsPK), true);
+                if (autoInc)
+                {
+                    var isGuid = column.ColumnType == typeof(Guid);
+                    Set(column, nameof(TableMapping.Column.IsAutoGuid), isGuid);
+                    Set(column, nameof(TableMapping.Column.IsAutoInc), !isGuid);
+                }
+                if (pk || notNull) Set(column, nameof(TableMapping.Column.IsNullable), false);
+            }
+            if (!changed) return;
+
+            var pkColumn = map.Columns.FirstOrDefault(c => c.IsPK);
+            var autoPk = map.Columns.FirstOrDefault(c => c.IsPK && c.IsAutoInc);
+            Set(map, nameof(TableMapping.PK), pkColumn);
+            Set(map, nameof(TableMapping.HasAutoIncPK), autoPk != null);
+            typeof(TableMapping).GetField("_autoPk", Fields)?.SetValue(map, autoPk);
+            typeof(TableMapping).GetField("_insertColumns", Fields)?.SetValue(map, map.Columns.Where(c => !c.IsAutoInc).ToArray());
+            typeof(TableMapping).GetField("_insertOrReplaceColumns", Fields)?.SetValue(map, map.Columns.ToArray());
+            Set(map, nameof(TableMapping.GetByPrimaryKeySql), pkColumn != null
+                ? $"select * from \"{map.TableName}\" where \"{pkColumn.Name}\" = ?"
+                : $"select * from \"{map.TableName}\" limit 1");
+        }
+
+        private static void Set(object target, string property, object value)
+        {
+            var field = target.GetType().GetField($"<{property}>k__BackingField", Fields);
+            if (field == null) throw new InvalidOperationException($"sqlite-net-pcl's {target.GetType().Name}.{property} cannot be set; its layout changed.");
+            field.SetValue(target, value);
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class PrimaryKeyAttribute : SQLite.PrimaryKeyAttribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class AutoIncrementAttribute : SQLite.AutoIncrementAttribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class NotNullAttribute : SQLite.NotNullAttribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public class UniqueAttribute : SQLite.UniqueAttribute
+    {
+    }
+}

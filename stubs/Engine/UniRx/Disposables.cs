@@ -1,0 +1,51 @@
+// Stand-in for UniRx's CompositeDisposable and CancellationDisposable (the code names
+// UniRx.CompositeDisposable in full, so they live in namespace UniRx). Both hand on to
+// System.Reactive's: Clear disposes what is held and keeps the container usable, Dispose
+// disposes all and what is added later; disposing a CancellationDisposable cancels its token.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Threading;
+using Rx = System.Reactive.Disposables;
+
+namespace UniRx
+{
+    public sealed class CompositeDisposable : ICollection<IDisposable>, IDisposable
+    {
+        private readonly Rx.CompositeDisposable inner = new Rx.CompositeDisposable();
+
+        public int Count => inner.Count;
+
+        public bool IsReadOnly => false;
+
+        public bool IsDisposed => inner.IsDisposed;
+
+        public void Add(IDisposable item) => inner.Add(item);
+
+        /// <summary>Removes the item and disposes it.</summary>
+        public bool Remove(IDisposable item) => inner.Remove(item);
+
+        public void Clear() => inner.Clear();
+
+        public bool Contains(IDisposable item) => inner.Contains(item);
+
+        public void CopyTo(IDisposable[] array, int arrayIndex) => inner.CopyTo(array, arrayIndex);
+
+        public void Dispose() => inner.Dispose();
+
+        public IEnumerator<IDisposable> GetEnumerator() => inner.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public sealed class CancellationDisposable : IDisposable
+    {
+        private readonly Rx.CancellationDisposable inner = new Rx.CancellationDisposable();
+
+        public CancellationToken Token => inner.Token;
+
+        public bool IsDisposed => inner.IsDisposed;
+
+        public void Dispose() => inner.Dispose();
+    }
+}

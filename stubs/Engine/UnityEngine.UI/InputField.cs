@@ -1,0 +1,305 @@
+// Stand-in for UnityEngine.UI.InputField, and the editing shared with TMPro's TMP_InputField: a
+// text that fires onValueChanged on each change; selecting the field activates it (isFocused),
+// Return ends the edit with a submit, Escape cancels it back to the text it had, and deselecting
+// ends the edit (onEndEdit), as in Unity. There is no keyboard: TypeText types characters.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    /// <summary>The stand-in's shared base of InputField and TMP_InputField (not a Unity type).</summary>
+    public abstract class TextEntryBase : Selectable, IUpdateSelectedHandler, ISubmitHandler, IPointerClickHandler
+    {
+        internal enum Characters
+        {
+            Any,
+            Integer,
+            Decimal,
+            Alphanumeric
+        }
+
+        [SerializeField] protected string m_Text = "";
+        [SerializeField] protected int m_CharacterLimit;
+        [SerializeField] protected bool m_ReadOnly;
+        [System.NonSerialized] private bool focused;
+        [System.NonSerialized] private string originalText = "";
+
+        internal abstract Characters Allowed { get; }
+
+        internal abstract bool MultiLineNewline { get; }
+
+        internal abstract bool Hidden { get; }
+
+        internal abstract void RaiseValueChanged(string value);
+
+        internal abstract void RaiseEndEdit(string value);
+
+        internal virtual void RaiseSubmit(string value)
+        {
+        }
+
+        internal virtual void RaiseSelect(string value)
+        {
+        }
+
+        internal virtual void RaiseDeselect(string value)
+        {
+        }
+
+        /// <summary>Shows the text in the text component (as asterisks for passwords and pins).</summary>
+        internal abstract void Show(string shown);
+
+        public string text
+        {
+            get => m_Text;
+            set => SetText(value, true);
+        }
+
+        public void SetTextWithoutNotify(string input) => SetText(input, false);
+
+        public int characterLimit
+        {
+            get => m_CharacterLimit;
+            set
+            {
+                m_CharacterLimit = Mathf.Max(0, value);
+                SetText(m_Text, true);
+            }
+        }
+
+        public bool readOnly
+        {
+            get => m_ReadOnly;
+            set => m_ReadOnly = value;
+        }
+
+        public bool isFocused => focused;
+
+        public bool wasCanceled { get; private set; }
+
+        private string Filter(string value)
+        {
+            value = value ?? "";
+            var result = new System.Text.StringBuilder();
+            foreach (var ch in value)
+            {
+                if (m_CharacterLimit > 0 && result.Length >= m_CharacterLimit) break;
+                if (Accepts(result.ToString(), ch)) result.Append(ch);
+            }
+            return result.ToString();
+        }
+
+        private bool Accepts(string before, char ch)
+        {
+            if (ch == '\n' && !MultiLineNewline) return false;
+            switch (Allowed)
+            {
+                case Characters.Integer:
+                    return char.IsDigit(ch) || ch == '-' && before.Length == 0;
+                case Characters.Decimal:
+                    return char.IsDigit(ch) || ch == '-' && before.Length == 0 || (ch == '.' || ch == ',') && before.IndexOf('.') < 0 && before.IndexOf(',') < 0;
+                case Characters.Alphanumeric:
+                    return char.IsLetterOrDigit(ch);
+                default:
+                    return true;
+            }
+        }
+
+        private void SetText(string value, bool sendCallback)
+        {
+            var filtered = Filter(value);
+            if (filtered == m_Text)
+            {
+                return;
+            }
+            m_Text = filtered;
+            Show(Hidden ? new string('*', m_Text.Length) : m_Text);
+            if (sendCallback) RaiseValueChanged(m_Text);
+        }
+
+        public void ActivateInputField()
+        {
+            if (!IsActive() || !IsInteractable() || focused) return;
+            focused = true;
+            wasCanceled = false;
+            originalText = m_Text;
+        }
+
+        public void DeactivateInputField()
+        {
+            if (!focused) return;
+            focused = false;
+            RaiseEndEdit(m_Text);
+        }
+
+        /// <summary>
+        /// Stand-in only: types characters into the field as a keyboard would (activating it first);
+        /// each accepted character changes the text and fires onValueChanged. '\n' ends a single-line edit.
+        /// </summary>
+        public void TypeText(string characters)
+        {
+            if (!IsActive() || !IsInteractable() || m_ReadOnly) return;
+            if (EventSystem.current != null && EventSystem.current.currentSelectedGameObject != gameObject) Select();
+            ActivateInputField();
+            foreach (var ch in characters ?? "")
+            {
+                if (!focused) break;
+                if (ch == '\n' && !MultiLineNewline)
+                {
+                    Finish(false);
+                    break;
+                }
+                SetText(m_Text + ch, true);
+            }
+        }
+
+        private void Finish(bool cancel)
+        {
+            if (cancel)
+            {
+                wasCanceled = true;
+                SetText(originalText, true);
+            }
+            else
+            {
+                RaiseSubmit(m_Text);
+            }
+            DeactivateInputField();
+        }
+
+        public override void OnSelect(BaseEventData eventData)
+        {
+            base.OnSelect(eventData);
+            RaiseSelect(m_Text);
+            ActivateInputField();
+        }
+
+        public override void OnDeselect(BaseEventData eventData)
+        {
+            DeactivateInputField();
+            base.OnDeselect(eventData);
+            RaiseDeselect(m_Text);
+        }
+
+        /// <summary>While focused, Return (single line) submits and Escape cancels.</summary>
+        public virtual void OnUpdateSelected(BaseEventData eventData)
+        {
+            if (!focused) return;
+            if (!MultiLineNewline && (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))) Finish(false);
+            else if (Input.GetKeyDown(KeyCode.Escape)) Finish(true);
+            eventData.Use();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            if (!focused) ActivateInputField();
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            ActivateInputField();
+        }
+
+        protected override void OnDisable()
+        {
+            DeactivateInputField();
+            base.OnDisable();
+        }
+    }
+
+    public class InputField : TextEntryBase
+    {
+        public enum ContentType
+        {
+            Standard,
+            Autocorrected,
+            IntegerNumber,
+            DecimalNumber,
+            Alphanumeric,
+            Name,
+            EmailAddress,
+            Password,
+            Pin,
+            Custom
+        }
+
+        public enum LineType
+        {
+            SingleLine,
+            MultiLineSubmit,
+            MultiLineNewline
+        }
+
+        public class OnChangeEvent : UnityEvent<string>
+        {
+        }
+
+        public class SubmitEvent : UnityEvent<string>
+        {
+        }
+
+        [SerializeField] private ContentType m_ContentType = ContentType.Standard;
+        [SerializeField] private LineType m_LineType = LineType.SingleLine;
+        [SerializeField] private Text m_TextComponent;
+        [SerializeField] private Graphic m_Placeholder;
+        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
+
+        public ContentType contentType
+        {
+            get => m_ContentType;
+            set => m_ContentType = value;
+        }
+
+        public LineType lineType
+        {
+            get => m_LineType;
+            set => m_LineType = value;
+        }
+
+        public Text textComponent
+        {
+            get => m_TextComponent;
+            set => m_TextComponent = value;
+        }
+
+        public Graphic placeholder
+        {
+            get => m_Placeholder;
+            set => m_Placeholder = value;
+        }
+
+        public OnChangeEvent onValueChanged
+        {
+            get => m_OnValueChanged;
+            set => m_OnValueChanged = value;
+        }
+
+        public SubmitEvent onEndEdit
+        {
+            get => m_OnEndEdit;
+            set => m_OnEndEdit = value;
+        }
+
+        internal override Characters Allowed =>
+            m_ContentType == ContentType.IntegerNumber || m_ContentType == ContentType.Pin ? Characters.Integer :
+            m_ContentType == ContentType.DecimalNumber ? Characters.Decimal :
+            m_ContentType == ContentType.Alphanumeric ? Characters.Alphanumeric : Characters.Any;
+
+        internal override bool MultiLineNewline => m_LineType == LineType.MultiLineNewline;
+
+        internal override bool Hidden => m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin;
+
+        internal override void RaiseValueChanged(string value) => m_OnValueChanged.Invoke(value);
+
+        internal override void RaiseEndEdit(string value) => m_OnEndEdit.Invoke(value);
+
+        internal override void Show(string shown)
+        {
+            if (m_TextComponent != null) m_TextComponent.text = shown;
+            if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
+        }
+    }
+}

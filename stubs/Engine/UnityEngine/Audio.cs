@@ -1,0 +1,115 @@
+// Stand-in for UnityEngine.AudioListener, AudioSource and AudioClip: volumes and play state as plain
+// state; a playing source advances its time in the frame loop and stops at the clip's end (nothing is heard).
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        private AudioClip()
+        {
+        }
+
+        public float length => frequency == 0 ? 0f : (float)samples / frequency;
+        public int samples { get; private set; }
+        public int channels { get; private set; }
+        public int frequency { get; private set; }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+    }
+
+    public sealed class AudioListener : Behaviour
+    {
+        /// <summary>The master volume, 0..1.</summary>
+        public static float volume { get; set; } = 1f;
+
+        public static bool pause { get; set; }
+    }
+
+    public sealed class AudioSource : Behaviour
+    {
+        [System.NonSerialized] private bool playing;
+        [System.NonSerialized] private float playTime;
+
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+
+        /// <summary>Playing and not yet at the clip's end (which the frame loop notices as time passes).</summary>
+        public bool isPlaying
+        {
+            get
+            {
+                Advance();
+                return playing;
+            }
+        }
+
+        public float time
+        {
+            get
+            {
+                Advance();
+                return playTime;
+            }
+            set
+            {
+                playTime = Mathf.Max(0f, value);
+                started = Time.time - playTime / Mathf.Max(0.0001f, pitch);
+            }
+        }
+
+        [System.NonSerialized] private float started;
+        [System.NonSerialized] private bool paused;
+
+        private void Advance()
+        {
+            if (!playing || paused) return;
+            playTime = (Time.time - started) * pitch;
+            var length = clip != null ? clip.length : 0f;
+            if (length <= 0f) return;
+            if (playTime < length) return;
+            if (loop) playTime %= length;
+            else
+            {
+                playTime = 0f;
+                playing = false;
+            }
+        }
+
+        public void Play()
+        {
+            if (clip == null) return;
+            playing = true;
+            paused = false;
+            playTime = 0f;
+            started = Time.time;
+        }
+
+        public void Pause()
+        {
+            Advance();
+            paused = true;
+        }
+
+        public void UnPause()
+        {
+            if (!paused) return;
+            paused = false;
+            started = Time.time - playTime / Mathf.Max(0.0001f, pitch);
+        }
+
+        public void Stop()
+        {
+            playing = false;
+            paused = false;
+            playTime = 0f;
+        }
+
+        public void PlayOneShot(AudioClip oneShot)
+        {
+        }
+    }
+}
