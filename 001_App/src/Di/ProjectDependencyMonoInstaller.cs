@@ -21,7 +21,7 @@ namespace App.Di
             // stopping startup.
             try
             {
-                Localization.Load(Configuration.Value<string>(Cfg.Language));
+                Localization.Load(Configuration.Value<string>(Cfg.Lang));
             }
             catch (Exception)
             {

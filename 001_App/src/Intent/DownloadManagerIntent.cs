@@ -1,3 +1,5 @@
+using UiKit.Base;
+
 namespace App.Intent
 {
 	/// <summary>

@@ -2,6 +2,7 @@ using UniRx;
 using UnityEngine;
 using Entities = Domain.Entities;
 using UseCases = Domain.UseCases;
+using UiKit.Base;
 
 namespace App.Presentation
 {

@@ -3,6 +3,7 @@ using App.Intent;
 using App.State;
 
 using UniRx;
+using UiKit.Base;
 
 namespace App.Presentation
 {

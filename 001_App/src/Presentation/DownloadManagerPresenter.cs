@@ -6,6 +6,7 @@ using App.State;
 
 using Domain.Entities;
 using Domain.UseCases.TourCases;
+using UiKit.Base;
 
 namespace App.Presentation
 {

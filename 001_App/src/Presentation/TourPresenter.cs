@@ -6,6 +6,7 @@ using Domain;
 using Domain.Entities;
 using Domain.UseCases.TourCases;
 using UniRx;
+using UiKit.Base;
 
 namespace App.Presentation
 {

@@ -1,4 +1,5 @@
 using Domain.Entities;
+using UiKit.Base;
 
 namespace App.State
 {

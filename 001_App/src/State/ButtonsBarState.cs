@@ -1,4 +1,5 @@
 using App.Presentation.BadgesComponents;
+using UiKit.Base;
 
 namespace App.State
 {

@@ -4,6 +4,7 @@ using App.Presentation.BadgesComponents;
 using Domain.Entities;
 using Domain.UseCases;
 using Domain.UseCases.TourCases;
+using UiKit.Base;
 
 namespace App.State {
     public class DownloadManagerState : IState {

@@ -1,5 +1,6 @@
 using Domain.Entities;
 using Domain.UseCases.EstateCases;
+using UiKit.Base;
 
 namespace App.State
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Domain.Entities;
 using Domain.UseCases.TourCases;
+using UiKit.Base;
 
 namespace App.State
 {

@@ -17,7 +17,7 @@ namespace Domain.UseCases
         /// <summary>
         /// The repository's task is handed back unawaited, so any failure surfaces to the caller.
         /// </summary>
-        public UniTask<UpdateInfo> ExecuteAsync()
+        public UniTask<UpdateInfo> ExecuteAsync(System.Threading.CancellationToken cancellationToken = default)
         {
             return updateInfoRepository.Get();
         }

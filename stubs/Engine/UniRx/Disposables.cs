@@ -10,6 +10,13 @@ using Rx = System.Reactive.Disposables;
 
 namespace UniRx
 {
+    public static class Disposable
+    {
+        public static IDisposable Empty => Rx.Disposable.Empty;
+
+        public static IDisposable Create(Action dispose) => Rx.Disposable.Create(dispose);
+    }
+
     public sealed class CompositeDisposable : ICollection<IDisposable>, IDisposable
     {
         private readonly Rx.CompositeDisposable inner = new Rx.CompositeDisposable();

@@ -18,6 +18,8 @@ namespace UniRx
 
         public static IObservable<T> Never<T>() => Rx.Never<T>();
 
+        public static IObservable<T> Create<T>(Func<IObserver<T>, IDisposable> subscribe) => Rx.Create(subscribe);
+
         public static IObservable<T> Merge<T>(params IObservable<T>[] sources) => Rx.Merge(sources);
 
         public static IObservable<IList<T>> CombineLatest<T>(params IObservable<T>[] sources) => Rx.CombineLatest(sources);

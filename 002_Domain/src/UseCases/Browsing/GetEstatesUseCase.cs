@@ -13,7 +13,7 @@ namespace Domain.UseCases.Browsing
     {
         [Inject] private ILocalEstatesRepository localEstates;
 
-        public UniTask<Estate[]> ExecuteAsync()
+        public UniTask<Estate[]> ExecuteAsync(System.Threading.CancellationToken cancellationToken = default)
         {
             return localEstates.Get();
         }

@@ -13,7 +13,7 @@ namespace Domain.UseCases.Browsing
     {
         [Inject] private ILocalTourBadgesRepository localTourBadgesRepository;
 
-        public UniTask<TourBadge[]> ExecuteAsync(int estateId)
+        public UniTask<TourBadge[]> ExecuteAsync(int estateId, System.Threading.CancellationToken cancellationToken = default)
         {
             return localTourBadgesRepository.GetForEstate(estateId);
         }

@@ -366,11 +366,11 @@ namespace Domain.UseCases.Api.Server
 	{
 		private struct VelvovexErrorsModel
 		{
-			public Domain.App.Gateways.Server.VelvovexError[] errors;
+			public App.Gateways.Server.VelvovexError[] errors;
 		}
 
 
-		public static IEnumerable<Domain.App.Gateways.Server.VelvovexError> Deserialize(string json)
+		public static IEnumerable<App.Gateways.Server.VelvovexError> Deserialize(string json)
 		{
 			try
 			{

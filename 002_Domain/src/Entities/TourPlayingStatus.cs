@@ -1,0 +1,11 @@
+namespace Domain.Entities
+{
+    public enum TourPlayingStatus
+    {
+        NotPlaying,
+        Launching,
+        Playing,
+        Stoping,
+        Stopped
+    }
+}
