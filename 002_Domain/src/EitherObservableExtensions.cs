@@ -8,18 +8,10 @@ namespace Domain
     public static class EitherObservableExtensions
     {
         /// <summary>
-        /// Each value goes through right; an error of the source becomes one last value made by
-        /// left, so the stream ends without an error.
+        /// Maps each value by its side: a left one through left, a right one through right.
         /// </summary>
-        public static IObservable<TR> SelectEither<T, TR>(this IObservable<T> source, Func<Exception, TR> left, Func<T, TR> right) =>
-            Observable.Create<TR>(observer => source.Subscribe(
-                value => observer.OnNext(right(value)),
-                error =>
-                {
-                    observer.OnNext(left(error));
-                    observer.OnCompleted();
-                },
-                observer.OnCompleted));
+        public static IObservable<TR> SelectEither<TL, T, TR>(this IObservable<Either<TL, T>> source, Func<TL, TR> left, Func<T, TR> right) =>
+            source.Select(either => either is RightEither<TL, T> r ? right(r.Value) : left(((LeftEither<TL, T>) either).Value));
 
         /// <summary>
         /// Keeps the right values and drops the left ones.

@@ -18,6 +18,7 @@ namespace App.Tests
         private static void RunProjectInstaller()
         {
             var go = new GameObject("context");
+            go.SetActive(false);
             var installer = go.AddComponent<ProjectDependencyMonoInstaller>();
             var context = go.AddComponent<SceneContext>();
             context.Installers = new MonoInstaller[] { installer };

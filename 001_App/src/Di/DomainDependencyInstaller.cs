@@ -19,6 +19,10 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using Domain.Contracts.Legacy;
+using ICurrentMetaRepository = Domain.Contracts.Legacy.ICurrentMetaRepository;
+using ITourLauncherService = Domain.Contracts.Legacy.ITourLauncherService;
+using ITourStateObservableRepository = Domain.Contracts.Legacy.ITourStateObservableRepository;
+using IUpdateInfoRepository = Domain.Contracts.Legacy.IUpdateInfoRepository;
 
 namespace App.Di
 {
@@ -36,12 +40,12 @@ namespace App.Di
         public override void InstallBindings()
         {
             var api = new Api(
-                Configuration.Value<string>(Cfg.BaseApiUrl),
-                Configuration.Value<string>(Cfg.TourManagerUrl),
+                Configuration.Value<string>(Cfg.AppDomain),
+                Configuration.Value<string>(Cfg.ApiDomain),
                 ApiClientType,
                 Application.version,
                 ApiVersion,
-                Configuration.Value<string>(Cfg.Language),
+                Configuration.Value<string>(Cfg.Lang),
                 new ProjectDependencyMonoInstaller.JsonConverter<UsersDotAuthorizeResponse>());
             // One Api instance serves every use case built below, so all of them share the same
             // base URLs, client type, app version, API version and language.

@@ -38,7 +38,7 @@ namespace App.Di
                 .NonLazy();
 
             BindInterfaceToType<ITourStateObservableRepository, TourStateObservableRepository>();
-            BindInterfaceToType<ICurrentMetaRepository, TourMetaDataRepository.CurrentMetaRepository>();
+            BindInterfaceToType<ICurrentMetaRepository, Gateways.TourMetaDataRepository.CurrentMetaRepository>();
 
             Container.Bind<HasHeadsetRepository>().AsSingle();
             Container.Bind<IsDemoTourService>().AsSingle();

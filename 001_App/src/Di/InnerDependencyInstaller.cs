@@ -22,9 +22,9 @@ namespace App.Di
         {
             // A configured limit at or below 30 is ignored and the engine default stays in place,
             // so the frame rate is never capped below 30.
-            if (Configuration.Value<int>(Cfg.MaximumFrameRate) > MinimalFrameRate)
+            if (Configuration.Value<int>(Cfg.Fps) > MinimalFrameRate)
             {
-                Application.targetFrameRate = Configuration.Value<int>(Cfg.MaximumFrameRate);
+                Application.targetFrameRate = Configuration.Value<int>(Cfg.Fps);
             }
 
             // Migration runs before the database is opened so that Open sees the migrated cache

@@ -25,7 +25,7 @@ namespace App.Gateways
         /// <summary>
         /// Nothing here calls PlayerPrefs.Save after the write.
         /// </summary>
-        public void Set(Domain.Entities.User user)
+        public void Set(global::Domain.Entities.User user)
         {
             PlayerPrefs.SetInt("user_id", user.Id);
         }

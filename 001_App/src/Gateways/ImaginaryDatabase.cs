@@ -54,9 +54,13 @@ namespace App.Gateways
             }
         }
 
+        /// <summary>
+        /// The meta is linked to its tour like the tour's files, so deleting the tour removes it.
+        /// </summary>
         public void InsertOrReplace(int tourId, TourMeta meta)
         {
             metaCache.Put(tourId, meta.Value);
+            database.Link(tourId, Cache.TourMetaCache.TourIdToMetaKeyRule(tourId));
         }
 
         private static Either<Exception, Estate> NullableEstateToEither(Estate? nullableEstate)

@@ -14,17 +14,18 @@ namespace App.Gateways
     {
         private readonly Queue<(TourBadge, int)> queue = new Queue<(TourBadge, int)>();
         private readonly Subject<(TourBadge, int)> subject = new Subject<(TourBadge, int)>();
+        private readonly Subject<(TourBadge, int)> done = new Subject<(TourBadge, int)>();
         
         public IObservable<(TourBadge, int)> Schedule(TourBadge badge, int resolution)
         {
             var request = (badge, resolution);
             queue.Enqueue(request);
 
-            // The first queued request starts at once. A later one waits for Ok or Retry to
-            // publish an equal tuple, and Take(1) ends the wait after the first match.
-            return queue.Count == 1 
-                ? Observable.Return(request) 
-                : subject.Where(tuple => tuple.Equals(request)).Take(1);
+            // The first queued request starts at once, a later one when Ok publishes an equal
+            // tuple; Retry publishes it again, until Ok takes it off the queue.
+            var turns = subject.Where(tuple => tuple.Equals(request));
+            return (queue.Count == 1 ? Observable.Merge(Observable.Return(request), turns) : turns)
+                .TakeUntil(done.Where(tuple => tuple.Equals(request)));
         }
 
         /// <summary>
@@ -32,7 +33,7 @@ namespace App.Gateways
         /// </summary>
         public void Ok()
         {
-            queue.Dequeue();
+            done.OnNext(queue.Dequeue());
             if (queue.Count == 0)
                 return;
 

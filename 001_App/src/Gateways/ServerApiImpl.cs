@@ -1,4 +1,3 @@
-using App.Gateways.Server;
 using Domain;
 using Domain.Contracts;
 using Domain.Entities;
@@ -22,7 +21,7 @@ namespace App.Gateways
     /// </summary>
     public class ServerApiImpl : IServerApi
     {
-        private readonly Domain.UseCases.Api.Api api;
+        private readonly global::Domain.UseCases.Api.Api api;
         private readonly Subject<ServerApiCommand> commandsSubject;
 
         public IObservable<Either<ObserveUserEstatesProblem, Estate[]>> ObserveUserEstates { get; }
@@ -30,7 +29,7 @@ namespace App.Gateways
         public IObservable<Either<Exception, EstateToursChange>> ObserveChangeOfToursOfAnyUserEstate { get; }
         public IObservable<Either<Exception, EstateToursChange>> ObserveChangeOfToursOfAnyPortfolioEstate { get; }
 
-        public ServerApiImpl(Domain.UseCases.Api.Api api)
+        public ServerApiImpl(global::Domain.UseCases.Api.Api api)
         {
             this.api = api;
 
@@ -125,7 +124,7 @@ namespace App.Gateways
         /// Maps failures to typed problems: empty token gives NoAuthData without a request, network
         /// or HTTP errors give BadConnection.
         /// </summary>
-        private static async UniTask<Either<ObserveUserEstatesProblem, Estate[]>> EstatesDotGetListAsync(Domain.UseCases.Api.Api api, string token)
+        private static async UniTask<Either<ObserveUserEstatesProblem, Estate[]>> EstatesDotGetListAsync(global::Domain.UseCases.Api.Api api, string token)
         {
             if (string.IsNullOrEmpty(token))
                 return Either<ObserveUserEstatesProblem, Estate[]>.From(new ObserveUserEstatesProblem.NoAuthData());
@@ -167,7 +166,7 @@ namespace App.Gateways
         }
 
 
-        private static async UniTask<Either<ObservePortfolioEstatesProblem, Estate[]>> PortfolioDotGetEstates(Domain.UseCases.Api.Api api)
+        private static async UniTask<Either<ObservePortfolioEstatesProblem, Estate[]>> PortfolioDotGetEstates(global::Domain.UseCases.Api.Api api)
         {
             try
             {
@@ -195,7 +194,7 @@ namespace App.Gateways
             }
         }
 
-        private static async UniTask<Either<Exception, TourBadge[]>> ToursDotGetListAsync(Domain.UseCases.Api.Api api, int estateId)
+        private static async UniTask<Either<Exception, TourBadge[]>> ToursDotGetListAsync(global::Domain.UseCases.Api.Api api, int estateId)
         {
             try
             {
@@ -207,7 +206,7 @@ namespace App.Gateways
             }
         }
 
-        private static async UniTask<Either<Exception, TourBadge[]>> PortfolioDotGetTours(Domain.UseCases.Api.Api api, int estateId)
+        private static async UniTask<Either<Exception, TourBadge[]>> PortfolioDotGetTours(global::Domain.UseCases.Api.Api api, int estateId)
         {
             try
             {

@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace App.Gateways
 {
-    public class UpdateInfoRepository : Domain.Contracts.Legacy.IUpdateInfoRepository
+    public class UpdateInfoRepository : global::Domain.Contracts.Legacy.IUpdateInfoRepository
     {
         /// <summary>
         /// Any field in the reply not declared on RawUpdateInfo makes deserialization throw.

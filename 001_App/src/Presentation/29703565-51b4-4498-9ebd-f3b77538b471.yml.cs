@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using UISelector = IContainer<UnityEngine.RectTransform>;
+using UISelector = App.Presentation.IContainer<UnityEngine.RectTransform>;
 using UniRx;
 using TMPro;
 using EventSystems = UnityEngine.EventSystems;

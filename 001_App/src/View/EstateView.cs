@@ -265,7 +265,7 @@ namespace App.View
 
         private async UniTask Refresh(Estate[] estates)
         {
-            var baseUri = new System.Uri(Configuration.Value<string>(Cfg.GoogleApiContentBaseUri), System.UriKind.Absolute);
+            var baseUri = new System.Uri(Configuration.Value<string>(Cfg.AppDomain), System.UriKind.Absolute);
 
             // All preview images are requested at once; badges are refreshed only after every one
             // has arrived.

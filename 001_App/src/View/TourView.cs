@@ -149,7 +149,7 @@ namespace App.View {
 		private async UniTask Refresh(TourBadge[] tours) {
 			// Tour preview paths are relative and resolve against the configured server URL, which
 			// must be absolute or the Uri constructor throws.
-			var baseUri = new Uri(Configuration.Value<string>(Cfg.ServerUrl), UriKind.Absolute);
+			var baseUri = new Uri(Configuration.Value<string>(Cfg.AppDomain), UriKind.Absolute);
 			// All preview loads start at once; awaiting the task array keeps the payload in the
 			// same order as tours.
 			var payload = await tours

@@ -11,7 +11,7 @@ namespace Domain.Entities
         /// Default cache folder under the local application data folder, per company and product
         /// name.
         /// </summary>
-        public static readonly string DefaultCache = Path.Combine(AppPath.Local, "cache\\");
+        public static readonly string DefaultCache = Path.Combine(AppPath.Local, "cache" + Path.DirectorySeparatorChar);
         public static readonly string ConfigPath = Path.Combine(Local, "config.json");
         /// <summary>
         /// Read from configuration on every access, so Configuration must be loaded or defaulted

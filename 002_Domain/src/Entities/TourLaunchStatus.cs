@@ -46,8 +46,8 @@ namespace Domain.Entities
         }
 
         /// <summary>
-        /// Set via SetAsTrouble when both local and server lookups fail; Message holds the server
-        /// error code.
+        /// Set via SetAsTrouble when both local and server lookups fail; Message holds the server's
+        /// error.
         /// </summary>
         public class MetaNotFound : TourLaunchStatus
         {

@@ -37,8 +37,8 @@ namespace Domain.UseCases
             var raw = await this.api.ToursDotGetListAsync(estateId);
             VelvovexErrorDeserializer.ThrowIfVelvovexError(raw);
 
-            var tour = JsonConvert.DeserializeObject<TourBadge[]>(raw).FirstOrDefault(badge => badge.Id == tourId);
-            return tour != null && Math.Abs((tour.Updated.ToUniversalTime() - record.Value.Updated.ToUniversalTime()).TotalSeconds) >= 1;
+            return JsonConvert.DeserializeObject<TourBadge[]>(raw)
+                .Any(tour => tour.Id == tourId && Math.Abs((tour.Updated.ToUniversalTime() - record.Value.Updated.ToUniversalTime()).TotalSeconds) >= 1);
         }
     }
 }

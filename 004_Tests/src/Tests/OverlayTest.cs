@@ -1,5 +1,5 @@
 using Core.Utils.TourMetaDataDeserializing;
-using Core.Utils.TourMetaDataDeserializing.JsonTourMetaData;
+using static Core.Utils.TourMetaDataDeserializing.JsonTourMetaData;
 using Newtonsoft.Json;
 using UnityEngine;
 

@@ -4,9 +4,12 @@
 // attributes. sqlite-net-pcl finds PrimaryKey, AutoIncrement and NotNull by their exact type, so
 // this connection applies SQLite4Unity3d's ones to a type's table mapping before the ORM calls
 // (CreateTable, Insert, InsertOrReplace, Update, Delete, Get, Find) use it; Unique works as is.
+// Query maps the rows of a struct by reflection, as SQLite4Unity3d does (sqlite-net-pcl's fast
+// setters cannot set a struct's properties).
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -101,6 +104,41 @@ namespace SQLite4Unity3d
         {
             Mapping(typeof(T));
             return base.Find<T>(pk);
+        }
+
+        public new List<T> Query<T>(string query, params object[] args) where T : new()
+        {
+            if (!typeof(T).IsValueType) return base.Query<T>(query, args);
+            var map = Mapping(typeof(T));
+            var stmt = SQLite3.Prepare2(Handle, query);
+            try
+            {
+                for (var i = 0; i < args.Length; i++)
+                {
+                    if (args[i] is string text) SQLite3.BindText(stmt, i + 1, text, -1, new IntPtr(-1));
+                    else SQLite3.BindInt64(stmt, i + 1, Convert.ToInt64(args[i]));
+                }
+                var rows = new List<T>();
+                while (SQLite3.Step(stmt) == SQLite3.Result.Row)
+                {
+                    object row = new T();
+                    for (var c = 0; c < SQLite3.ColumnCount(stmt); c++)
+                    {
+                        var column = map.FindColumn(SQLite3.ColumnName16(stmt, c));
+                        if (column == null || SQLite3.ColumnType(stmt, c) == SQLite3.ColType.Null) continue;
+                        var type = column.ColumnType;
+                        column.SetValue(row, type == typeof(string) ? SQLite3.ColumnString(stmt, c)
+                            : type == typeof(DateTime) ? DateTime.Parse(SQLite3.ColumnString(stmt, c), CultureInfo.InvariantCulture)
+                            : Convert.ChangeType(SQLite3.ColumnInt64(stmt, c), type));
+                    }
+                    rows.Add((T)row);
+                }
+                return rows;
+            }
+            finally
+            {
+                SQLite3.Finalize(stmt);
+            }
         }
 
         // ----- Mapping SQLite4Unity3d's attributes onto sqlite-net-pcl's table mapping ----------

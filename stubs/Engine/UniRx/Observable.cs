@@ -104,6 +104,8 @@ namespace UniRx
         public static IObservable<T> Delay<T>(this IObservable<T> source, TimeSpan dueTime) =>
             Rx.Defer(() => Rx.Delay(source, dueTime, FrameScheduler.Current));
 
+        public static IObservable<T> TakeUntil<T, TOther>(this IObservable<T> source, IObservable<TOther> other) => Rx.TakeUntil(source, other);
+
         /// <summary>UniRx's First: the first element, then completion; an error if there is none.</summary>
         public static IObservable<T> First<T>(this IObservable<T> source) => Rx.FirstAsync(source);
 

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
 using System.Threading;
-using App.Domain.Contracts.Cache;
-using App.Domain.Entities;
+using Domain.Contracts.Cache;
+using Domain.Entities;
 using UniRx.Async;
 using UnityEngine;
 using Texture2DAccessor = Core.DefaultBehaviours.Texture2DAccessor;

@@ -1,5 +1,5 @@
 using System.Threading;
-using App.Domain.Contracts.Cache;
+using Domain.Contracts.Cache;
 using UniRx.Async;
 
 namespace App.Gateways.Cache {
@@ -8,7 +8,7 @@ namespace App.Gateways.Cache {
         /// Tour metadata shares the string key space, so other string keys must not take the form
         /// meta plus a number.
         /// </summary>
-        private static string TourIdToMetaKeyRule(int tourId) => $"meta{tourId}";
+        internal static string TourIdToMetaKeyRule(int tourId) => $"meta{tourId}";
         public TourMetaCache(ICacheDatabase cacheDatabase) : base(cacheDatabase) { }
         
         public UniTask<string> Get(int tourId, CancellationToken cancellationToken = default(CancellationToken)) =>

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using App.Domain.Contracts.Cache;
-using App.Domain.Entities;
+using Domain.Contracts.Cache;
+using Domain.Entities;
 using SQLite4Unity3d;
 using UnityEngine;
 

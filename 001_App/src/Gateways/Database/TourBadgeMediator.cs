@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using App.Domain.Entities;
+using Domain.Entities;
 
 namespace App.Gateways.Database {
 /// <summary>

@@ -13,7 +13,7 @@ namespace App.Gateways.EstatesRepositories
 	{
 		[Inject] private IDatabase database;
 
-		public async UniTask<Domain.Entities.Estate[]> Get()
+		public async UniTask<global::Domain.Entities.Estate[]> Get()
 		{
 			// The database enumerable is materialised here so callers get a fixed array.
 			var estatesEnumerable = database.GetEstates();
@@ -24,7 +24,7 @@ namespace App.Gateways.EstatesRepositories
 		/// Failures are logged and swallowed, so callers never learn that the local cache was not
 		/// updated.
 		/// </summary>
-		public async UniTask Save(Domain.Entities.Estate[] estates)
+		public async UniTask Save(global::Domain.Entities.Estate[] estates)
 		{
 			try
 			{

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using App.Domain.Entities;
+using Domain.Entities;
 
 namespace App.Gateways.Migrator {
     /// <summary>
@@ -56,7 +56,7 @@ namespace App.Gateways.Migrator {
 
                 UnityEngine.Debug.Log($"Migration completed: Cache version is {migrator} now");
                 
-                Configuration.Set(Cfg.CacheUri, AppPath.DefaultCache);
+                Configuration.Set(Cfg.FilesDomain, AppPath.DefaultCache);
             } catch (Exception e) {
                 UnityEngine.Debug.Log(e);
             }

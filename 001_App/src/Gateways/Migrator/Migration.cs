@@ -1,4 +1,4 @@
-using App.Domain.Entities;
+using Domain.Entities;
 
 namespace App.Gateways.Migrator {
     /// <summary>

@@ -1,5 +1,5 @@
 using System.IO;
-using App.Domain.Entities;
+using Domain.Entities;
 using SQLite4Unity3d;
 using UnityEngine;
 

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using static Core.Utils.TourMetaDataDeserializing.TourMetaDataDeserializer;
+using Core.Utils.TourMetaDataDeserializing;
 
 namespace App.Gateways.TourMetaDataRepository
 {
     /// <summary>
-    /// Reads a VelvovexString from either a plain string or an object of string pairs. Read only;
+    /// Reads a StringI18n from either a plain string or an object of string pairs. Read only;
     /// writing throws.
     /// </summary>
     public class VelvovexStringConverter : JsonConverter
@@ -20,15 +20,15 @@ namespace App.Gateways.TourMetaDataRepository
         {
             // A JSON string fills Value; any other token is read as a dictionary into Values.
             return reader.ValueType == typeof(string)
-                ? new VelvovexString {Value = serializer.Deserialize<string>(reader)}
-                : new VelvovexString {Values = serializer.Deserialize<Dictionary<string, string>>(reader)};
+                ? new StringI18n {Value = serializer.Deserialize<string>(reader)}
+                : new StringI18n {Values = serializer.Deserialize<Dictionary<string, string>>(reader)};
         }
 
   
         
         public override bool CanConvert(Type objectType)
         {
-            return objectType == typeof(VelvovexString) || objectType == typeof(VelvovexString?);
+            return objectType == typeof(StringI18n) || objectType == typeof(StringI18n?);
         }
     }
 }

@@ -1,4 +1,3 @@
-using Domain.Contracts.Estates;
 using Domain.Entities;
 using TMPro;
 using UniRx.Async;

@@ -1,4 +1,3 @@
-using Domain.Contracts.Tours.Net;
 using Domain.Entities;
 using TMPro;
 using UnityEngine;

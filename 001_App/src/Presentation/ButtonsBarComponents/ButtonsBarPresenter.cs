@@ -89,12 +89,12 @@ namespace App.Presentation.ButtonsBarComponents
                 // one, avoiding a save on every unchanged report.
                 Action<int> recordValume = (value) =>
                 {
-                    if (Configuration.Value<int>(Cfg.Last_Volume_Value) == value)
+                    if (Configuration.Value<int>(Cfg.Volume) == value)
                     {
                         return;
                     }
 
-                    Configuration.Set(Cfg.Last_Volume_Value, value);
+                    Configuration.Set(Cfg.Volume, value);
                     Configuration.Save(new ProjectDependencyMonoInstaller.JsonConverter<System.Collections.Generic.Dictionary<Cfg, string>>());
                 };
 
@@ -109,7 +109,7 @@ namespace App.Presentation.ButtonsBarComponents
 
                 // Restores the last saved volume once the handlers are attached, so the restored
                 // value goes through them.
-                BarView.SetVolume(Configuration.Value<int>(Cfg.Last_Volume_Value));
+                BarView.SetVolume(Configuration.Value<int>(Cfg.Volume));
             }
 
             if (meta.HasDollhouse)

@@ -1,3 +1,4 @@
+using UiKit.Toast;
 using UnityEngine;
 
 namespace App.Presentation.ToastComponent

@@ -10,7 +10,7 @@ using UnityEngine.UI;
 namespace App.Presentation.ToastComponent
 {
     [RequireComponent(typeof(CanvasGroup), typeof(Image))]
-    public class ToastView : SortableComponent
+    public class ToastView : UiKit.Toast.SortableComponent
     {
         [Header("Nested components")]
         [SerializeField]

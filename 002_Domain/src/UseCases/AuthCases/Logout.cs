@@ -39,7 +39,7 @@ namespace Domain.UseCases.AuthCases
                     MakeDownloadingToursOnline(synced.EstateIds);
                     break;
                 case UserEstateIdsResponse.Unsynced unsynced:
-                    MakeDownloadingToursOnline(unsynced.CachedEstateIds);
+                    MakeDownloadingToursOnline(unsynced.CachedEstateIds ?? Array.Empty<int>());
                     break;
             }
 
@@ -58,7 +58,7 @@ namespace Domain.UseCases.AuthCases
                 .Take(1)
                 .WhereRight()
                 .Select(badges => badges.FirstOrDefault(x => x.PersistenceStatus is TourPersistenceStatus.Downloading))
-                .Where(badge => !badge.Equals(null))
+                .Where(badge => badge.PersistenceStatus != null)
                 .Subscribe(badge =>
                 {
                     tourRepo.SetTour(badge.CopyWithChangedStatus(

@@ -19,7 +19,7 @@ namespace Domain.UseCases.Browsing
             Debug.Log($"StartSession : {user.Id}");
             // Must come before EvalForDatabase, or the database path would be built from the
             // previous base.
-            evaluator.SetBase($"{Configuration.Value(Cfg.FilesDomain)}/{user.Id}");
+            evaluator.SetBase($"{Configuration.Value<string>(Cfg.FilesDomain)}/{user.Id}");
             db.Open(evaluator.EvalForDatabase());
         }
     }

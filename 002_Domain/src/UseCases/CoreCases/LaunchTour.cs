@@ -44,18 +44,15 @@ namespace Domain.UseCases.CoreCases
             Either<UnableToGetMeta, TourMeta> eitherMeta =
                 await tourMetaRepository.GetMetaOfTour(tourId).ToUniTask(useFirstValue: true);
 
-            Credentials? credentials = null;
-            // Credentials stay null when the repository holds an exception instead of credentials.
-            credentialsRepository.Get().Match(exception=>{}, c=>credentials = c);
-
             eitherMeta.Match(async unable =>
                 {
-                    // Server fetch is the fallback when the local metadata is unavailable.
-                    eitherMeta = await serverapi.GetMetaOfTour(tourId, credentials);
+                    // Server fetch is the fallback when the local metadata is unavailable; the
+                    // server api signs the request with the user's token itself.
+                    var serverMeta = await serverapi.GetMetaOfTour(tourId);
 
-                    eitherMeta.Match(
+                    serverMeta.Match(
                         unableserver => statusRepo.SetAsTrouble(new TourLaunchStatus.MetaNotFound(tourId,
-                            "UnableToGetMeta ErrorCode " + unableserver.ErrorCode.ToString())),
+                            "UnableToGetMeta " + unableserver.Message)),
                         tourMeta => Handle(tourMeta, targetTexturesResolution, startPoint));
                 },
                 tourMeta => Handle(tourMeta, targetTexturesResolution, startPoint));

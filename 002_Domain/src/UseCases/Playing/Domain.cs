@@ -581,9 +581,9 @@ namespace Domain.UseCases.EstateCases
 				case Contracts.ObserveUserEstatesProblem.UserBanned _:
 					return Observable.Return(Domain.Entities.Either<GetUserEstatesProblem, Domain.Entities.Estate[]>.From(new GetUserEstatesProblem.NoAuth()));
 				default:
-					// Without cached ids there is nothing to show, so NotFound is emitted at once.
+					// Without cached ids the problem comes with no cached estates.
 					if (unsynced.CachedEstateIds == null)
-						return Observable.Return(Domain.Entities.Either<GetUserEstatesProblem, Domain.Entities.Estate[]>.From(new GetUserEstatesProblem.NotFound()));
+						return Observable.Return(Domain.Entities.Either<GetUserEstatesProblem, Domain.Entities.Estate[]>.From(new GetUserEstatesProblem.SyncProblem(unsynced.Problem, null)));
 
 					// Cached ids are looked up once with Take(1); the result is reported as a sync
 					// problem carrying the cached estates, not as a success.

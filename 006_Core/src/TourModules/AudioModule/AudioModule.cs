@@ -1,0 +1,10 @@
+namespace Core.TourModules.AudioModule
+{
+    /// <summary>
+    /// The sound of a tour.
+    /// </summary>
+    public class AudioModule
+    {
+        public bool Mute { get; set; }
+    }
+}
