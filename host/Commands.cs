@@ -1,5 +1,6 @@
 // The start, part 3: what Unity's input and screen would do, as typed commands: show (the active UI
-// tree with texts, input values and toggles; `show all` every active object), click <object or text>, type <object> <text>,
+// tree with texts, input values and toggles; `show all` every active object), click <object, text
+// or public handler>, type <object> <text>,
 // key <KeyCode>, headset on|off. The frame loop and wait/quit are in Program.cs.
 using System;
 using System.Linq;
@@ -31,7 +32,7 @@ namespace Host
                 case "headset":
                     XRSettings.SimulateHeadset(arg == "on");
                     return "";
-                default: return $"unknown command: {line}";
+                default: return $"unknown command: {line}\n";
             }
         }
 
@@ -49,7 +50,7 @@ namespace Host
         public static string Click(string name)
         {
             var go = Find(name);
-            if (go == null) return $"no active object '{name}'";
+            if (go == null) return Handler(name);
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
             for (var t = go.transform; t != null; t = t.parent)
             {
@@ -60,7 +61,22 @@ namespace Host
                 ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
                 return "";
             }
-            return $"'{name}' is not clickable";
+            return $"'{name}' is not clickable\n";
+        }
+
+        /// <summary>
+        /// A public handler that the scene would have wired to a button, e.g. ClickToEstates.
+        /// </summary>
+        private static string Handler(string method)
+        {
+            foreach (var behaviour in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+            {
+                var m = behaviour.GetType().GetMethod(method, System.Type.EmptyTypes);
+                if (m == null || !behaviour.isActiveAndEnabled) continue;
+                m.Invoke(behaviour, null);
+                return "";
+            }
+            return $"no active object or handler '{method}'\n";
         }
 
         private static string Type(string name, string text)
@@ -69,7 +85,7 @@ namespace Host
             var tmp = go?.GetComponent<TMP_InputField>();
             if (tmp != null) tmp.TypeText(text);
             else if (go?.GetComponent<InputField>() is InputField field) field.TypeText(text);
-            else return $"no input field '{name}'";
+            else return $"no input field '{name}'\n";
             return "";
         }
 

@@ -27,6 +27,7 @@ namespace Host
             var b = new SceneBuilder("Scene");
             var root = b.Root.transform;
             b.Concrete<BadgesCreator>("prefab", typeof(EstateBadgeView));
+            b.Companion<TourBadgeView, TourStatusBadge>();
 
             var eventSystem = SceneBuilder.Child("EventSystem", root);
             eventSystem.AddComponent<EventSystem>();

@@ -27,7 +27,12 @@ namespace Host
             Root.SetActive(false);
         }
 
+        /// <summary>Components that come with another one on its object, as on the prefab.</summary>
+        private readonly Dictionary<Type, Type> companions = new Dictionary<Type, Type>();
+
         public void Concrete<TOwner>(string field, Type type) => concrete[typeof(TOwner).Name + "." + field] = type;
+
+        public void Companion<T, TCompanion>() => companions[typeof(T)] = typeof(TCompanion);
 
         /// <summary>A scene object that fields of its type elsewhere in the scene point at.</summary>
         public T Single<T>(string name, Transform parent = null) where T : Component
@@ -39,7 +44,14 @@ namespace Host
 
         public T Add<T>(string name, Transform parent) where T : Component => (T)Add(typeof(T), name, parent);
 
-        public Component Add(Type type, string name, Transform parent) => Child(name, parent).AddComponent(type);
+        public Component Add(Type type, string name, Transform parent) => With(Child(name, parent), type);
+
+        private Component With(GameObject go, Type type)
+        {
+            var component = go.AddComponent(type);
+            if (companions.TryGetValue(type, out var companion)) Fill(go.AddComponent(companion));
+            return component;
+        }
 
         public static GameObject Child(string name, Transform parent, bool active = true)
         {
@@ -56,15 +68,15 @@ namespace Host
         {
             var go = new GameObject(name, typeof(RectTransform));
             Object.MarkAsAsset(go);
-            var component = go.AddComponent(type);
+            var component = With(go, type);
             Fill(component);
             return component;
         }
 
         /// <summary>
-        /// Fills every serialized field still unset, through the tree: a component field takes the
-        /// component of its type on the object or a parent, else the scene object of its type, else
-        /// (and always for a transform) a new child named after the field (a prefab when the field's name says so); a GameObject
+        /// Fills every serialized field still unset, through the tree: a field of a project type takes
+        /// the component of its type on the object or a parent, else the scene object of its type,
+        /// else a new child named after the field, as a field of an engine type always does (a prefab when the field's name says so); a GameObject
         /// field a new child; an array one element; a string is empty; sprites, textures and
         /// materials blank art.
         /// </summary>
@@ -105,7 +117,7 @@ namespace Host
             if (type == typeof(Material)) return new Material(Shader.Find("Unlit/Texture"));
             if (!typeof(Component).IsAssignableFrom(type)) return null;
 
-            if (!typeof(Transform).IsAssignableFrom(type))
+            if (type.Assembly != typeof(MonoBehaviour).Assembly)
             {
                 var near = owner.GetComponentsInParent<Component>().FirstOrDefault(type.IsInstanceOfType);
                 if (near != null) return near;
@@ -114,7 +126,7 @@ namespace Host
             }
 
             if (type.IsAbstract && !concrete.TryGetValue(owner.GetType().Name + "." + field.Name, out type)) return null;
-            if (field.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) return Prefab(type, field.Name);
+            if (field.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0) return Prefab(type, type.Name);
             var made = Add(type, field.Name, owner.transform);
             Fill(made, depth + 1);
             return made;

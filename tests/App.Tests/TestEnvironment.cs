@@ -22,6 +22,8 @@ namespace App.Tests
         {
             Directory.CreateDirectory(DataHome);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataHome);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(DataHome, "config"));
+            Directory.CreateDirectory(Path.Combine(DataHome, "config"));
         }
 
         public static string AppFolder => Path.Combine(DataHome, Application.companyName, Application.productName);

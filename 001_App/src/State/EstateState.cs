@@ -93,10 +93,10 @@ namespace App.State
                 case GetPortfolioEstatesProblem.NotFound problem:
                     return new EstateState(null, state.UserEstates, state.ShowPortfolioEstates, value,
                         state.GetUserEstatesProblem);
-                // Resets the whole state to loading, discarding user estates too, but keeps the
-                // current tab.
+                // The portfolio goes back to loading; the user side and the current tab stay.
                 case GetPortfolioEstatesProblem.NeverEverUpdated problem:
-                    return new EstateState(state.ShowPortfolioEstates);
+                    return new EstateState(null, state.UserEstates, state.ShowPortfolioEstates, null,
+                        state.GetUserEstatesProblem);
                 // Unknown problem kinds leave the state unchanged.
                 default:
                     return state;
