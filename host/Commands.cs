@@ -1,8 +1,12 @@
 // The start, part 3: what Unity's input and screen would do, as typed commands: show (the active UI
 // tree with texts, input values and toggles; `show all` every active object), click <object, text
-// or public handler>, type <object> <text>,
-// key <KeyCode>, headset on|off. The frame loop and wait/quit are in Program.cs.
+// or public handler>, type <object> <text> (over the field's text; a dropdown: the option),
+// key <KeyCode>, headset on|off, mouse <x> <y> (moves the pointer: UI clicks happen there). A click
+// on an object of the scene is a mouse click where the main camera sees it; type on a slider moves
+// it, the pointer over it.
+// The frame loop and wait/quit are in Program.cs.
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using TMPro;
@@ -29,6 +33,10 @@ namespace Host
                 case "key":
                     Input.PressKey(Enum.Parse<KeyCode>(arg, true));
                     return "";
+                case "mouse":
+                    var xy = arg.Split(' ').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                    Input.MoveMouse(new Vector3(xy[0], xy[1]));
+                    return "";
                 case "headset":
                     XRSettings.SimulateHeadset(arg == "on");
                     return "";
@@ -39,19 +47,31 @@ namespace Host
         private static GameObject[] Active() =>
             UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).ToArray();
 
-        /// <summary>The active object of that name, else the one showing that text.</summary>
+        /// <summary>
+        /// The active object of that name, else the one showing that text; "a/b" is the b nearest
+        /// to a (e.g. a badge's button: "Villa: garden/downloadButton").
+        /// </summary>
         public static GameObject Find(string name)
         {
             var all = Active();
-            return all.FirstOrDefault(g => g.name == name)
-                   ?? all.FirstOrDefault(g => Text(g) == name);
+            var found = all.FirstOrDefault(g => g.name == name) ?? all.FirstOrDefault(g => Text(g) == name);
+            var slash = name.LastIndexOf('/');
+            if (found != null || slash < 0) return found;
+            var last = name.Substring(slash + 1);
+            for (var t = Find(name.Substring(0, slash))?.transform; t != null; t = t.parent)
+            {
+                var near = t.GetComponentsInChildren<Transform>().FirstOrDefault(c => c.name == last || Text(c.gameObject) == last);
+                if (near != null) return near.gameObject;
+            }
+            return null;
         }
 
         public static string Click(string name)
         {
             var go = Find(name);
             if (go == null) return Handler(name);
-            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            if (go.GetComponent<Collider>() is Collider collider) return ClickScene(name, collider);
+            var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = Input.mousePosition };
             for (var t = go.transform; t != null; t = t.parent)
             {
                 var target = t.gameObject;
@@ -62,6 +82,16 @@ namespace Host
                 return "";
             }
             return $"'{name}' is not clickable\n";
+        }
+
+        private static string ClickScene(string name, Collider collider)
+        {
+            var camera = Camera.main;
+            var point = camera == null ? Vector3.back : camera.WorldToScreenPoint(collider.bounds.center);
+            if (point.z <= 0 || point.x < 0 || point.y < 0 || point.x > Screen.width || point.y > Screen.height) return $"'{name}' is not in view\n";
+            Input.MoveMouse(point);
+            Input.ClickMouse(0);
+            return "";
         }
 
         /// <summary>
@@ -82,9 +112,21 @@ namespace Host
         private static string Type(string name, string text)
         {
             var go = Find(name);
-            var tmp = go?.GetComponent<TMP_InputField>();
-            if (tmp != null) tmp.TypeText(text);
-            else if (go?.GetComponent<InputField>() is InputField field) field.TypeText(text);
+            if (go?.GetComponent<TextEntryBase>() is TextEntryBase field)
+            {
+                // As a user selects the field's text and types over it.
+                field.text = "";
+                field.TypeText(text);
+            }
+            else if (go?.GetComponentInChildren<TMP_Dropdown>() is TMP_Dropdown dropdown && dropdown.options.Any(o => o.text == text))
+                dropdown.value = dropdown.options.FindIndex(o => o.text == text);
+            else if (go?.GetComponentInChildren<Slider>(true) is Slider slider)
+            {
+                var data = new PointerEventData(EventSystem.current);
+                ExecuteEvents.Execute(go, data, ExecuteEvents.pointerEnterHandler);
+                slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+                ExecuteEvents.Execute(go, data, ExecuteEvents.pointerExitHandler);
+            }
             else return $"no input field '{name}'\n";
             return "";
         }
@@ -110,7 +152,10 @@ namespace Host
             if (go.GetComponent<TMP_InputField>() is TMP_InputField tmp) notes.Append($" [input '{tmp.text}']");
             if (go.GetComponent<InputField>() is InputField input) notes.Append($" [input '{input.text}']");
             if (go.GetComponent<Toggle>() is Toggle toggle) notes.Append(toggle.isOn ? " [on]" : " [off]");
+            if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown)
+                notes.Append($" [dropdown {dropdown.value} of {string.Join(", ", dropdown.options.Select(o => $"'{o.text}'"))}]");
             if (go.GetComponent<Slider>() is Slider slider) notes.Append($" [slider {slider.value}]");
+            if (go.GetComponent<Image>() is Image image && image.type == Image.Type.Filled) notes.Append($" [fill {image.fillAmount:0.##}]");
             if (go.GetComponent<Button>() is Button button) notes.Append(button.interactable ? " [button]" : " [button, disabled]");
 
             var children = new StringBuilder();

@@ -22,9 +22,8 @@ namespace Host
             Screen.Changed += () => Console.WriteLine($"Screen: {(Screen.fullScreen ? "fullscreen" : "windowed")}");
             XRSettings.DeviceChanged += () => Console.WriteLine($"Headset: {(XRSettings.isDeviceActive ? "on" : "off")}");
 
-            PlayerLoop.Init();
-            Scene.Load();
-
+            // Input is read from the start, so that a first `headset on` is there before the first
+            // frame, as a headset plugged in when the program starts.
             var lines = new BlockingCollection<string>();
             new Thread(() =>
             {
@@ -32,6 +31,9 @@ namespace Host
                 while ((line = Console.ReadLine()) != null) lines.Add(line);
                 lines.Add("quit");
             }) { IsBackground = true }.Start();
+
+            PlayerLoop.Init();
+            Scene.Load();
 
             var clock = Stopwatch.StartNew();
             var last = 0.0;

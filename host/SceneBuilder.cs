@@ -112,6 +112,7 @@ namespace Host
         private object Make(Component owner, FieldInfo field, Type type, int depth)
         {
             if (type == typeof(GameObject)) return Child(field.Name, owner.transform);
+            if (type == typeof(Transform)) return Child(field.Name, owner.transform).transform;
             if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
             if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(1, 1);
             if (type == typeof(Material)) return new Material(Shader.Find("Unlit/Texture"));

@@ -18,15 +18,14 @@ namespace App {
         
         /// <summary>
         /// Requests a switch to the regular view (true) or the dollhouse view (false); ignored with
-        /// no module, while a transition runs, when unsupported, or when already in the requested
-        /// view.
+        /// no module, while a transition runs, or when already in the requested view.
         /// </summary>
         public void TryChangeState(bool toRregular) {
             if (dollhouse == null)
                 return;
 
-            if (dollhouse.TransactionState.Value == DollhouseModule.DollhouseModuleTransactionState.InTransaction ||
-                dollhouse.TransactionState.Value == DollhouseModule.DollhouseModuleTransactionState.Unsupported)
+            if (dollhouse.TransactionState.Value == DollhouseModule.DollhouseModuleTransactionState.ToDollhouse ||
+                dollhouse.TransactionState.Value == DollhouseModule.DollhouseModuleTransactionState.ToRegular)
                 return;
 
             // Early exit when the current view already matches the request, so the branch checks

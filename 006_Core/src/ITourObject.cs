@@ -12,7 +12,7 @@ namespace Core
     /// </summary>
     public interface ITourObject : IDisposable
     {
-        /// <summary>True while the tour loads or moves, false once it is idle.</summary>
+        /// <summary>True while the tour loads a point, false once it is shown.</summary>
         IObservable<bool> Processing { get; }
 
         IObservable<Exception> ErrorObservable { get; }

@@ -55,7 +55,16 @@ namespace App.Tests
 
         public void UntilShown(string text) => Until(screen => screen.Contains(text));
 
-        public void Run(string command) => Assert.Equal("", Commands.Run(command));
+        /// <summary>
+        /// Runs a command between two frames: the user acts on a screen already drawn, and the
+        /// host runs a frame after each command.
+        /// </summary>
+        public void Run(string command)
+        {
+            PlayerLoop.Frame();
+            Assert.Equal("", Commands.Run(command));
+            PlayerLoop.Frame();
+        }
 
         public void Dispose()
         {

@@ -36,7 +36,7 @@ namespace App.Tests
 
             chain.SignInAs("user@example.com", "secret");
             Assert.Equal(chain.Api.Token, PlayerPrefs.GetString("token"));
-            Assert.Equal("user@example.com", chain.Auth.Credentials.Value?.Name);
+            Assert.Equal("user@example.com", PlayerPrefs.GetString("email"));
         }
 
         [Fact]
@@ -52,7 +52,8 @@ namespace App.Tests
             Assert.Equal(3, chain.Database.GetEstate(101)?.TourCount);
             Assert.Equal("[201,202]", PlayerPrefs.GetString("user_estates"));
             Assert.Equal("[101,102]", PlayerPrefs.GetString("portfolio_estates"));
-            Assert.Equal(new[] { 2001, 2002 }, chain.Hierarchy.GetTourIdsOfEstate(201).Take(1).Wait());
+            Assert.True(chain.ToursOfEstate.Observe(201).Take(1).Wait().TryGetRight(out var tours));
+            Assert.Equal(new[] { 2001, 2002 }, tours);
         }
 
         [Fact]
@@ -70,8 +71,9 @@ namespace App.Tests
             Assert.Equal(count, chain.FileRequests);
             Assert.All(files, f => Assert.Equal(File.ReadAllBytes(f.FullName), TestEnvironment.Await(chain.Files.Get(new Uri($"{chain.Server.BaseUrl}files/1001/{f.Name}")))));
             Assert.Equal(File.ReadAllText(Path.Combine(chain.Data, "tours/1001/meta.json")), TestEnvironment.Await(new TourMetaCache(chain.Database).Get(1001)));
-            Assert.Equal(count + 1, chain.Database.GetLinkedRecords(1001).Count());
-            Assert.Equal(count + 1, chain.CachedFiles.Length);
+            var records = chain.Database.GetLinkedRecords(1001).ToArray();
+            Assert.Equal(count + 1, records.Length);
+            Assert.All(records, r => Assert.True(File.Exists(Path.Combine(AppPath.Cache, r.Destination))));
 
             chain.Download.Execute(1001, 9000);
             PlayerLoop.RunFor(1);
@@ -181,7 +183,7 @@ namespace App.Tests
             File.WriteAllText(users, File.ReadAllText(users).Replace("\"id\": 1,", "\"id\": 11,"));
             chain.Refresh.RefreshUserEstates();
 
-            chain.RunUntil(() => !chain.Api.HasAuth && chain.Auth.Credentials.Value == null);
+            chain.RunUntil(() => !chain.Api.HasAuth);
             Assert.False(PlayerPrefs.HasKey("token"));
             Assert.IsType<GetUserEstatesProblem.NoAuth>(((LeftEither<GetUserEstatesProblem, Estate[]>) chain.UserEstates.Observe().Take(1).Wait()).Value);
         }

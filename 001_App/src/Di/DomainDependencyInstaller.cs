@@ -224,6 +224,11 @@ namespace App.Di
                 .Bind<ISettingsInteractor>()
                 .FromInstance(settingsInteractor)
                 .AsSingle();
+            // The settings screen's own interactor, which saves the settings to the configuration.
+            Container
+                .Bind<UiKit.Settings.ISettingsInteractor>()
+                .FromInstance(new UiKit.Settings.SettingsInteractor(new UiKit.Settings.SettingsUseCase()))
+                .AsSingle();
             var estateInteractor = new EstateInteractor(getUserEstates, getPortfolioEstates, refreshDataRenameMePleaseUseCase, logoutUseCase2);
             Container
                 .Bind<IEstateInteractor>()

@@ -45,6 +45,10 @@ namespace App.Di
             Container.Bind<IUpdateInfoRepository>().To<UpdateInfoRepository>().AsSingle();
 
             Container.Bind<CacheSupportAssetAccessor>().To<CacheSupportAssetAccessor>().AsSingle();
+            // The launcher hands the running tour's overlays, actions and shadows to these.
+            Container.BindInterfacesAndSelfTo<Core.TourModules.OverlayModule.OverlayController>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Core.TourModules.ActionModule.ActionController>().AsSingle();
+            Container.BindInterfacesAndSelfTo<Core.TourModules.ShadowModule.ShadowController>().AsSingle();
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace App.Di
             Configuration.Load(converter, converter);
             Localization.Init();
             // A missing or unreadable language file falls back to the default language instead of
-            // stopping startup.
+            // stopping startup; the configuration then names the language in use.
             try
             {
                 Localization.Load(Configuration.Value<string>(Cfg.Lang));
@@ -26,6 +26,7 @@ namespace App.Di
             catch (Exception)
             {
                 Localization.LoadDefault();
+                Configuration.Set(Cfg.Lang, Localization.LangCode);
             }
 
             Container.Bind<ObserveLogoutHack>().AsSingle();

@@ -69,6 +69,11 @@ namespace App.Di
                 .FromInstance(new TourPresenter(tourInteractor))
                 .AsSingle()
                 .NonLazy();
+            Container
+                .Bind<UiKit.Settings.SettingsPresenter>()
+                .FromInstance(new UiKit.Settings.SettingsPresenter(Container.Resolve<UiKit.Settings.ISettingsInteractor>()))
+                .AsSingle()
+                .NonLazy();
             var blockInteractor = Container.Resolve<IBlockInteractor>();
             Container
                 .Bind<BlockPresenter>()

@@ -13,7 +13,7 @@ namespace App.Gateways
     /// The assets of a tour by their URL. A downloaded tour has its files in the binary cache under
     /// the same URLs; anything else is taken from the caches, or fetched and cached.
     /// </summary>
-    public class CacheSupportAssetAccessor
+    public class CacheSupportAssetAccessor : ITextureProvider, IStringProvider, IBytesProvider
     {
         private readonly ICache<Uri, Texture2D> textureCache;
         private readonly ICache<Uri, byte[]> binaryCache;

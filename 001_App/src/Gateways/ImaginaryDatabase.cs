@@ -205,6 +205,9 @@ namespace App.Gateways
         public void InsertOrReplace(TourBadge badge)
         {
             database.InsertOrReplace(badge);
+            // A downloaded tour launches from the cache: LaunchTourUseCase reads this record, which
+            // DeleteTour removes again.
+            if (badge.PersistenceStatus is TourPersistenceStatus.Offline) database.AddOrUpdate(badge.Id, true);
             tourBadgeChange.OnNext(badge);
         }
     }

@@ -13,19 +13,26 @@ namespace App.Gateways
     public class ScheduleSystemImpl: IScheduleSystem
     {
         private readonly Queue<(TourBadge, int)> queue = new Queue<(TourBadge, int)>();
-        private readonly Subject<(TourBadge, int)> subject = new Subject<(TourBadge, int)>();
-        private readonly Subject<(TourBadge, int)> done = new Subject<(TourBadge, int)>();
+        private readonly Subject<int> subject = new Subject<int>();
+        private readonly Subject<int> done = new Subject<int>();
+
+        /// <summary>
+        /// The position of the request at the front: how many Ok has taken off the queue.
+        /// </summary>
+        private int front;
         
         public IObservable<(TourBadge, int)> Schedule(TourBadge badge, int resolution)
         {
             var request = (badge, resolution);
+            var position = front + queue.Count;
             queue.Enqueue(request);
 
-            // The first queued request starts at once, a later one when Ok publishes an equal
-            // tuple; Retry publishes it again, until Ok takes it off the queue.
-            var turns = subject.Where(tuple => tuple.Equals(request));
+            // Requests are told apart by their position, as equal ones may be queued twice (a
+            // tour paused and resumed before its download noticed). The first starts at once, a
+            // later one when Ok reaches it; Retry starts the front one again, until Ok.
+            var turns = subject.Where(turn => turn == position).Select(_ => request);
             return (queue.Count == 1 ? Observable.Merge(Observable.Return(request), turns) : turns)
-                .TakeUntil(done.Where(tuple => tuple.Equals(request)));
+                .TakeUntil(done.Where(turn => turn == position));
         }
 
         /// <summary>
@@ -33,16 +40,17 @@ namespace App.Gateways
         /// </summary>
         public void Ok()
         {
-            done.OnNext(queue.Dequeue());
+            queue.Dequeue();
+            done.OnNext(front++);
             if (queue.Count == 0)
                 return;
 
-            subject.OnNext(queue.Peek());
+            subject.OnNext(front);
         }
 
         public void Retry(TourBadge badge, int resolution)
         {
-            subject.OnNext((badge, resolution));
+            subject.OnNext(front);
         }
     }
 }

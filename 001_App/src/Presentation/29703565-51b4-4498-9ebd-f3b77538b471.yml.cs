@@ -122,7 +122,9 @@ namespace App.Presentation
 
         static int? MethodOne(string input)
         {
-            var output = System.Text.RegularExpressions.Regex.Match(input, @"\s*https?:\/\/velvovex.com\/tour\/(\d+)\s*");
+            // A tour link on the app's own domain.
+            var host = System.Text.RegularExpressions.Regex.Escape(new Uri(Configuration.Value<string>(Cfg.AppDomain)).Authority);
+            var output = System.Text.RegularExpressions.Regex.Match(input, @"\s*https?:\/\/" + host + @"\/tour\/(\d+)\s*");
 
             // When there is no match, group 1 is empty, so TryParse fails and the result is null.
             if (output.Groups.Count < 2) return null;

@@ -67,6 +67,7 @@ namespace App.Presentation
                     DataSource.Value.MarkerPosition.Subscribe(v2 => marker.Position = v2);
                     DataSource.Value.MarkerRotation.Subscribe(q => marker.Rotation = q);
 
+                    DataSource.Value.Floor.Subscribe(i => floorSelector.Floor = i);
                     DataSource.Value.Floor.Subscribe(i => SyncMinimapTexture());
                     
                     floorSelector.SetFloors(DataSource.Value.Floors);

@@ -1,7 +1,15 @@
 using System;
+using App.Gateways;
+using App.Gateways.TourLauncher.Mappers;
 using App.Presentation.ButtonsBarComponents;
+using App.Presentation.Minimap;
+using App.View;
 using Core;
+using Core.TourBuilder;
+using Core.TourModules.RegularModule;
 using Core.Utils.TourMetaDataDeserializing;
+using TMPro;
+using UiKit.Settings;
 using UniRx;
 using UnityEngine;
 using Zenject;
@@ -15,16 +23,23 @@ namespace App.Presentation
     public class MonitorSpaceRouter : MonoBehaviour
     {
         [Inject] private UltimateUiController ultimateUiController;
+        [Inject] private UIController uiController;
 
         [SerializeField] private ButtonsBarPresenter buttonsBar;
         [SerializeField] private GameObject player;
         [SerializeField] private GameObject lockPanel;
+        [SerializeField] private MonitorMinimapWrapper minimap;
+        [SerializeField] private TMP_Text pointTitle;
 
         [SerializeField] private AuthFrame authFrame;
         [SerializeField] private UpdateFrame updateFrame;
         [SerializeField] private LaunchByIdFrame launchByIdFrame;
         [SerializeField] private GameObject settingsModal;
+        [SerializeField] private SettingsView settingsView;
 
+        [Inject] private CacheSupportAssetAccessor assets;
+
+        private readonly CompositeDisposable playing = new CompositeDisposable();
         private readonly Subject<Unit> skipUpdate = new Subject<Unit>();
         private string updateLink;
 
@@ -47,6 +62,7 @@ namespace App.Presentation
             }).AddTo(this);
             launchByIdFrame.LaunchIntent.Subscribe(ultimateUiController.IntentToPlay).AddTo(this);
             launchByIdFrame.Close.Subscribe(_ => Hide(launchByIdFrame)).AddTo(this);
+            settingsModal.GetComponent<ModalComponent>().Close.Subscribe(_ => CloseSettingsModal()).AddTo(this);
         }
 
         private static void Show(Component content) => content.GetComponentInParent<ModalComponent>().gameObject.SetActive(true);
@@ -68,7 +84,7 @@ namespace App.Presentation
             Hide(authFrame);
             Hide(updateFrame);
             Hide(launchByIdFrame);
-            settingsModal.SetActive(false);
+            CloseSettingsModal();
             buttonsBar.gameObject.SetActive(false);
         }
 
@@ -77,10 +93,43 @@ namespace App.Presentation
             player.SetActive(true);
             buttonsBar.gameObject.SetActive(true);
             buttonsBar.ShowPlayBarScheme(tourObject, meta);
+            Join(tourObject, meta);
+        }
+
+        /// <summary>
+        /// The point's title and the minimap follow the tour: the marker shows the spectator's place
+        /// in the box of the model and its yaw, the map the point's floor. A click on the map, or
+        /// with the mouse on the scene, goes there.
+        /// </summary>
+        private void Join(ITourObject tour, TourMetaData meta)
+        {
+            var box = tour.GetMeshBoundaries().Bounds;
+            var spectator = tour.GetModule<RegularModule>().Spectator;
+            var source = new MinimapDataSource(meta, assets.GetTexture);
+            spectator.ObserveEveryValueChanged(s => s.Position)
+                .Subscribe(p => source.MarkerPosition.Value = new Vector2((p.x - box.min.x) / box.size.x, (p.z - box.min.z) / box.size.z))
+                .AddTo(playing);
+            spectator.ObserveEveryValueChanged(s => s.Rotation).Subscribe(r => source.MarkerRotation.Value = r.eulerAngles.y).AddTo(playing);
+            Show(tour.CurrentTourPoint);
+            tour.Point.Subscribe(Show).AddTo(playing);
+            source.Click
+                .Select(v => (new Vector2(box.min.x + v.x * box.size.x, box.min.z + v.y * box.size.z), source.Floor.Value))
+                .Subscribe(tour.RawPoint2D.OnNext)
+                .AddTo(playing);
+            minimap.DataSource.Value = source;
+            TvMapper.Map(tour, playing);
+
+            void Show(TourPoint point)
+            {
+                pointTitle.text = point.Title;
+                source.Floor.Value = point.Floor;
+            }
         }
 
         public void Clear()
         {
+            playing.Clear();
+            minimap.DataSource.Value = null;
             player.SetActive(false);
             buttonsBar.gameObject.SetActive(false);
         }
@@ -99,6 +148,26 @@ namespace App.Presentation
 
         public void OpenLaunchByIdModal() => Show(launchByIdFrame);
 
-        public void OpenSettingsModal() => settingsModal.SetActive(true);
+        public void OpenSettingsModal()
+        {
+            if (settingsModal.activeSelf) return;
+            settingsModal.SetActive(true);
+            settingsView.Show();
+        }
+
+        private void CloseSettingsModal()
+        {
+            settingsView.Hide();
+            settingsModal.SetActive(false);
+        }
+
+        /// <summary>
+        /// The settings' way to the download manager, whose ClickReturnToSettings comes back.
+        /// </summary>
+        public void OpenDownloadManager()
+        {
+            CloseSettingsModal();
+            uiController.ShowWindow<DownloadManagerView>();
+        }
     }
 }

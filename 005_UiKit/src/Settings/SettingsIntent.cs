@@ -26,20 +26,20 @@ namespace UiKit.Settings
 
         public class ChangeLanguage : ChangeSettings<string>
         {
-            public ChangeLanguage(string value) : base(Unit.language, value) { }
+            public ChangeLanguage(string value) : base(Unit.Lang, value) { }
         }
 
         public class ChangeUseAzimuth : ChangeSettings<bool>
         {
-            public ChangeUseAzimuth(bool value) : base(Unit.compassAsAzimuth, value) { }
+            public ChangeUseAzimuth(bool value) : base(Unit.UseAzimuth, value) { }
         }
         
         public class ChangeTeleport : ChangeSettings<bool> {
-            public ChangeTeleport(bool value) : base(Unit.teleport, value) { }
+            public ChangeTeleport(bool value) : base(Unit.Teleport, value) { }
         }
 
         public class ChangeTeleportDistance : ChangeSettings<float> {
-            public ChangeTeleportDistance(float value) : base(Unit.teleportDistance, value) { }
+            public ChangeTeleportDistance(float value) : base(Unit.TeleportDistance, value) { }
         }
         
         /// <summary>

@@ -49,10 +49,10 @@ namespace UiKit.Settings
         private void SetStateAsInConfig()
         {
             SetState(new SettingsState(Domain.Entities.Localization.LangTable
-                , Domain.Entities.Configuration.Value<string>(Domain.Entities.Cfg.language)
-                , Domain.Entities.Configuration.Value<bool>(Domain.Entities.Cfg.compassAsAzimuth)
-                , Domain.Entities.Configuration.Value<bool>(Domain.Entities.Cfg.teleport)
-                , Domain.Entities.Configuration.Value<float>(Domain.Entities.Cfg.teleportDistance).ToString(CultureInfo.InvariantCulture)));
+                , Domain.Entities.Configuration.Value<string>(Domain.Entities.Cfg.Lang)
+                , Domain.Entities.Configuration.Value<bool>(Domain.Entities.Cfg.UseAzimuth)
+                , Domain.Entities.Configuration.Value<bool>(Domain.Entities.Cfg.Teleport)
+                , Domain.Entities.Configuration.Value<float>(Domain.Entities.Cfg.TeleportDistance).ToString(CultureInfo.InvariantCulture)));
         }
 
     }

@@ -1,5 +1,5 @@
 using Domain.Entities;
-using UiKit.Utils;
+using App.Di;
 using UniRx;
 
 namespace UiKit.Settings
@@ -15,7 +15,7 @@ namespace UiKit.Settings
         public void SettingsSave<T>(Cfg cfg, T value)
         {
             Configuration.Set(cfg, value);
-            Configuration.Save(new JsonConverter<System.Collections.Generic.Dictionary<Cfg, string>>());
+            Configuration.Save(new ProjectDependencyMonoInstaller.JsonConverter<System.Collections.Generic.Dictionary<Cfg, string>>());
             subjectSettings.OnNext(Unit.Default);
         }
         /// <summary>

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using TMPro;
 using UiKit.Base;
-using UiKit.Toast;
 using UiKit.Utils;
 using UniRx;
 using UnityEngine;
@@ -23,7 +22,6 @@ namespace UiKit.Settings
         [SerializeField] private Button teleportDistancePlus;
         [SerializeField] private Button teleportDistanceMinus;
 
-        [Inject] private ToastPresenter toastPresenter;
         [Inject] private SettingsPresenter settingsPresenter;
         
         private CompositeDisposable disposable = new CompositeDisposable();
@@ -182,8 +180,12 @@ namespace UiKit.Settings
 
         private void ShowToast()
         {
-            Toast.Toast toast = Toast.Toast.InfoToast(Domain.Entities.Localization.Localized(Domain.Entities.R.hint_language_change), 5);
-            toastPresenter.Dispatch(new ToastIntent.ShowToast(toast));
+            new App.Presentation.ToastComponent.Toast
+            {
+                text = Domain.Entities.Localization.Localized(Domain.Entities.R.hint_language_change),
+                type = App.Presentation.ToastComponent.Toast.Type.INFO,
+                durationInSeconds = 5
+            }.Show();
         }
     }
 }

@@ -15,6 +15,17 @@ namespace UnityEngine
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
             new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+
+        private float[] data = new float[0];
+
+        /// <summary>Keeps the samples (channels interleaved, -1..1) from offsetSamples on.</summary>
+        public bool SetData(float[] samples, int offsetSamples)
+        {
+            var start = offsetSamples * channels;
+            if (data.Length < start + samples.Length) System.Array.Resize(ref data, start + samples.Length);
+            samples.CopyTo(data, start);
+            return true;
+        }
     }
 
     public sealed class AudioListener : Behaviour

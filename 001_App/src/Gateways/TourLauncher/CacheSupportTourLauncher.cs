@@ -1,13 +1,10 @@
 using System;
 using Domain.Contracts;
-using Domain.Contracts.Legacy;
 using Gateways;
-using SharedGateways.Core;
 using Core;
 using Core.DefaultBehaviours;
 using Core.TourBuilder;
 using Cysharp.Threading.Tasks;
-using SharedGateways.TourLaunch;
 using Core.TourModules.ActionModule;
 using Core.TourModules.AudioModule;
 using Core.TourModules.BinocularModule;
@@ -196,16 +193,16 @@ namespace App.Gateways.TourLauncher
             var garbageCollectionModule = new GarbageCollectionModule();
             composition.AddModule(garbageCollectionModule);
             
-            // With smooth movement off the distance is float.MaxValue, so every move teleports;
-            // with it on, the configured value is used.
-            regularModule.TeleportationDistance = global::Domain.Entities.Configuration.Value<bool>(global::Domain.Entities.Cfg.SmoothMovement)
-                ? global::Domain.Entities.Configuration.Value<float>(global::Domain.Entities.Cfg.TransitionBetweenModes)
+            // With teleport off the distance is float.MaxValue, so no move teleports; with it on,
+            // moves longer than the configured distance do.
+            regularModule.TeleportationDistance = global::Domain.Entities.Configuration.Value<bool>(global::Domain.Entities.Cfg.Teleport)
+                ? global::Domain.Entities.Configuration.Value<float>(global::Domain.Entities.Cfg.TeleportDistance)
                 : float.MaxValue;
             
             // Every move takes 1.5 seconds whatever the distance.
             regularModule.MoveDurationFromDistanceInSec = (d) => 1.5f;
 
-            if (global::Domain.Entities.Configuration.Value<bool>(global::Domain.Entities.Cfg.SmoothMovement))
+            if (global::Domain.Entities.Configuration.Value<bool>(global::Domain.Entities.Cfg.Teleport))
             {
                 // A distance of zero or less means moves are teleports only. For binocular tours
                 // the geometry is hidden for good, and the movement toggle below is never

@@ -1,20 +1,41 @@
 using System;
+using System.Linq;
 using Core;
+using Core.TourModules.ActionModule;
+using Core.TourModules.OverlayModule;
+using Core.TourModules.RegularModule;
+using Core.TourModules.ShadowModule;
 using Domain.Contracts.Legacy;
 using UniRx;
 using UniRx.Async;
 using UnityEngine;
+using Zenject;
 
 namespace App.Gateways.TourLauncher
 {
     /// <summary>
-    /// The scene's tour launcher: it plays the current meta and tells when a tour starts or ends
-    /// and when loading interrupts the view.
+    /// The scene's tour launcher: it plays the current meta at its best resolution (the one downloads
+    /// keep) under the root, keeps the rig of cameras where the spectator is, and tells when a tour
+    /// starts or ends and when loading interrupts the view.
     /// </summary>
     public class TourLauncher : MonoBehaviour, ITourLauncherService, IInterruptionNotificator
     {
+        [SerializeField] private Transform root;
+        [SerializeField] private Transform rig;
+        [SerializeField] private Transform leftEye;
+        [SerializeField] private Transform rightEye;
+        [SerializeField] private Camera monitorCamera;
+
+        [Inject] private ICurrentMetaRepository currentMeta;
+        [Inject] private CacheSupportAssetAccessor assets;
+        [Inject] private HasHeadsetRepository headset;
+        [Inject] private IOverlayController overlays;
+        [Inject] private IActionController actions;
+        [Inject] private IShadowController shadows;
+
         private readonly ReactiveProperty<ITourObject> tour = new ReactiveProperty<ITourObject>();
         private readonly Subject<bool> interruptions = new Subject<bool>();
+        private CacheSupportTourLauncher launcher;
 
         /// <summary>
         /// The running tour, or null once it is stopped.
@@ -23,13 +44,27 @@ namespace App.Gateways.TourLauncher
 
         public IObservable<bool> InterruptionObservable => interruptions;
 
-        public UniTask<ITourObject> Launch() => throw new NotSupportedException("The tour engine is not in the build yet.");
-
-        public UniTask Stop()
+        public async UniTask<ITourObject> Launch()
         {
-            tour.Value?.Dispose();
+            launcher = new CacheSupportTourLauncher(assets, root, leftEye, rightEye, monitorCamera.fieldOfView, headset.Has,
+                overlays, actions, shadows);
+            launcher.InterruptionObservable.Subscribe(interruptions.OnNext);
+            var meta = currentMeta.Get();
+            return tour.Value = await launcher.Launch(meta, meta.Resolutions.Max());
+        }
+
+        public async UniTask Stop()
+        {
             tour.Value = null;
-            return UniTask.CompletedTask;
+            if (launcher != null) await launcher.Stop();
+            rig.localPosition = Vector3.zero;
+            rig.localRotation = Quaternion.identity;
+        }
+
+        private void LateUpdate()
+        {
+            var spectator = tour.Value?.GetModule<RegularModule>().Spectator;
+            if (spectator != null) rig.SetPositionAndRotation(spectator.Position, spectator.Rotation);
         }
     }
 }

@@ -21,5 +21,21 @@ namespace App.Presentation.BadgesComponents
         public IObservable<int> CancelAndDeleteObserve() => cancelAndDeleteSubject;
         public IObservable<int> PauseObserve() => pauseSubject;
         public IObservable<int> UpdateObserve() => updateSubject;
+
+        /// <summary>
+        /// A badge's buttons reach the streams above through its TourStatusBadge, until the next
+        /// bind.
+        /// </summary>
+        protected override void SubscribeBadgesIntents<T>(BadgeView view, T data)
+        {
+            base.SubscribeBadgesIntents(view, data);
+            var status = view.GetComponent<TourStatusBadge>();
+            status.ShowObserve().Subscribe(showSubject.OnNext).AddTo(badgesSubs);
+            status.DownloadObserve().Subscribe(downloadSubject.OnNext).AddTo(badgesSubs);
+            status.DeleteObserve().Subscribe(deleteSubject.OnNext).AddTo(badgesSubs);
+            status.CancelAndDeleteObserve().Subscribe(cancelAndDeleteSubject.OnNext).AddTo(badgesSubs);
+            status.PauseObserve().Subscribe(pauseSubject.OnNext).AddTo(badgesSubs);
+            status.UpdateObserve().Subscribe(updateSubject.OnNext).AddTo(badgesSubs);
+        }
     }
 }

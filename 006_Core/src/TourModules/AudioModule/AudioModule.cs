@@ -1,10 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Core.DefaultBehaviours;
+using Core.TourBuilder;
+using Core.TourModules.RegularModule;
+using Core.Utils.TourMetaDataDeserializing;
+using UniRx;
+using UnityEngine;
+
 namespace Core.TourModules.AudioModule
 {
     /// <summary>
-    /// The sound of a tour.
+    /// The sound of a tour, played at the spectator: each sound plays at its points, or all over
+    /// the tour when it names none.
     /// </summary>
-    public class AudioModule
+    public class AudioModule : ITourModule
     {
-        public bool Mute { get; set; }
+        private readonly Dictionary<string, TourAudio> audio;
+        private readonly DefaultAudioModuleAssetsProvider assets;
+        private readonly List<(AudioSource source, TourAudio audio)> sources = new List<(AudioSource, TourAudio)>();
+        private IDisposable points;
+        private bool mute;
+
+        public AudioModule(Dictionary<string, TourAudio> audio, DefaultAudioModuleAssetsProvider assets)
+        {
+            this.audio = audio;
+            this.assets = assets;
+        }
+
+        public bool Mute
+        {
+            get => mute;
+            set
+            {
+                mute = value;
+                foreach (var (source, _) in sources) source.mute = value;
+            }
+        }
+
+        public void Bind(ITourComposition composition)
+        {
+            var spectator = composition.GetModule<RegularModule.RegularModule>().Spectator.gameObject;
+            foreach (var sound in audio.Values)
+            {
+                var source = spectator.AddComponent<AudioSource>();
+                (source.loop, source.volume, source.mute) = (sound.Options.Loop, sound.Options.Volume, mute);
+                sources.Add((source, sound));
+            }
+            points = composition.Point.Subscribe(Play);
+            Load(composition);
+        }
+
+        private async void Load(ITourObject tour)
+        {
+            foreach (var (source, sound) in sources)
+            {
+                try
+                {
+                    source.clip = await assets.GetClip(sound.Url);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogWarning(e);
+                }
+            }
+            if (tour.CurrentTourPoint != null) Play(tour.CurrentTourPoint);
+        }
+
+        private void Play(TourPoint point)
+        {
+            foreach (var (source, sound) in sources)
+            {
+                var here = sound.Options.Points == null || sound.Options.Points.Contains(point.Id);
+                if (here && !source.isPlaying) source.Play();
+                if (!here) source.Stop();
+            }
+        }
+
+        public void Dispose() => points?.Dispose();
     }
 }

@@ -1,12 +1,33 @@
+using Core;
+using UniRx;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
 namespace App.Gateways.TourLauncher.Mappers
 {
     /// <summary>
     /// Per-keypress rotation step constants for TV keyboard control; horizontal and vertical are
-    /// kept separate so each axis can be tuned alone.
+    /// kept separate so each axis can be tuned alone. Maps the monitor's mouse to the tour.
     /// </summary>
     public static class TvMapper
     {
         private const float keyRotationHorizontal = 5;
         private const float keyRotationVertical = 5;
+
+        /// <summary>
+        /// A left click on the scene (not on the UI) shoots the point of the scene it hits, as seen
+        /// by the main camera.
+        /// </summary>
+        public static void Map(ITourObject tourObject, CompositeDisposable disposable)
+        {
+            Observable.EveryUpdate()
+                .Where(_ => Input.GetMouseButtonDown(0) && Camera.main != null && !EventSystem.current.IsPointerOverGameObject())
+                .Subscribe(_ =>
+                {
+                    if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out var hit))
+                        tourObject.RawPoint.OnNext(hit.point);
+                })
+                .AddTo(disposable);
+        }
     }
 }
