@@ -2,18 +2,27 @@
 // tree with texts, input values and toggles; `show all` every active object), click <object, text
 // or public handler>, type <object> <text> (over the field's text; a dropdown: the option),
 // key <KeyCode>, headset on|off, mouse <x> <y> (moves the pointer: UI clicks happen there). A click
-// on an object of the scene is a mouse click where the main camera sees it; type on a slider moves
-// it, the pointer over it.
+// on an object of the scene (its collider, or its first child's) is a mouse click where the main
+// camera sees it, the mouse staying there; type on a slider moves
+// it, the pointer over it. In the headset: controller <left|right> <trigger|up|down|left|right>
+// [press|release] (a click, or held from press to release; up… right press the touchpad at that
+// edge), point <object> [<u> <v>] (the controllers' pointer hits it: at that fraction of its rectangle,
+// else at its middle).
 // The frame loop and wait/quit are in Program.cs.
 using System;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
+using HTC.UnityPlugin.Pointer3D;
+using HTC.UnityPlugin.Vive;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityEngine.Video;
 using UnityEngine.XR;
+using Valve.VR;
 
 namespace Host
 {
@@ -40,8 +49,46 @@ namespace Host
                 case "headset":
                     XRSettings.SimulateHeadset(arg == "on");
                     return "";
+                case "controller": return Controller(arg.Split(' '));
+                case "point": return Point(arg);
                 default: return $"unknown command: {line}\n";
             }
+        }
+
+        /// <summary>
+        /// A button of a hand's controller, as both device libraries see it (the SteamVR device, and
+        /// the Vive hand for the trigger).
+        /// </summary>
+        private static string Controller(string[] words)
+        {
+            var edge = Array.IndexOf(new[] { "trigger", "up", "down", "left", "right" }, words.ElementAtOrDefault(1));
+            if (edge < 0) return $"unknown controller button: {string.Join(' ', words)}\n";
+            var left = words[0] == "left";
+            var index = left ? Scene.LeftController : Scene.RightController;
+            var button = edge == 0 ? EVRButtonId.k_EButton_SteamVR_Trigger : EVRButtonId.k_EButton_SteamVR_Touchpad;
+            if (edge > 0) SteamVR_Controller.SimulateAxis(index, button, new[] { Vector2.up, Vector2.down, Vector2.left, Vector2.right }[edge - 1]);
+            var how = words.ElementAtOrDefault(2);
+            (how == "press" ? SteamVR_Controller.SimulatePress : how == "release" ? SteamVR_Controller.SimulateRelease : (Action<int, EVRButtonId>)SteamVR_Controller.SimulateClick)(index, button);
+            if (edge == 0)
+                (how == "press" ? ViveInput.SimulatePress : how == "release" ? ViveInput.SimulateRelease : (Action<HandRole, ControllerButton>)ViveInput.SimulateClick)(left ? HandRole.LeftHand : HandRole.RightHand, ControllerButton.Trigger);
+            return "";
+        }
+
+        /// <summary>The pointer hits the object: at (u, v) of its rectangle, else its collider's or its own middle.</summary>
+        private static string Point(string arg)
+        {
+            var m = Regex.Match(arg, @"^(.+?)(?: (-?[\d.]+) (-?[\d.]+))?$");
+            var go = Find(m.Groups[1].Value);
+            var pointer = UnityEngine.Object.FindObjectOfType<Pointer3DRaycaster>();
+            if (go == null || pointer == null) return $"no pointer or no '{m.Groups[1].Value}'\n";
+            var at = go.GetComponent<Collider>()?.bounds.center ?? go.transform.position;
+            if (m.Groups[2].Success && go.transform is RectTransform rect)
+            {
+                var uv = new Vector2(float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[3].Value, CultureInfo.InvariantCulture));
+                at = rect.TransformPoint(rect.rect.min + Vector2.Scale(uv, rect.rect.size));
+            }
+            pointer.SimulateHit(go, at, (pointer.transform.position - at).normalized);
+            return "";
         }
 
         private static GameObject[] Active() =>
@@ -70,7 +117,7 @@ namespace Host
         {
             var go = Find(name);
             if (go == null) return Handler(name);
-            if (go.GetComponent<Collider>() is Collider collider) return ClickScene(name, collider);
+            if (go.GetComponentInChildren<Collider>() is Collider collider) return ClickScene(name, collider);
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = Input.mousePosition };
             for (var t = go.transform; t != null; t = t.parent)
             {
@@ -157,6 +204,15 @@ namespace Host
             if (go.GetComponent<Slider>() is Slider slider) notes.Append($" [slider {slider.value}]");
             if (go.GetComponent<Image>() is Image image && image.type == Image.Type.Filled) notes.Append($" [fill {image.fillAmount:0.##}]");
             if (go.GetComponent<Button>() is Button button) notes.Append(button.interactable ? " [button]" : " [button, disabled]");
+            // A tour's overlays: their images, what clicks reach, the colour of their shapes; its videos and sounds.
+            if (go.GetComponent<Image>()?.sprite is Sprite sprite && sprite.name != "") notes.Append($" [image {sprite.name}]");
+            var clickable = go.layer == LayerMask.NameToLayer("tourinteractable");
+            if (clickable) notes.Append(" [clickable]");
+            if ((clickable || go.layer == LayerMask.NameToLayer("tourignorecollider")) && go.GetComponent<MeshRenderer>()?.sharedMaterial?.color is Color c && c.a > 0)
+                notes.Append(FormattableString.Invariant($" [colour {c.r:0.##} {c.g:0.##} {c.b:0.##} {c.a:0.##}]"));
+            if (go.GetComponent<VideoPlayer>() is VideoPlayer video && (video.isPrepared || video.isPlaying))
+                notes.Append(FormattableString.Invariant($" [video {(video.isPlaying ? "playing" : video.isPaused ? "paused" : "stopped")} {video.time:0.#} of {video.length:0.#} s]"));
+            if (go.GetComponent<AudioSource>() is AudioSource sound && sound.clip != null) notes.Append($" [sound {(sound.isPlaying ? "playing" : "stopped")} {sound.clip.name}]");
 
             var children = new StringBuilder();
             var any = false;

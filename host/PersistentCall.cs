@@ -40,6 +40,7 @@ namespace Host
                 case UnityEvent click: click.AddListener(() => Call(null)); break;
                 case UnityEvent<bool> toggle: toggle.AddListener(value => Call(value)); break;
                 case UnityEvent<string> text: text.AddListener(value => Call(value)); break;
+                case UnityEvent<float> slider: slider.AddListener(value => Call(value)); break;
             }
         }
     }

@@ -19,14 +19,14 @@ namespace App.Tests
     /// </summary>
     public class PlayerTests
     {
-        private static void Play(AppSession app, string estate, string tour, string point)
+        internal static void Play(AppSession app, string estate, string tour, string point)
         {
             app.UntilShown(estate);
             app.Run($"click {estate}");
             Launch(app, tour, point);
         }
 
-        private static void Launch(AppSession app, string tour, string point)
+        internal static void Launch(AppSession app, string tour, string point)
         {
             app.UntilShown(tour);
             app.Run($"click {tour}/showButton");

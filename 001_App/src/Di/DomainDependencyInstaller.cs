@@ -9,6 +9,16 @@ using Domain.UseCases.EstateCases;
 using Domain.UseCases.Playing;
 using Domain.UseCases.TourCases;
 using Domain.UseCases.Authorization;
+using Domain.UseCases.ActionCases;
+using Domain.UseCases.CoreCases;
+using UiKit.Action;
+using UiKit.Action.Popup;
+using UiKit.Action.Sound;
+using UiKit.Action.ToggleOverlay;
+using UiKit.Action.Video;
+using UiKit.Overlay;
+using UiKit.Overlay.OverlayTooltip.UI;
+using UiKit.Overlay.OverlayTooltip.World;
 using App.Interactor;
 using App.Gateways;
 using App.Gateways.Server;
@@ -224,10 +234,13 @@ namespace App.Di
                 .Bind<ISettingsInteractor>()
                 .FromInstance(settingsInteractor)
                 .AsSingle();
-            // The settings screen's own interactor, which saves the settings to the configuration.
+            // The settings screen's own interactor, which saves the settings to the configuration;
+            // its use case tells the overlays of a change.
+            var settingsUseCase = new UiKit.Settings.SettingsUseCase();
+            Container.BindInstance(settingsUseCase);
             Container
                 .Bind<UiKit.Settings.ISettingsInteractor>()
-                .FromInstance(new UiKit.Settings.SettingsInteractor(new UiKit.Settings.SettingsUseCase()))
+                .FromInstance(new UiKit.Settings.SettingsInteractor(settingsUseCase))
                 .AsSingle();
             var estateInteractor = new EstateInteractor(getUserEstates, getPortfolioEstates, refreshDataRenameMePleaseUseCase, logoutUseCase2);
             Container
@@ -244,6 +257,25 @@ namespace App.Di
                 .Bind<IBlockInteractor>()
                 .FromInstance(blockInteractor)
                 .AsSingle();
+
+            // The launched tour's overlays and the actions their clicks run: the launcher hands both
+            // to their controllers, the views that MonitorSpaceRouter.ToPlay shows present them.
+            Container.Bind<ExecuteActionUseCase>().AsSingle();
+            Container.Bind<GetLaunchedTour>().AsSingle();
+            Container.Bind<DollhouseUseCase>().AsSingle();
+            Container.Bind<TourPointUseCase>().AsSingle();
+            Container.Bind<IChangeModeInteractor>().To<App.Ui.Action.ChangeModeInteractor>().AsSingle();
+            Container.Bind<IOverlayInteractor>().To<OverlayInteractor>().AsSingle();
+            Container.Bind<IOverlayTooltipUIInteractor>().To<OverlayTooltipUIInteractor>().AsSingle();
+            Container.Bind<IOverlayTooltipWorldInteractor>().To<OverlayTooltipWorldInteractor>().AsSingle();
+            Container.Bind<IToggleOverlayInteractor>().To<ToggleOverlayInteractor>().AsSingle();
+            Container.Bind<IActionPopupInteractor>().To<ActionPopupInteractor>().AsSingle();
+            Container.Bind<IActionVideoInteractor>().To<ActionVideoInteractor>().AsSingle();
+            Container.Bind<IActionSoundInteractor>().To<ActionSoundInteractor>().AsSingle();
+            Container.Bind<IActionTourInteractor>().To<ActionTourInteractor>().AsSingle();
+            // These two work through their subscriptions alone.
+            Container.Bind<IActionHrefInteractor>().To<ActionHrefInteractor>().AsSingle().NonLazy();
+            Container.Bind<IActionGotoInteractor>().To<ActionGotoInteractor>().AsSingle().NonLazy();
 
             // This runs last, once every binding exists, so downloads left unfinished by an
             // earlier run resume during installation.

@@ -49,6 +49,8 @@ namespace App.Di
             Container.BindInterfacesAndSelfTo<Core.TourModules.OverlayModule.OverlayController>().AsSingle();
             Container.BindInterfacesAndSelfTo<Core.TourModules.ActionModule.ActionController>().AsSingle();
             Container.BindInterfacesAndSelfTo<Core.TourModules.ShadowModule.ShadowController>().AsSingle();
+            // The launched tour's status, which the launcher sets and the tour's views follow.
+            Container.Bind<global::Domain.Contracts.ITourLaunchStatusHolder>().To<TourLaunchStatusHolder>().AsSingle();
         }
 
         /// <summary>

@@ -74,12 +74,25 @@ namespace App.Di
                 .FromInstance(new UiKit.Settings.SettingsPresenter(Container.Resolve<UiKit.Settings.ISettingsInteractor>()))
                 .AsSingle()
                 .NonLazy();
+            // The headset's reticle, which CasterListener moves.
+            Container
+                .Bind<UiKit.Reticle.ReticlePresenter>()
+                .FromInstance(new UiKit.Reticle.ReticlePresenter(new UiKit.Reticle.ReticleInteractor()))
+                .AsSingle();
             var blockInteractor = Container.Resolve<IBlockInteractor>();
             Container
                 .Bind<BlockPresenter>()
                 .FromInstance(new BlockPresenter(blockInteractor))
                 .AsSingle()
                 .NonLazy();
+
+            // The presenters of the launched tour's overlays, their tooltips and actions.
+            Container.Bind<UiKit.Overlay.OverlayPresenter>().AsSingle().NonLazy();
+            Container.Bind<UiKit.Overlay.OverlayTooltip.UI.OverlayTooltipUIPresenter>().AsSingle().NonLazy();
+            Container.Bind<UiKit.Overlay.OverlayTooltip.World.OverlayTooltipWorldPresenter>().AsSingle().NonLazy();
+            Container.Bind<UiKit.Action.Popup.ActionPopupPresenter>().AsSingle().NonLazy();
+            Container.Bind<UiKit.Action.Video.ActionVideoPresenter>().AsSingle().NonLazy();
+            Container.Bind<UiKit.Action.Sound.ActionSoundPresenter>().AsSingle().NonLazy();
 
             // The controller is a scene object bound by instance, so it is injected by hand before
             // ShowPanel uses its view provider.

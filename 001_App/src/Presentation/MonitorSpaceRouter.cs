@@ -1,6 +1,7 @@
 using System;
 using App.Gateways;
 using App.Gateways.TourLauncher.Mappers;
+using App.Gateways.TourLauncher.Vr;
 using App.Presentation.ButtonsBarComponents;
 using App.Presentation.Minimap;
 using App.View;
@@ -30,6 +31,7 @@ namespace App.Presentation
         [SerializeField] private GameObject lockPanel;
         [SerializeField] private MonitorMinimapWrapper minimap;
         [SerializeField] private TMP_Text pointTitle;
+        [SerializeField] private UiKit.Base.BaseView[] tourViews;
 
         [SerializeField] private AuthFrame authFrame;
         [SerializeField] private UpdateFrame updateFrame;
@@ -38,8 +40,10 @@ namespace App.Presentation
         [SerializeField] private SettingsView settingsView;
 
         [Inject] private CacheSupportAssetAccessor assets;
+        [Inject] private ManipulatorVR manipulator;
+        [Inject] private UiKit.Action.IActionTourInteractor actionTour;
 
-        private readonly CompositeDisposable playing = new CompositeDisposable();
+        private CompositeDisposable playing = new CompositeDisposable();
         private readonly Subject<Unit> skipUpdate = new Subject<Unit>();
         private string updateLink;
 
@@ -63,6 +67,12 @@ namespace App.Presentation
             launchByIdFrame.LaunchIntent.Subscribe(ultimateUiController.IntentToPlay).AddTo(this);
             launchByIdFrame.Close.Subscribe(_ => Hide(launchByIdFrame)).AddTo(this);
             settingsModal.GetComponent<ModalComponent>().Close.Subscribe(_ => CloseSettingsModal()).AddTo(this);
+            // A tour action stops the tour for another one, which plays once the stop is done.
+            actionTour.LauchTourAsObservable().Subscribe(intent =>
+            {
+                Clear();
+                Observable.NextFrame().Subscribe(_ => ultimateUiController.IntentToPlay(intent.id));
+            }).AddTo(this);
         }
 
         private static void Show(Component content) => content.GetComponentInParent<ModalComponent>().gameObject.SetActive(true);
@@ -94,12 +104,15 @@ namespace App.Presentation
             buttonsBar.gameObject.SetActive(true);
             buttonsBar.ShowPlayBarScheme(tourObject, meta);
             Join(tourObject, meta);
+            // The tour's overlays, their tooltip and the views of their actions.
+            foreach (var view in tourViews) view.Show();
         }
 
         /// <summary>
         /// The point's title and the minimap follow the tour: the marker shows the spectator's place
         /// in the box of the model and its yaw, the map the point's floor. A click on the map, or
-        /// with the mouse on the scene, goes there.
+        /// with the mouse on the scene, goes there. The headset's controllers and its own minimap
+        /// are mapped to the tour too.
         /// </summary>
         private void Join(ITourObject tour, TourMetaData meta)
         {
@@ -118,6 +131,8 @@ namespace App.Presentation
                 .AddTo(playing);
             minimap.DataSource.Value = source;
             TvMapper.Map(tour, playing);
+            manipulator.minimap.Value = new MinimapDataSource(meta, assets.GetTexture);
+            VrMapper.Map(tour, manipulator, ref playing);
 
             void Show(TourPoint point)
             {
@@ -130,6 +145,8 @@ namespace App.Presentation
         {
             playing.Clear();
             minimap.DataSource.Value = null;
+            manipulator.minimap.Value = null;
+            foreach (var view in tourViews) view.Hide();
             player.SetActive(false);
             buttonsBar.gameObject.SetActive(false);
         }

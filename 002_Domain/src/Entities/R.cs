@@ -13,6 +13,8 @@ namespace Domain.Entities
         Floor_f,
         FullScreen,
         Headset,
+        Hint_Touchpad,
+        Hint_Trigger,
         Launch,
         LauncherError,
         MainMenu_ConnectionLostAlert,

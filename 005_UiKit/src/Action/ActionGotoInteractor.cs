@@ -1,4 +1,5 @@
 using Core;
+using Core.TourBuilder;
 using Core.TourModules.ActionModule;
 using Domain.Entities;
 using Domain.UseCases.ActionCases;

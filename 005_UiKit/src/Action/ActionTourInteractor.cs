@@ -4,6 +4,7 @@ using Core.TourModules.RegularModule;
 using Domain.Entities;
 using Domain.UseCases.ActionCases;
 using Domain.UseCases.CoreCases;
+using Domain.UseCases.Playing;
 using System;
 using System.Linq;
 using UiKit.Base;
@@ -18,14 +19,14 @@ namespace UiKit.Action
     /// </summary>
     public class ActionTourInteractor : IActionTourInteractor
     {
-        private readonly StopLaunchedTour stopLaunchedTour;
+        private readonly StopTourUseCase stopLaunchedTour;
         private readonly Subject<LaunchIntent> lauchTourSubject = new Subject<LaunchIntent>();
 
         public IObservable<LaunchIntent> LauchTourAsObservable() => lauchTourSubject;
 
         private Core.ITourObject tourObject;
 
-        public ActionTourInteractor(ExecuteActionUseCase executeActionUseCase, StopLaunchedTour stopLaunchedTour, GetLaunchedTour getLaunchedTour)
+        public ActionTourInteractor(ExecuteActionUseCase executeActionUseCase, StopTourUseCase stopLaunchedTour, GetLaunchedTour getLaunchedTour)
         {
             this.stopLaunchedTour = stopLaunchedTour;
 

@@ -78,7 +78,7 @@ namespace UiKit.Action
 
         private void HandlePlayingTourStatus(TourLaunchStatus.Playing playing)
         {
-            var pointHandlerModule = playing.TourObject.GetModule<SharedGateways.TourLaunch.PointHandlerModule>();
+            var pointHandlerModule = playing.TourObject.GetModule<App.Gateways.TourLauncher.PointHandlerModule>();
 
             // A tour without a point handler module gives no point events.
             if(pointHandlerModule != null)

@@ -1,3 +1,4 @@
+using System;
 using UiKit.Base;
 using UiKit.Utils;
 using UniRx;

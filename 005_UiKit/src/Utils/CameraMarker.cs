@@ -9,6 +9,6 @@ namespace UiKit.Utils
     {
         public Camera Camera => GetComponent<Camera>();
 
-        public Vector3 CentralEyePosition => transform.position;
+        public Transform CentralEyePosition => transform;
     }
 }

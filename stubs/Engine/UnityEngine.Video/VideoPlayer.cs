@@ -145,8 +145,9 @@ namespace UnityEngine.Video
 
         private void Prepared(Mp4Info info, string failure)
         {
+            // A player stopped while preparing drops what it read.
+            if (!preparing || this == null) return;
             preparing = false;
-            if (this == null) return;
             if (failure != null)
             {
                 playing = false;
@@ -196,6 +197,7 @@ namespace UnityEngine.Video
 
         public void Stop()
         {
+            preparing = false;
             playing = false;
             paused = false;
             playTime = 0;

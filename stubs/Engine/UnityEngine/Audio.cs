@@ -48,13 +48,13 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
 
-        /// <summary>Playing and not yet at the clip's end (which the frame loop notices as time passes).</summary>
+        /// <summary>Playing, not paused and not yet at the clip's end (which the frame loop notices as time passes).</summary>
         public bool isPlaying
         {
             get
             {
                 Advance();
-                return playing;
+                return playing && !paused;
             }
         }
 

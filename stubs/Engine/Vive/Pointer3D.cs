@@ -4,7 +4,8 @@
 // against the scene's colliders (Physics), from NearDistance to FarDistance; the host or a test may
 // instead say what it points at with SimulateHit. World-space canvases are not hit (no graphic
 // raycast), and the mouse-driven EventSystem does not use these raycasters (Raycast(eventData, …)
-// adds nothing), as VIU keeps its pointers to its own input module.
+// adds nothing), as VIU keeps its pointers to its own input module: here a ViveRaycaster sends the
+// pointer events itself, its hand's trigger pressing and releasing what it points at.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -125,5 +126,25 @@ namespace HTC.UnityPlugin.Vive
         [SerializeField] private ViveRoleProperty m_viveRole = ViveRoleProperty.New(HandRole.RightHand);
 
         public ViveRoleProperty viveRole => m_viveRole;
+
+        private PointerEventData pressed;
+
+        /// <summary>The trigger goes down on the hit (down), and up where it went down (up; click if still hit).</summary>
+        protected virtual void Update()
+        {
+            var hand = m_viveRole.handRole;
+            var hit = FirstRaycastResult();
+            if (ViveInput.GetPressDown(hand, ControllerButton.Trigger) && hit.isValid)
+            {
+                pressed = new PointerEventData(EventSystem.current) { pointerPressRaycast = hit, pointerCurrentRaycast = hit };
+                pressed.pointerPress = ExecuteEvents.ExecuteHierarchy(hit.gameObject, pressed, ExecuteEvents.pointerDownHandler)
+                                       ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(hit.gameObject);
+            }
+            if (!ViveInput.GetPressUp(hand, ControllerButton.Trigger) || pressed?.pointerPress == null) return;
+            ExecuteEvents.Execute(pressed.pointerPress, pressed, ExecuteEvents.pointerUpHandler);
+            if (ExecuteEvents.GetEventHandler<IPointerClickHandler>(hit.gameObject) == pressed.pointerPress)
+                ExecuteEvents.Execute(pressed.pointerPress, pressed, ExecuteEvents.pointerClickHandler);
+            pressed = null;
+        }
     }
 }

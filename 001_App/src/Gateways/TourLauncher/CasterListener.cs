@@ -1,18 +1,19 @@
-using App.Gateways.TourLauncher.Reticle;
 using HTC.UnityPlugin.Pointer3D;
+using UiKit.Reticle;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using Zenject;
 
 namespace App.Gateways.TourLauncher
 {
     /// <summary>
     /// Each frame reads the pointer's first hit, moves the reticle there and tracks whether it lies
-    /// on UI.
+    /// on UI (the reticle takes its size over UI from the hit's layer).
     /// </summary>
     public class CasterListener : MonoBehaviour
     {
         public Pointer3DRaycaster raycaster;
-        public ReticleController  reticleController;
+        [Inject] private ReticlePresenter reticleController;
 
         private Vector3 point;
 
@@ -23,7 +24,6 @@ namespace App.Gateways.TourLauncher
         
         [SerializeField]
         private LayerMask uiLayer;
-        private bool overUiBuffer;
 
         public bool IsOverUI()
         {
@@ -44,22 +44,12 @@ namespace App.Gateways.TourLauncher
             hit    = req.gameObject;
             if (!req.isValid)
             {
-                reticleController.Deactivate();
+                reticleController.Dispatch(new ReticleIntent.DisableReticle());
                 return;
             }
 
-            
-            CalcSize();
-            reticleController.Handle(req.worldPosition, req.worldNormal);
-        }
-
-        private void CalcSize()
-        {
-            bool overUi = IsOverUI();
-            // Scale is set only when the UI state changes, not every frame.
-            if (overUiBuffer == overUi) return;
-            reticleController.View.Scale = overUi ? 0.03f : 0.3f;
-            overUiBuffer                 = overUi;
+            var on = IsOverUI() ? ReticleState.ReticleObject.worldUI : ReticleState.ReticleObject.world;
+            reticleController.Dispatch(new ReticleIntent.ChangePosition(req.worldPosition, req.worldNormal, on, true, hit.layer));
         }
     }
 }

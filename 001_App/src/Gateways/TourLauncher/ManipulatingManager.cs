@@ -1,3 +1,4 @@
+using UiKit.Reticle;
 using UnityEngine;
 
 namespace App.Gateways.TourLauncher
@@ -10,30 +11,32 @@ namespace App.Gateways.TourLauncher
     {
         [SerializeField] private GameObject tvRig;
         [SerializeField] private GameObject vrRig;
-        [SerializeField] private GameObject reticle;
+        [SerializeField] private ReticleView reticle;
 
         private bool reticleEnabled;
 
         public bool IsVr => vrRig.activeSelf;
+
+        private void Awake() => reticle.Show();
 
         public void Switch()
         {
             var toVr = !IsVr;
             tvRig.SetActive(!toVr);
             vrRig.SetActive(toVr);
-            reticle.SetActive(toVr && reticleEnabled);
+            reticle.gameObject.SetActive(toVr && reticleEnabled);
         }
 
         public void EnableReticle()
         {
             reticleEnabled = true;
-            reticle.SetActive(IsVr);
+            reticle.gameObject.SetActive(IsVr);
         }
 
         public void DisableReticle()
         {
             reticleEnabled = false;
-            reticle.SetActive(false);
+            reticle.gameObject.SetActive(false);
         }
     }
 }

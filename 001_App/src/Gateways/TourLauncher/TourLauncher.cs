@@ -5,6 +5,7 @@ using Core.TourModules.ActionModule;
 using Core.TourModules.OverlayModule;
 using Core.TourModules.RegularModule;
 using Core.TourModules.ShadowModule;
+using Domain.Entities;
 using Domain.Contracts.Legacy;
 using UniRx;
 using UniRx.Async;
@@ -16,7 +17,8 @@ namespace App.Gateways.TourLauncher
     /// <summary>
     /// The scene's tour launcher: it plays the current meta at its best resolution (the one downloads
     /// keep) under the root, keeps the rig of cameras where the spectator is, and tells when a tour
-    /// starts or ends and when loading interrupts the view.
+    /// starts or ends (also as the launch status that the tour's views follow) and when loading
+    /// interrupts the view.
     /// </summary>
     public class TourLauncher : MonoBehaviour, ITourLauncherService, IInterruptionNotificator
     {
@@ -32,6 +34,7 @@ namespace App.Gateways.TourLauncher
         [Inject] private IOverlayController overlays;
         [Inject] private IActionController actions;
         [Inject] private IShadowController shadows;
+        [Inject] private global::Domain.Contracts.ITourLaunchStatusHolder status;
 
         private readonly ReactiveProperty<ITourObject> tour = new ReactiveProperty<ITourObject>();
         private readonly Subject<bool> interruptions = new Subject<bool>();
@@ -50,13 +53,16 @@ namespace App.Gateways.TourLauncher
                 overlays, actions, shadows);
             launcher.InterruptionObservable.Subscribe(interruptions.OnNext);
             var meta = currentMeta.Get();
-            return tour.Value = await launcher.Launch(meta, meta.Resolutions.Max());
+            tour.Value = await launcher.Launch(meta, meta.Resolutions.Max());
+            status.Set(new TourLaunchStatus.Playing(meta, meta.Resolutions.Max(), tour.Value));
+            return tour.Value;
         }
 
         public async UniTask Stop()
         {
             tour.Value = null;
             if (launcher != null) await launcher.Stop();
+            status.Set(new TourLaunchStatus.NothingIsHappening());
             rig.localPosition = Vector3.zero;
             rig.localRotation = Quaternion.identity;
         }

@@ -25,12 +25,12 @@ namespace App.Gateways.VrStuff
 
         private void Awake()
         {
-            hintMode = Configuration.Value<HintMode>(Cfg.Hints);
+            hintMode = Configuration.Value<HintMode>(Cfg.HintMode);
 
-            // Outside OncePerUser mode the stored flag is cleared, so a later switch to that mode
+            // Outside Once mode the stored flag is cleared, so a later switch to that mode
             // shows hints again.
-            if (hintMode != HintMode.OncePerUser) PlayerPrefs.DeleteKey(HintOnceKey);
-            if (hintMode == HintMode.OncePerUser && PlayerPrefs.HasKey(HintOnceKey)) return;
+            if (hintMode != HintMode.Once) PlayerPrefs.DeleteKey(HintOnceKey);
+            if (hintMode == HintMode.Once && PlayerPrefs.HasKey(HintOnceKey)) return;
             
             
             
@@ -40,7 +40,7 @@ namespace App.Gateways.VrStuff
                 switch (state)
                 {
                     case App.Presentation.UltimateUiController.State.Play:
-                        if (hintMode == HintMode.OncePerUser)
+                        if (hintMode == HintMode.Once)
                         {
                             if (PlayerPrefs.HasKey(HintOnceKey)) return;
                             // The flag is written before the hints appear, so hints show once for

@@ -37,6 +37,7 @@ namespace App.Presentation.Minimap
             {
                 var go = new GameObject($"Floor {pair.Key}", typeof(RectTransform));
                 go.transform.SetParent(transform, false);
+                go.layer = gameObject.layer;
                 go.AddComponent<TextMeshProUGUI>().text = pair.Value;
                 toggles[pair.Key] = go.AddComponent<Toggle>();
                 toggles[pair.Key].onValueChanged.AddListener(_ =>

@@ -1,7 +1,6 @@
 using System;
 using Core.TourModules.ActionModule;
 using Domain.UseCases.ActionCases;
-using SharedGateways.Core;
 using UniRx;
 using UnityEngine;
 using Zenject;

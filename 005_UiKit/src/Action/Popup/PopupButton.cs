@@ -45,7 +45,7 @@ namespace UiKit.Action.Popup
 
         private void SetInfo(ButtonActionPopupTour info)
         {
-            string host = Configuration.Value<string>(Cfg.Host);
+            string host = Configuration.Value<string>(Cfg.AppDomain);
             var baseUri = new Uri(host, UriKind.Absolute);
             // A leading slash replaces any path in the host; for a host with path /a and tour 42
             // the link is <host>/tour/42.

@@ -4,7 +4,7 @@ using Core.DefaultBehaviours;
 using Core.TourModules.AudioModule;
 using Core.Utils.TourMetaDataDeserializing;
 using Cysharp.Threading.Tasks;
-using SharedGateways.Core;
+using App.Gateways;
 using UiKit.Base;
 using UniRx;
 using UnityEngine;

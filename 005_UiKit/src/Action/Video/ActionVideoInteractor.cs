@@ -21,7 +21,7 @@ namespace UiKit.Action.Video
     {
         private readonly Subject<(string url, Vector3 position)> actionSubject = new Subject<(string url, Vector3 position)>();
         private readonly Subject<Core.ITourObject> tourObjectSubject = new Subject<Core.ITourObject>();
-        public IObservable<(string url, Vector3 postion)> ActionVideoAsObservable() => actionSubject;
+        public IObservable<(string, Vector3)> ActionVideoAsObservable() => actionSubject;
         public IObservable<Core.ITourObject> TourObjectAsObservable() => tourObjectSubject;
 
         private readonly ICache<Uri, byte[]> binaryCache;

@@ -1,5 +1,4 @@
 using System;
-using UiKit.UI.LoaderUI;
 
 namespace UiKit.Overlay.Action
 {

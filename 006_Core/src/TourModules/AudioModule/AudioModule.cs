@@ -16,9 +16,15 @@ namespace Core.TourModules.AudioModule
     /// </summary>
     public class AudioModule : ITourModule
     {
+        /// <summary>A sound played besides the tour's own ones, such as an action's.</summary>
+        public interface IAnotherSource
+        {
+        }
+
         private readonly Dictionary<string, TourAudio> audio;
         private readonly DefaultAudioModuleAssetsProvider assets;
         private readonly List<(AudioSource source, TourAudio audio)> sources = new List<(AudioSource, TourAudio)>();
+        private readonly HashSet<IAnotherSource> anotherSources = new HashSet<IAnotherSource>();
         private IDisposable points;
         private bool mute;
 
@@ -75,6 +81,20 @@ namespace Core.TourModules.AudioModule
                 if (here && !source.isPlaying) source.Play();
                 if (!here) source.Stop();
             }
+        }
+
+        /// <summary>
+        /// While another source plays, the tour's own sounds pause; they go on once the last one is
+        /// removed.
+        /// </summary>
+        public void AddAnotherSource(IAnotherSource source)
+        {
+            if (anotherSources.Add(source)) foreach (var (playing, _) in sources) playing.Pause();
+        }
+
+        public void RemoveAnotherSource(IAnotherSource source)
+        {
+            if (anotherSources.Remove(source) && anotherSources.Count == 0) foreach (var (paused, _) in sources) paused.UnPause();
         }
 
         public void Dispose() => points?.Dispose();

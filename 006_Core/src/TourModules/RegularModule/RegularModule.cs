@@ -100,8 +100,8 @@ namespace Core.TourModules.RegularModule
             }
         }
 
-        /// <summary>Turns the view by x degrees about the up axis and y about its own right.</summary>
+        /// <summary>Turns the view by x degrees to the left about the up axis and y about its own right.</summary>
         internal void Rotate(Vector2 degrees) => Spectator.transform.rotation =
-            Quaternion.AngleAxis(degrees.x, Vector3.up) * Spectator.Rotation * Quaternion.AngleAxis(degrees.y, Vector3.right);
+            Quaternion.AngleAxis(-degrees.x, Vector3.up) * Spectator.Rotation * Quaternion.AngleAxis(degrees.y, Vector3.right);
     }
 }

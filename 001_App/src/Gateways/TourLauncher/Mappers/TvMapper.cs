@@ -1,4 +1,5 @@
 using Core;
+using UiKit.Overlay;
 using UniRx;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -16,7 +17,8 @@ namespace App.Gateways.TourLauncher.Mappers
 
         /// <summary>
         /// A left click on the scene (not on the UI) shoots the point of the scene it hits, as seen
-        /// by the main camera.
+        /// by the main camera; a click on an overlay that has actions runs them instead, and one
+        /// without goes through it.
         /// </summary>
         public static void Map(ITourObject tourObject, CompositeDisposable disposable)
         {
@@ -24,7 +26,11 @@ namespace App.Gateways.TourLauncher.Mappers
                 .Where(_ => Input.GetMouseButtonDown(0) && Camera.main != null && !EventSystem.current.IsPointerOverGameObject())
                 .Subscribe(_ =>
                 {
-                    if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out var hit))
+                    if (!Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out var hit, float.PositiveInfinity,
+                            Physics.DefaultRaycastLayers & ~LayerMask.GetMask("tourignorecollider"))) return;
+                    if (hit.collider.gameObject.layer == LayerMask.NameToLayer("tourinteractable"))
+                        hit.collider.GetComponentInParent<IOverlayElement>()?.Click();
+                    else
                         tourObject.RawPoint.OnNext(hit.point);
                 })
                 .AddTo(disposable);

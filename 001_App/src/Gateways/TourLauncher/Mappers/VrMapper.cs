@@ -29,7 +29,7 @@ namespace App.Gateways.TourLauncher.Mappers
 				.AddTo(disposable);
 
 			// мапинг поворота на основе дрэг
-			if( Configuration.Value<bool>(Cfg.UseDragWithRotation) )
+			if( Configuration.Value<bool>(Cfg.UseAzimuth) )
 				manipulator.Drag.Select(vec => vec.x * Vector2.left * 10) //Умножено на 10 для увеличения чувствительности
 					.Subscribe(tourObject.RotateSpectator).AddTo(disposable);
 

@@ -1,3 +1,4 @@
+using System;
 using App.Presentation.Minimap;
 using UniRx;
 using UnityEngine;
@@ -15,8 +16,20 @@ namespace App.Gateways.TourLauncher.Vr
         public readonly Subject<int> MoveAlong = new Subject<int>();
         public readonly Subject<Vector2> IndirectShot = new Subject<Vector2>();
 
-        public readonly ReactiveProperty<IMinimapDataSource> minimap = new ReactiveProperty<IMinimapDataSource>();
+        [SerializeField] private App.Presentation.VrMinimapWrapper vrMinimap;
+
+        /// <summary>
+        /// The VR minimap's source: the minimap, with its chin, shows while it has one.
+        /// </summary>
+        public ReactiveProperty<IMinimapDataSource> minimap => vrMinimap.DataSource;
 
         public VrMinimapChin vrMinimapChin;
+
+        private void Awake()
+        {
+            minimap.Subscribe(source => vrMinimap.gameObject.SetActive(source != null));
+            // A click on the minimap is a shot at its point.
+            minimap.Where(source => source != null).Select(source => (IObservable<Vector2>)source.Click).Switch().Subscribe(IndirectShot);
+        }
     }
 }
