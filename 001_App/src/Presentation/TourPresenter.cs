@@ -124,10 +124,10 @@ namespace App.Presentation
         /// Only a NoAuth problem changes the state; other problems and successful results are
         /// ignored here.
         /// </summary>
-        private void ChangeUserEstates(Either<Domain.UseCases.EstateCases.GetUserEstatesProblem, Estate[]> obj)
+        private void ChangeUserEstates(Either<global::Domain.UseCases.EstateCases.GetUserEstatesProblem, Estate[]> obj)
         {
-            if (obj is LeftEither<Domain.UseCases.EstateCases.GetUserEstatesProblem, Estate[]> {
-                Value: Domain.UseCases.EstateCases.GetUserEstatesProblem.NoAuth _
+            if (obj is LeftEither<global::Domain.UseCases.EstateCases.GetUserEstatesProblem, Estate[]> {
+                Value: global::Domain.UseCases.EstateCases.GetUserEstatesProblem.NoAuth _
             })
             {
                 SetState(TourState.ReductorUnavailableTours(State.Value));

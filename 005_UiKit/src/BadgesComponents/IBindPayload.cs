@@ -1,3 +1,4 @@
+using App.Presentation.BadgesComponents;
 using UnityEngine;
 
 namespace UiKit.BadgesComponents

@@ -1,5 +1,5 @@
 using System;
-using Core.Utils;
+using TourMetaDataDeserializing = Core.Utils.TourMetaDataDeserializing;
 using Domain.Entities;
 using UiKit.Base;
 

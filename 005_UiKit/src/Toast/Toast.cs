@@ -19,7 +19,7 @@ namespace UiKit.Toast
         /// Receives a callback that fades this notice out, so the handler decides whether clicking
         /// closes it.
         /// </summary>
-        public Action<Action> buttonAction;
+        public System.Action<System.Action> buttonAction;
         public Type type;
 
         /// <summary>

@@ -11,7 +11,6 @@ using Domain.Dto;
 using Domain.Entities;
 using UniRx.Async;
 using UnityEngine;
-using Logger = Utils.Logger;
 using Stopwatch = System.Diagnostics.Stopwatch;
 
 

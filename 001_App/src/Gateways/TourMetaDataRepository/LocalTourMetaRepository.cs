@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using App.Gateways.Database;
-using Core.Contracts;
 using Core.Utils.TourMetaDataDeserializing;
 using Domain.Contracts;
 using Domain.Entities;

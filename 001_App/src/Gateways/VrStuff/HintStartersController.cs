@@ -19,7 +19,7 @@ namespace App.Gateways.VrStuff
 
         private bool oncePerLaunch;
 
-        private Domain.Entities.HintMode hintMode;
+        private global::Domain.Entities.HintMode hintMode;
         private const string HintOnceKey = "hintOnce";
 
 

@@ -1,6 +1,6 @@
 #pragma warning disable 649
 
-using UiKit.Minimap;
+using App.Presentation.Minimap;
 using UnityEngine;
 
 namespace Tests.MinimapTest

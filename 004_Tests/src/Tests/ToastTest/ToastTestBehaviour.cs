@@ -75,7 +75,7 @@ namespace Tests.ToastTest
                 {
                     durationInSeconds = seconds,
                     text = "ОЛЕРТ! ГОРИМ!",
-                    type = Toast.Type.error,
+                    type = Toast.Type.ERROR,
                 };
 
                 toastPresenter.Dispatch(new ToastIntent.ShowToast(model));

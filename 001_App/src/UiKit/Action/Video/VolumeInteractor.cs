@@ -22,8 +22,8 @@ namespace UiKit.Action.Video
         {
             // Return emits the saved volume on subscribe, then every settings change re-reads it,
             // so subscribers get a value without waiting.
-            return Observable.Merge(settingsUseCase.ChangedSettingsAsObservable().Select(value=> Configuration.Value<int>(Cfg.VolumeSettings)),
-                Observable.Return(Configuration.Value<int>(Cfg.VolumeSettings)));
+            return Observable.Merge(settingsUseCase.ChangedSettingsAsObservable().Select(value=> Configuration.Value<int>(Cfg.Volume)),
+                Observable.Return(Configuration.Value<int>(Cfg.Volume)));
         }
 
         public void SetVolume(int value)
@@ -32,7 +32,7 @@ namespace UiKit.Action.Video
             // keeps values below 100 from dividing to 0.
             float realValue = (float)value / 100;
             AudioListener.volume = realValue;
-            settingsUseCase.SettingsSave(Cfg.VolumeSettings, value);
+            settingsUseCase.SettingsSave(Cfg.Volume, value);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace UiKit.Action.Video
         protected override void Bind()
         {
             // Seeds state from saved config so the view has a volume before the interactor emits.
-            SetState(VolumeSliderState.ChangeVolumeValue(Configuration.Value<int>(Cfg.VolumeSettings)));
+            SetState(VolumeSliderState.ChangeVolumeValue(Configuration.Value<int>(Cfg.Volume)));
             intents
                 .Where(intent => intent is VolumeSliderIntent.VolumeValue)
                 .Select(intent => (VolumeSliderIntent.VolumeValue)intent)
