@@ -2,12 +2,11 @@
 // SQLite.SQLiteConnection. It keeps SQLite4Unity3d's constructor (storeDateTimeAsTicks defaults to
 // false there), its open flags, its TraceEvent (sqlite-net-pcl's Tracer) and its mapping
 // attributes. sqlite-net-pcl finds PrimaryKey, AutoIncrement and NotNull by their exact type, so
-// this connection applies SQLite4Unity3d's ones to a type's table mapping before the ORM calls
-// (CreateTable, Insert, InsertOrReplace, Update, Delete, Get, Find) use it; Unique works as is.
+// this connection applies SQLite4Unity3d's ones to a type's table mapping before InsertOrReplace
+// (the ORM call the code makes) uses it; Unique works as is.
 // Query maps the rows of a struct by reflection, as SQLite4Unity3d does (sqlite-net-pcl's fast
 // setters cannot set a struct's properties).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -20,13 +19,8 @@ namespace SQLite4Unity3d
     [Flags]
     public enum SQLiteOpenFlags
     {
-        ReadOnly = 1,
         ReadWrite = 2,
-        Create = 4,
-        NoMutex = 0x8000,
-        FullMutex = 0x10000,
-        SharedCache = 0x20000,
-        PrivateCache = 0x40000
+        Create = 4
     }
 
     public class SQLiteConnection : SQLite.SQLiteConnection
@@ -48,62 +42,10 @@ namespace SQLite4Unity3d
             remove => Tracer -= value;
         }
 
-        public new TableMapping GetMapping(Type type, CreateFlags createFlags = CreateFlags.None) => Mapping(type, createFlags);
-
-        public new TableMapping GetMapping<T>(CreateFlags createFlags = CreateFlags.None) => Mapping(typeof(T), createFlags);
-
-        public new CreateTableResult CreateTable<T>(CreateFlags createFlags = CreateFlags.None)
-        {
-            Mapping(typeof(T), createFlags);
-            return base.CreateTable<T>(createFlags);
-        }
-
-        public new CreateTableResult CreateTable(Type ty, CreateFlags createFlags = CreateFlags.None)
-        {
-            Mapping(ty, createFlags);
-            return base.CreateTable(ty, createFlags);
-        }
-
-        public new int Insert(object obj)
-        {
-            if (obj != null) Mapping(obj.GetType());
-            return base.Insert(obj);
-        }
-
         public new int InsertOrReplace(object obj)
         {
             if (obj != null) Mapping(obj.GetType());
             return base.InsertOrReplace(obj);
-        }
-
-        public new int InsertAll(IEnumerable objects, bool runInTransaction = true)
-        {
-            foreach (var type in objects.Cast<object>().Where(o => o != null).Select(o => o.GetType()).Distinct()) Mapping(type);
-            return base.InsertAll(objects, runInTransaction);
-        }
-
-        public new int Update(object obj)
-        {
-            if (obj != null) Mapping(obj.GetType());
-            return base.Update(obj);
-        }
-
-        public new int Delete(object objectToDelete)
-        {
-            if (objectToDelete != null) Mapping(objectToDelete.GetType());
-            return base.Delete(objectToDelete);
-        }
-
-        public new T Get<T>(object pk) where T : new()
-        {
-            Mapping(typeof(T));
-            return base.Get<T>(pk);
-        }
-
-        public new T Find<T>(object pk) where T : new()
-        {
-            Mapping(typeof(T));
-            return base.Find<T>(pk);
         }
 
         public new List<T> Query<T>(string query, params object[] args) where T : new()

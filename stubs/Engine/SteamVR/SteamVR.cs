@@ -14,23 +14,8 @@ namespace Valve.VR
     public enum EVRButtonId
     {
         k_EButton_System = 0,
-        k_EButton_ApplicationMenu = 1,
-        k_EButton_Grip = 2,
-        k_EButton_DPad_Left = 3,
-        k_EButton_DPad_Up = 4,
-        k_EButton_DPad_Right = 5,
-        k_EButton_DPad_Down = 6,
-        k_EButton_A = 7,
-        k_EButton_ProximitySensor = 31,
-        k_EButton_Axis0 = 32,
-        k_EButton_Axis1 = 33,
-        k_EButton_Axis2 = 34,
-        k_EButton_Axis3 = 35,
-        k_EButton_Axis4 = 36,
         k_EButton_SteamVR_Touchpad = 32,
-        k_EButton_SteamVR_Trigger = 33,
-        k_EButton_Dashboard_Back = 2,
-        k_EButton_Max = 64
+        k_EButton_SteamVR_Trigger = 33
     }
 }
 
@@ -42,7 +27,6 @@ public class SteamVR_Controller
     private static readonly Device[] devices = new Device[MaxDevices];
     private static readonly DeviceButtons<(int, Valve.VR.EVRButtonId)> buttons = new DeviceButtons<(int, Valve.VR.EVRButtonId)>();
     private static readonly Dictionary<(int, Valve.VR.EVRButtonId), Vector2> axes = new Dictionary<(int, Valve.VR.EVRButtonId), Vector2>();
-    private static readonly HashSet<int> disconnected = new HashSet<int>();
 
     /// <summary>The controller (tracked device) with this index.</summary>
     public static Device Input(int deviceIndex)
@@ -62,16 +46,6 @@ public class SteamVR_Controller
         }
 
         public uint index { get; private set; }
-
-        public bool connected
-        {
-            get
-            {
-                lock (disconnected) return !disconnected.Contains((int)index);
-            }
-        }
-
-        public bool valid => connected;
 
         public bool GetPress(Valve.VR.EVRButtonId buttonId) => buttons.Get(((int)index, buttonId));
 
@@ -101,15 +75,5 @@ public class SteamVR_Controller
     public static void SimulateAxis(int deviceIndex, Valve.VR.EVRButtonId buttonId, Vector2 value)
     {
         lock (axes) axes[(deviceIndex, buttonId)] = value;
-    }
-
-    /// <summary>Plugs the controller in or out (all are connected at first).</summary>
-    public static void SimulateConnected(int deviceIndex, bool isConnected)
-    {
-        lock (disconnected)
-        {
-            if (isConnected) disconnected.Remove(deviceIndex);
-            else disconnected.Add(deviceIndex);
-        }
     }
 }

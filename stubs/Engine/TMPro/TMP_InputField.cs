@@ -1,5 +1,5 @@
 // Stand-in for TMPro.TMP_InputField: an edited text with TMP's events (onValueChanged, onEndEdit,
-// onSubmit, onSelect, onDeselect); the editing itself is shared with UnityEngine.UI.InputField.
+// onSelect, onDeselect); the editing itself is shared with UnityEngine.UI.InputField.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -18,8 +18,7 @@ namespace TMPro
             Name,
             EmailAddress,
             Password,
-            Pin,
-            Custom
+            Pin
         }
 
         public enum LineType
@@ -43,8 +42,6 @@ namespace TMPro
 
         [SerializeField] private ContentType m_ContentType = ContentType.Standard;
         [SerializeField] private LineType m_LineType = LineType.SingleLine;
-        [SerializeField] private TMP_Text m_TextComponent;
-        [SerializeField] private Graphic m_Placeholder;
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] private SubmitEvent m_OnSubmit = new SubmitEvent();
@@ -57,24 +54,6 @@ namespace TMPro
             set => m_ContentType = value;
         }
 
-        public LineType lineType
-        {
-            get => m_LineType;
-            set => m_LineType = value;
-        }
-
-        public TMP_Text textComponent
-        {
-            get => m_TextComponent;
-            set => m_TextComponent = value;
-        }
-
-        public Graphic placeholder
-        {
-            get => m_Placeholder;
-            set => m_Placeholder = value;
-        }
-
         public OnChangeEvent onValueChanged
         {
             get => m_OnValueChanged;
@@ -85,12 +64,6 @@ namespace TMPro
         {
             get => m_OnEndEdit;
             set => m_OnEndEdit = value;
-        }
-
-        public SubmitEvent onSubmit
-        {
-            get => m_OnSubmit;
-            set => m_OnSubmit = value;
         }
 
         public SelectionEvent onSelect
@@ -112,8 +85,6 @@ namespace TMPro
 
         internal override bool MultiLineNewline => m_LineType == LineType.MultiLineNewline;
 
-        internal override bool Hidden => m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin;
-
         internal override void RaiseValueChanged(string value) => m_OnValueChanged.Invoke(value);
 
         internal override void RaiseEndEdit(string value) => m_OnEndEdit.Invoke(value);
@@ -123,11 +94,5 @@ namespace TMPro
         internal override void RaiseSelect(string value) => m_OnSelect.Invoke(value);
 
         internal override void RaiseDeselect(string value) => m_OnDeselect.Invoke(value);
-
-        internal override void Show(string shown)
-        {
-            if (m_TextComponent != null) m_TextComponent.text = shown;
-            if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
-        }
     }
 }

@@ -9,47 +9,15 @@ namespace TMPro
     {
         Normal = 0,
         Bold = 1,
-        Italic = 2,
-        Underline = 4,
-        LowerCase = 8,
-        UpperCase = 16,
-        SmallCaps = 32,
-        Strikethrough = 64
+        Italic = 2
     }
 
     public enum TextAlignmentOptions
     {
         TopLeft = 257,
-        Top = 258,
-        TopRight = 260,
-        TopJustified = 264,
-        Left = 513,
-        Center = 514,
-        Right = 516,
-        Justified = 520,
-        BottomLeft = 1025,
-        Bottom = 1026,
-        BottomRight = 1028,
-        BaselineLeft = 2049,
-        Baseline = 2050,
-        BaselineRight = 2052,
         MidlineLeft = 4097,
         Midline = 4098,
-        MidlineRight = 4100,
-        CaplineLeft = 8193,
-        Capline = 8194,
-        CaplineRight = 8196
-    }
-
-    public enum TextOverflowModes
-    {
-        Overflow,
-        Ellipsis,
-        Masking,
-        Truncate,
-        ScrollRect,
-        Page,
-        Linked
+        MidlineRight = 4100
     }
 
     public abstract class TMP_Asset : ScriptableObject
@@ -68,10 +36,6 @@ namespace TMPro
         [SerializeField] protected float m_fontSize = 36f;
         [SerializeField] protected FontStyles m_fontStyle = FontStyles.Normal;
         [SerializeField] protected TextAlignmentOptions m_textAlignment = TextAlignmentOptions.TopLeft;
-        [SerializeField] protected bool m_enableAutoSizing;
-        [SerializeField] protected bool m_enableWordWrapping = true;
-        [SerializeField] protected bool m_isRichText = true;
-        [SerializeField] protected TextOverflowModes m_overflowMode = TextOverflowModes.Overflow;
         [SerializeField] protected float m_outlineWidth;
         [SerializeField] protected Color32 m_outlineColor = new Color32(0, 0, 0, 255);
         [System.NonSerialized] private Material fontMaterialInstance;
@@ -84,12 +48,8 @@ namespace TMPro
                 var v = value ?? "";
                 if (m_text == v) return;
                 m_text = v;
-                SetVerticesDirty();
-                SetLayoutDirty();
             }
         }
-
-        public void SetText(string sourceText) => text = sourceText;
 
         public TMP_FontAsset font
         {
@@ -132,30 +92,6 @@ namespace TMPro
             set => m_textAlignment = value;
         }
 
-        public bool enableAutoSizing
-        {
-            get => m_enableAutoSizing;
-            set => m_enableAutoSizing = value;
-        }
-
-        public bool enableWordWrapping
-        {
-            get => m_enableWordWrapping;
-            set => m_enableWordWrapping = value;
-        }
-
-        public bool richText
-        {
-            get => m_isRichText;
-            set => m_isRichText = value;
-        }
-
-        public TextOverflowModes overflowMode
-        {
-            get => m_overflowMode;
-            set => m_overflowMode = value;
-        }
-
         /// <summary>Outline width in the font material's units (0..1), kept in the material as TMP does.</summary>
         public float outlineWidth
         {
@@ -175,12 +111,6 @@ namespace TMPro
                 m_outlineColor = value;
                 fontMaterial.SetColor("_OutlineColor", value);
             }
-        }
-
-        public int textLength => m_text.Length;
-
-        public virtual void ForceMeshUpdate()
-        {
         }
     }
 

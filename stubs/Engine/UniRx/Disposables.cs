@@ -1,11 +1,9 @@
-// Stand-in for UniRx's CompositeDisposable and CancellationDisposable (the code names
-// UniRx.CompositeDisposable in full, so they live in namespace UniRx). Both hand on to
-// System.Reactive's: Clear disposes what is held and keeps the container usable, Dispose
-// disposes all and what is added later; disposing a CancellationDisposable cancels its token.
+// Stand-in for UniRx's CompositeDisposable (the code names UniRx.CompositeDisposable in full, so
+// it lives in namespace UniRx). It hands on to System.Reactive's: Clear disposes what is held and
+// keeps the container usable, Dispose disposes all and what is added later.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Threading;
 using Rx = System.Reactive.Disposables;
 
 namespace UniRx
@@ -25,8 +23,6 @@ namespace UniRx
 
         public bool IsReadOnly => false;
 
-        public bool IsDisposed => inner.IsDisposed;
-
         public void Add(IDisposable item) => inner.Add(item);
 
         /// <summary>Removes the item and disposes it.</summary>
@@ -43,16 +39,5 @@ namespace UniRx
         public IEnumerator<IDisposable> GetEnumerator() => inner.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-    }
-
-    public sealed class CancellationDisposable : IDisposable
-    {
-        private readonly Rx.CancellationDisposable inner = new Rx.CancellationDisposable();
-
-        public CancellationToken Token => inner.Token;
-
-        public bool IsDisposed => inner.IsDisposed;
-
-        public void Dispose() => inner.Dispose();
     }
 }

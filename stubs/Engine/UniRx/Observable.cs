@@ -71,13 +71,9 @@ namespace UniRx
 
         public static IObservable<T> Switch<T>(this IObservable<IObservable<T>> sources) => Rx.Switch(sources);
 
-        public static IObservable<T> Distinct<T>(this IObservable<T> source) => Rx.Distinct(source);
-
         public static IObservable<T> DistinctUntilChanged<T>(this IObservable<T> source) => Rx.DistinctUntilChanged(source);
 
         public static IObservable<T> Do<T>(this IObservable<T> source, Action<T> onNext) => Rx.Do(source, onNext);
-
-        public static IObservable<T> AsObservable<T>(this IObservable<T> source) => Rx.AsObservable(source);
 
         public static IObservable<T> ToObservable<T>(this IEnumerable<T> source) => Rx.ToObservable(source);
 

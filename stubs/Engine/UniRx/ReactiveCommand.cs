@@ -11,8 +11,6 @@ namespace UniRx
         private readonly Subject<T> trigger = new Subject<T>();
         private readonly ReactiveProperty<bool> canExecute = new ReactiveProperty<bool>(true);
 
-        public IReadOnlyReactiveProperty<bool> CanExecute => canExecute;
-
         public bool IsDisposed { get; private set; }
 
         /// <summary>Sends the parameter to the subscribers; false (and nothing sent) when it cannot execute or is disposed.</summary>

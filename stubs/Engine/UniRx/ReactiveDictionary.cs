@@ -21,8 +21,6 @@ namespace UniRx
         private readonly Subject<DictionaryRemoveEvent<TKey, TValue>> removed = new Subject<DictionaryRemoveEvent<TKey, TValue>>();
         private readonly Subject<DictionaryReplaceEvent<TKey, TValue>> replaced = new Subject<DictionaryReplaceEvent<TKey, TValue>>();
 
-        public int Count => inner.Count;
-
         public TValue this[TKey key]
         {
             get => inner[key];
@@ -47,16 +45,7 @@ namespace UniRx
             added.OnNext(new DictionaryAddEvent<TKey, TValue>(key, value));
         }
 
-        public bool Remove(TKey key)
-        {
-            if (!inner.Remove(key, out var old)) return false;
-            removed.OnNext(new DictionaryRemoveEvent<TKey, TValue>(key, old));
-            return true;
-        }
-
         public bool ContainsKey(TKey key) => inner.ContainsKey(key);
-
-        public bool TryGetValue(TKey key, out TValue value) => inner.TryGetValue(key, out value);
 
         public IObservable<DictionaryAddEvent<TKey, TValue>> ObserveAdd() => added;
 

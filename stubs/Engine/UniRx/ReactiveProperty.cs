@@ -1,7 +1,7 @@
 // Stand-in for UniRx's ReactiveProperty<T>, ReadOnlyReactiveProperty<T>, their interfaces and
 // ReactivePropertyExtensions. A property holds a value, sends it to each new subscriber at once,
 // then sends each change; setting an equal value sends nothing. A read-only property follows a
-// source stream and has no value (HasValue false) until the source gives one.
+// source stream and has no value until the source gives one.
 using System;
 using System.Collections.Generic;
 using System.Reactive.Disposables;
@@ -11,13 +11,6 @@ namespace UniRx
     public interface IReadOnlyReactiveProperty<T> : IObservable<T>
     {
         T Value { get; }
-
-        bool HasValue { get; }
-    }
-
-    public interface IReactiveProperty<T> : IReadOnlyReactiveProperty<T>
-    {
-        new T Value { get; set; }
     }
 
     /// <summary>The observers of a property, called in subscription order; safe to change while notifying.</summary>
@@ -60,7 +53,7 @@ namespace UniRx
         }
     }
 
-    public class ReactiveProperty<T> : IReactiveProperty<T>, IDisposable
+    public class ReactiveProperty<T> : IReadOnlyReactiveProperty<T>, IDisposable
     {
         private readonly ObserverList<T> observers = new ObserverList<T>();
         private T value;
@@ -133,8 +126,6 @@ namespace UniRx
         }
 
         public T Value => latestValue;
-
-        public bool HasValue => hasValue;
 
         private void OnSourceNext(T next)
         {

@@ -144,8 +144,8 @@ namespace UniTaskStandIn
 
         /// <summary>
         /// Runs the enumerator as a coroutine, one step a frame on the frame loop: null waits a frame,
-        /// a nested IEnumerator (or CustomYieldInstruction) runs inside, WaitForSeconds waits game
-        /// time, an AsyncOperation waits until done. Cancelled at the first frame after the token is.
+        /// a nested IEnumerator (or CustomYieldInstruction) runs inside, an AsyncOperation waits until
+        /// done. Cancelled at the first frame after the token is.
         /// </summary>
         internal static Task RunEnumerator(IEnumerator routine, CancellationToken cancellationToken)
         {
@@ -201,9 +201,6 @@ namespace UniTaskStandIn
         {
             switch (yielded)
             {
-                case WaitForSeconds wait:
-                    var due = FrameLoop.Due(wait.Seconds);
-                    return () => FrameLoop.Reached(due);
                 case AsyncOperation operation:
                     return () => operation.isDone;
                 default:

@@ -62,28 +62,11 @@ namespace UniRx.Async
         internal Task<T> AsTask() => task ?? Task.FromResult(default(T));
 
         public TaskAwaiter<T> GetAwaiter() => AsTask().GetAwaiter();
-
-        public static implicit operator UniTask(UniTask<T> task) => new UniTask(task.AsTask());
     }
 
     public readonly struct YieldAwaitable
     {
         public TaskAwaiter GetAwaiter() => FrameTasks.NextFrame().GetAwaiter();
-    }
-
-    public static class UniTaskExtensions
-    {
-        /// <summary>The task as a UniTask; awaiting it resumes on the awaiter's SynchronizationContext either way.</summary>
-        public static UniTask<T> AsUniTask<T>(this Task<T> task, bool useCurrentSynchronizationContext = true) => new UniTask<T>(task);
-
-        public static async UniTask ContinueWith(this UniTask task, Action continuationFunction)
-        {
-            await task;
-            continuationFunction();
-        }
-
-        public static async UniTask ContinueWith<T>(this UniTask<T> task, Action<T> continuationFunction) =>
-            continuationFunction(await task);
     }
 
     public static class UnityAsyncExtensions

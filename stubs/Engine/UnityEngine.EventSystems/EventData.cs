@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems' event data: BaseEventData, PointerEventData, AxisEventData and RaycastResult.
+// Stand-in for UnityEngine.EventSystems' event data: BaseEventData, PointerEventData and RaycastResult.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -10,22 +10,12 @@ namespace UnityEngine.EventSystems
         public virtual bool used => m_Used;
 
         public virtual void Use() => m_Used = true;
-
-        public virtual void Reset() => m_Used = false;
     }
 
     public class BaseEventData : AbstractEventData
     {
-        private readonly EventSystem system;
-
-        public BaseEventData(EventSystem eventSystem) => system = eventSystem;
-
-        public BaseInputModule currentInputModule => system != null ? system.currentInputModule : null;
-
-        public GameObject selectedObject
+        public BaseEventData(EventSystem eventSystem)
         {
-            get => system != null ? system.currentSelectedGameObject : null;
-            set => system?.SetSelectedGameObject(value, this);
         }
     }
 
@@ -38,14 +28,6 @@ namespace UnityEngine.EventSystems
             Middle = 2
         }
 
-        public enum FramePressState
-        {
-            Pressed,
-            Released,
-            PressedAndReleased,
-            NotChanged
-        }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
@@ -55,7 +37,6 @@ namespace UnityEngine.EventSystems
         public GameObject pointerEnter { get; set; }
         public GameObject lastPress { get; private set; }
         public GameObject rawPointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
         public bool eligibleForClick { get; set; }
@@ -65,14 +46,8 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
         public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
-        public bool useDragThreshold { get; set; } = true;
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-
-        public Camera enterEventCamera => pointerCurrentRaycast.module != null ? pointerCurrentRaycast.module.eventCamera : null;
-
-        public Camera pressEventCamera => pointerPressRaycast.module != null ? pointerPressRaycast.module.eventCamera : null;
 
         private GameObject press;
 
@@ -87,28 +62,7 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
-
         public override string ToString() => $"<b>Position</b>: {position}\n<b>button</b>: {button}\n<b>pointerEnter</b>: {pointerEnter}\n<b>pointerPress</b>: {pointerPress}";
-    }
-
-    public enum MoveDirection
-    {
-        Left,
-        Up,
-        Right,
-        Down,
-        None
-    }
-
-    public class AxisEventData : BaseEventData
-    {
-        public AxisEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
-
-        public Vector2 moveVector { get; set; }
-        public MoveDirection moveDir { get; set; }
     }
 
     public struct RaycastResult
@@ -125,28 +79,12 @@ namespace UnityEngine.EventSystems
         public float distance;
         public float index;
         public int depth;
-        public int sortingLayer;
         public int sortingOrder;
         public Vector3 worldPosition;
         public Vector3 worldNormal;
         public Vector2 screenPosition;
-        public int displayIndex;
 
         public bool isValid => module != null && gameObject != null;
-
-        public void Clear()
-        {
-            target = null;
-            module = null;
-            distance = 0f;
-            index = 0f;
-            depth = 0;
-            sortingLayer = 0;
-            sortingOrder = 0;
-            worldNormal = Vector3.up;
-            worldPosition = Vector3.zero;
-            screenPosition = Vector2.zero;
-        }
 
         public override string ToString() =>
             !isValid ? "" : $"Name: {gameObject}\nmodule: {module}\ndistance: {distance}\nindex: {index}\ndepth: {depth}\nworldNormal: {worldNormal}\nworldPosition: {worldPosition}\nscreenPosition: {screenPosition}";

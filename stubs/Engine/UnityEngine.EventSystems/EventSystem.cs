@@ -11,9 +11,7 @@ namespace UnityEngine.EventSystems
         [System.NonSerialized] private GameObject selected;
         [System.NonSerialized] private bool selecting;
 
-        [SerializeField] private GameObject m_FirstSelected;
         [SerializeField] private bool m_sendNavigationEvents = true;
-        [SerializeField] private int m_DragThreshold = 10;
 
         /// <summary>The enabled event system that was enabled last.</summary>
         public static EventSystem current
@@ -26,22 +24,10 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject firstSelectedGameObject
-        {
-            get => m_FirstSelected;
-            set => m_FirstSelected = value;
-        }
-
         public bool sendNavigationEvents
         {
             get => m_sendNavigationEvents;
             set => m_sendNavigationEvents = value;
-        }
-
-        public int pixelDragThreshold
-        {
-            get => m_DragThreshold;
-            set => m_DragThreshold = value;
         }
 
         public GameObject currentSelectedGameObject => selected;
@@ -50,8 +36,6 @@ namespace UnityEngine.EventSystems
 
         /// <summary>The first enabled input module on this object.</summary>
         public BaseInputModule currentInputModule => GetComponents<BaseInputModule>().FirstOrDefault(m => m.isActiveAndEnabled);
-
-        public bool isFocused => true;
 
         protected override void OnEnable()
         {
@@ -64,12 +48,6 @@ namespace UnityEngine.EventSystems
         {
             enabledSystems.Remove(this);
             base.OnDisable();
-        }
-
-        protected override void Start()
-        {
-            base.Start();
-            if (m_FirstSelected != null && selected == null) SetSelectedGameObject(m_FirstSelected);
         }
 
         public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));

@@ -16,20 +16,6 @@ namespace UnityEngine.EventSystems
 
         public virtual bool IsPointerOverGameObject(int pointerId) => false;
 
-        public virtual bool ShouldActivateModule() => isActiveAndEnabled;
-
-        public virtual void ActivateModule()
-        {
-        }
-
-        public virtual void DeactivateModule()
-        {
-        }
-
-        public virtual void UpdateModule()
-        {
-        }
-
         protected static RaycastResult FindFirstRaycast(List<RaycastResult> candidates) =>
             candidates.FirstOrDefault(c => c.gameObject != null);
     }
@@ -53,10 +39,6 @@ namespace UnityEngine.EventSystems
             if (pointerId < 0) pointerId = kMouseLeftId;
             return m_PointerData.TryGetValue(pointerId, out var data) && data.pointerEnter != null;
         }
-
-        /// <summary>The object the mouse is over.</summary>
-        protected GameObject GetCurrentFocusedGameObject() =>
-            m_PointerData.TryGetValue(kMouseLeftId, out var data) ? data.pointerEnter : null;
 
         /// <summary>Sends exit to the old hovered chain and enter to the new one (objects and their ancestors).</summary>
         protected void HandlePointerExitAndEnter(PointerEventData data, GameObject newEnterTarget)

@@ -25,11 +25,5 @@ namespace UnityEngine.EventSystems
 
         /// <summary>Whether the component is enabled on an active object.</summary>
         public virtual bool IsActive() => isActiveAndEnabled;
-
-        public bool IsDestroyed() => this == null;
-
-        protected virtual void OnRectTransformDimensionsChange()
-        {
-        }
     }
 }

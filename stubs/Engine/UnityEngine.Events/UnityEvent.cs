@@ -15,8 +15,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) => listeners.Remove(call);
 
-        public void RemoveAllListeners() => listeners.Clear();
-
         public void Invoke()
         {
             foreach (var l in listeners.ToArray()) l();
@@ -28,10 +26,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
-
-        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke(T0 arg0)
         {

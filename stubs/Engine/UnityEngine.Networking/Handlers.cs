@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Networking's download and upload handlers: where a request's response
-// goes (a buffer, a texture, a file) and what it sends.
+// goes (a buffer or a texture) and what it sends.
 using System;
-using System.IO;
 using System.Text;
 
 namespace UnityEngine.Networking
@@ -15,8 +14,6 @@ namespace UnityEngine.Networking
         public byte[] data => GetData();
 
         public string text => GetText();
-
-        public string error { get; protected set; }
 
         protected virtual byte[] GetData() => received;
 
@@ -54,7 +51,6 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerBuffer : DownloadHandler
     {
-        public static string GetContent(UnityWebRequest www) => GetCheckedDownloader<DownloadHandlerBuffer>(www).text;
     }
 
     /// <summary>Makes a texture of the image received (Unity's 8x8 red "missing" image when the data is no PNG or JPEG).</summary>
@@ -80,55 +76,14 @@ namespace UnityEngine.Networking
         public static Texture2D GetContent(UnityWebRequest www) => GetCheckedDownloader<DownloadHandlerTexture>(www).texture;
     }
 
-    /// <summary>Writes the body to a file (made with its folders); data and text are not kept.</summary>
-    public sealed class DownloadHandlerFile : DownloadHandler
-    {
-        private readonly string path;
-        private readonly bool append;
-
-        public DownloadHandlerFile(string path) : this(path, false)
-        {
-        }
-
-        public DownloadHandlerFile(string path, bool append)
-        {
-            this.path = path;
-            this.append = append;
-        }
-
-        public bool removeFileOnAbort { get; set; }
-
-        protected override byte[] GetData() => throw new NotSupportedException("Raw data access is not supported");
-
-        protected override string GetText() => throw new NotSupportedException("String access is not supported");
-
-        private protected override void Completed(byte[] body)
-        {
-            var folder = Path.GetDirectoryName(Path.GetFullPath(path));
-            if (!string.IsNullOrEmpty(folder)) Directory.CreateDirectory(folder);
-            using (var file = new FileStream(path, append ? FileMode.Append : FileMode.Create, FileAccess.Write)) file.Write(body, 0, body.Length);
-        }
-    }
-
     public class UploadHandler : IDisposable
     {
         public byte[] data { get; protected set; }
 
         public string contentType { get; set; }
 
-        public float progress => 1f;
-
         public virtual void Dispose()
         {
-        }
-    }
-
-    public sealed class UploadHandlerRaw : UploadHandler
-    {
-        public UploadHandlerRaw(byte[] data)
-        {
-            this.data = data;
-            contentType = "application/octet-stream";
         }
     }
 }

@@ -4,9 +4,7 @@
 // response code) is set on the main thread by posting to PlayerLoop.Context, where the operation
 // completes, so awaits and `completed` resume in the frame loop as in Unity.
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -37,16 +35,9 @@ namespace UnityEngine.Networking
         }
 
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbHEAD = "HEAD";
-        public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
-        public const string kHttpVerbDELETE = "DELETE";
 
         private static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 
-        private readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-        private Dictionary<string, string> responseHeaders;
         private readonly CancellationTokenSource abort = new CancellationTokenSource();
         private UnityWebRequestAsyncOperation operation;
         private int progressPosted;
@@ -95,8 +86,6 @@ namespace UnityEngine.Networking
 
         public bool disposeUploadHandlerOnDispose { get; set; } = true;
 
-        public int redirectLimit { get; set; } = 32;
-
         public bool isDone { get; private set; }
 
         public Result result { get; private set; } = Result.InProgress;
@@ -109,28 +98,8 @@ namespace UnityEngine.Networking
 
         public long responseCode { get; private set; } = -1;
 
-        public bool isModifiable => operation == null;
-
         /// <summary>The share of the body received (as of the last progress update on the main thread); -1 before sending.</summary>
         public float downloadProgress => isDone ? 1f : operation == null ? -1f : shownExpected > 0 ? Mathf.Clamp01((float)shownBytes / shownExpected) : 0f;
-
-        public ulong downloadedBytes => (ulong)shownBytes;
-
-        public float uploadProgress => isDone || responseCode > 0 ? 1f : 0f;
-
-        public ulong uploadedBytes => isDone && uploadHandler?.data != null ? (ulong)uploadHandler.data.Length : 0UL;
-
-        public void SetRequestHeader(string name, string value)
-        {
-            if (!isModifiable) throw new InvalidOperationException("UnityWebRequest has already been sent and its request headers cannot be altered");
-            requestHeaders[name] = value;
-        }
-
-        public string GetRequestHeader(string name) => requestHeaders.TryGetValue(name, out var v) ? v : null;
-
-        public string GetResponseHeader(string name) => responseHeaders != null && responseHeaders.TryGetValue(name, out var v) ? v : null;
-
-        public Dictionary<string, string> GetResponseHeaders() => responseHeaders == null ? null : new Dictionary<string, string>(responseHeaders);
 
         /// <summary>Starts the transfer; the operation completes on the main thread.</summary>
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -148,7 +117,7 @@ namespace UnityEngine.Networking
             if (isDone) return;
             aborted = true;
             abort.Cancel();
-            if (operation == null) Finish(Result.ConnectionError, "Request aborted", -1, null, null);
+            if (operation == null) Finish(Result.ConnectionError, "Request aborted", -1, null);
         }
 
         public void Dispose()
@@ -170,7 +139,6 @@ namespace UnityEngine.Networking
             string errorText = null;
             long code = -1;
             byte[] body = null;
-            Dictionary<string, string> headers = null;
             using (var timeoutSource = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource())
             using (var linked = CancellationTokenSource.CreateLinkedTokenSource(abort.Token, timeoutSource.Token))
             {
@@ -188,7 +156,7 @@ namespace UnityEngine.Networking
                     }
                     else
                     {
-                        (outcome, errorText, code, body, headers) = await Fetch(target, context, linked.Token);
+                        (outcome, errorText, code, body) = await Fetch(target, context, linked.Token);
                     }
                 }
                 catch (OperationCanceledException)
@@ -209,7 +177,7 @@ namespace UnityEngine.Networking
                     errorText = aborted ? "Request aborted" : "Cannot connect to destination host";
                 }
             }
-            OnMain(context, () => Finish(outcome, errorText, code, body, headers));
+            OnMain(context, () => Finish(outcome, errorText, code, body));
         }
 
         private Uri Target()
@@ -228,7 +196,7 @@ namespace UnityEngine.Networking
             return (Result.Success, null, 200, bytes);
         }
 
-        private async Task<(Result, string, long, byte[], Dictionary<string, string>)> Fetch(Uri target, SynchronizationContext context, CancellationToken token)
+        private async Task<(Result, string, long, byte[])> Fetch(Uri target, SynchronizationContext context, CancellationToken token)
         {
             using (var request = new HttpRequestMessage(new HttpMethod(method), target))
             {
@@ -237,17 +205,8 @@ namespace UnityEngine.Networking
                     request.Content = new ByteArrayContent(uploadHandler.data);
                     if (!string.IsNullOrEmpty(uploadHandler.contentType)) request.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(uploadHandler.contentType);
                 }
-                foreach (var pair in requestHeaders)
-                {
-                    if (request.Headers.TryAddWithoutValidation(pair.Key, pair.Value)) continue;
-                    if (request.Content == null) request.Content = new ByteArrayContent(Array.Empty<byte>());
-                    request.Content.Headers.Remove(pair.Key);
-                    request.Content.Headers.TryAddWithoutValidation(pair.Key, pair.Value);
-                }
                 using (var response = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, token))
                 {
-                    var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    foreach (var h in response.Headers.Concat(response.Content.Headers)) headers[h.Key] = string.Join(", ", h.Value);
                     Interlocked.Exchange(ref expectedBytes, response.Content.Headers.ContentLength ?? -1);
                     var buffer = new MemoryStream();
                     using (var stream = await response.Content.ReadAsStreamAsync(token))
@@ -265,9 +224,9 @@ namespace UnityEngine.Networking
                     if (code >= 400)
                     {
                         var reason = string.IsNullOrEmpty(response.ReasonPhrase) ? ((HttpStatusCode)code).ToString() : response.ReasonPhrase;
-                        return (Result.ProtocolError, $"HTTP/1.1 {code} {reason}", code, buffer.ToArray(), headers);
+                        return (Result.ProtocolError, $"HTTP/1.1 {code} {reason}", code, buffer.ToArray());
                     }
-                    return (Result.Success, null, code, buffer.ToArray(), headers);
+                    return (Result.Success, null, code, buffer.ToArray());
                 }
             }
         }
@@ -286,7 +245,7 @@ namespace UnityEngine.Networking
             }, null);
         }
 
-        private void Finish(Result outcome, string errorText, long code, byte[] body, Dictionary<string, string> headers)
+        private void Finish(Result outcome, string errorText, long code, byte[] body)
         {
             if (isDone) return;
             if (aborted && outcome != Result.ConnectionError)
@@ -296,7 +255,6 @@ namespace UnityEngine.Networking
                 body = null;
             }
             responseCode = code;
-            responseHeaders = headers;
             shownBytes = Interlocked.Read(ref receivedBytes);
             shownExpected = Interlocked.Read(ref expectedBytes);
             if (body != null && downloadHandler != null)
@@ -320,43 +278,6 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 
         public static UnityWebRequest Get(Uri uri) => new UnityWebRequest(uri, kHttpVerbGET) { downloadHandler = new DownloadHandlerBuffer() };
-
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-
-        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
-
-        public static UnityWebRequest Put(string uri, byte[] bodyData) =>
-            new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
-
-        public static UnityWebRequest Put(string uri, string bodyData) => Put(uri, System.Text.Encoding.UTF8.GetBytes(bodyData ?? ""));
-
-        /// <summary>Posts the string URL-encoded as application/x-www-form-urlencoded, as Unity does.</summary>
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var bytes = System.Text.Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? ""));
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(bytes) { contentType = "application/x-www-form-urlencoded" });
-        }
-
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            var upload = new UploadHandlerRaw(formData.data);
-            formData.headers.TryGetValue("Content-Type", out var type);
-            upload.contentType = type;
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
-        }
-
-        public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
-        {
-            var form = new WWWForm();
-            foreach (var pair in formFields) form.AddField(pair.Key, pair.Value);
-            return Post(uri, form);
-        }
-
-        public static UnityWebRequest Post(Uri uri, WWWForm formData) => Post(uri.OriginalString, formData);
-
-        public static string EscapeURL(string s) => WWWForm.Escape(s);
-
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString((s ?? "").Replace('+', ' '));
     }
 
     public static class UnityWebRequestTexture

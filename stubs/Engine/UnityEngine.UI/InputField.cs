@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI.InputField, and the editing shared with TMPro's TMP_InputField: a
-// text that fires onValueChanged on each change; selecting the field activates it (isFocused),
+// text that fires onValueChanged on each change; selecting the field activates it,
 // Return ends the edit with a submit, Escape cancels it back to the text it had, and deselecting
 // ends the edit (onEndEdit), as in Unity. There is no keyboard: TypeText types characters.
 using UnityEngine.Events;
@@ -19,16 +19,12 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] protected string m_Text = "";
-        [SerializeField] protected int m_CharacterLimit;
-        [SerializeField] protected bool m_ReadOnly;
         [System.NonSerialized] private bool focused;
         [System.NonSerialized] private string originalText = "";
 
         internal abstract Characters Allowed { get; }
 
         internal abstract bool MultiLineNewline { get; }
-
-        internal abstract bool Hidden { get; }
 
         internal abstract void RaiseValueChanged(string value);
 
@@ -46,34 +42,11 @@ namespace UnityEngine.UI
         {
         }
 
-        /// <summary>Shows the text in the text component (as asterisks for passwords and pins).</summary>
-        internal abstract void Show(string shown);
-
         public string text
         {
             get => m_Text;
             set => SetText(value, true);
         }
-
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
-
-        public int characterLimit
-        {
-            get => m_CharacterLimit;
-            set
-            {
-                m_CharacterLimit = Mathf.Max(0, value);
-                SetText(m_Text, true);
-            }
-        }
-
-        public bool readOnly
-        {
-            get => m_ReadOnly;
-            set => m_ReadOnly = value;
-        }
-
-        public bool isFocused => focused;
 
         public bool wasCanceled { get; private set; }
 
@@ -83,7 +56,6 @@ namespace UnityEngine.UI
             var result = new System.Text.StringBuilder();
             foreach (var ch in value)
             {
-                if (m_CharacterLimit > 0 && result.Length >= m_CharacterLimit) break;
                 if (Accepts(result.ToString(), ch)) result.Append(ch);
             }
             return result.ToString();
@@ -113,7 +85,6 @@ namespace UnityEngine.UI
                 return;
             }
             m_Text = filtered;
-            Show(Hidden ? new string('*', m_Text.Length) : m_Text);
             if (sendCallback) RaiseValueChanged(m_Text);
         }
 
@@ -138,7 +109,7 @@ namespace UnityEngine.UI
         /// </summary>
         public void TypeText(string characters)
         {
-            if (!IsActive() || !IsInteractable() || m_ReadOnly) return;
+            if (!IsActive() || !IsInteractable()) return;
             if (EventSystem.current != null && EventSystem.current.currentSelectedGameObject != gameObject) Select();
             ActivateInputField();
             foreach (var ch in characters ?? "")
@@ -221,8 +192,7 @@ namespace UnityEngine.UI
             Name,
             EmailAddress,
             Password,
-            Pin,
-            Custom
+            Pin
         }
 
         public enum LineType
@@ -242,34 +212,8 @@ namespace UnityEngine.UI
 
         [SerializeField] private ContentType m_ContentType = ContentType.Standard;
         [SerializeField] private LineType m_LineType = LineType.SingleLine;
-        [SerializeField] private Text m_TextComponent;
-        [SerializeField] private Graphic m_Placeholder;
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-
-        public ContentType contentType
-        {
-            get => m_ContentType;
-            set => m_ContentType = value;
-        }
-
-        public LineType lineType
-        {
-            get => m_LineType;
-            set => m_LineType = value;
-        }
-
-        public Text textComponent
-        {
-            get => m_TextComponent;
-            set => m_TextComponent = value;
-        }
-
-        public Graphic placeholder
-        {
-            get => m_Placeholder;
-            set => m_Placeholder = value;
-        }
 
         public OnChangeEvent onValueChanged
         {
@@ -290,16 +234,8 @@ namespace UnityEngine.UI
 
         internal override bool MultiLineNewline => m_LineType == LineType.MultiLineNewline;
 
-        internal override bool Hidden => m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin;
-
         internal override void RaiseValueChanged(string value) => m_OnValueChanged.Invoke(value);
 
         internal override void RaiseEndEdit(string value) => m_OnEndEdit.Invoke(value);
-
-        internal override void Show(string shown)
-        {
-            if (m_TextComponent != null) m_TextComponent.text = shown;
-            if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
-        }
     }
 }

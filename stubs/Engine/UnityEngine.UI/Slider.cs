@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Slider: a value kept within [minValue, maxValue] (whole numbers if
+// Stand-in for UnityEngine.UI.Slider: a value kept within [0, maxValue] (whole numbers if
 // asked) whose onValueChanged fires on each change.
 using UnityEngine.Events;
 
@@ -6,59 +6,19 @@ namespace UnityEngine.UI
 {
     public class Slider : Selectable
     {
-        public enum Direction
-        {
-            LeftToRight,
-            RightToLeft,
-            BottomToTop,
-            TopToBottom
-        }
-
         public class SliderEvent : UnityEvent<float>
         {
         }
 
-        [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private bool m_WholeNumbers;
         [SerializeField] protected float m_Value;
-        [SerializeField] private Direction m_Direction = Direction.LeftToRight;
-        [SerializeField] private RectTransform m_FillRect;
-        [SerializeField] private RectTransform m_HandleRect;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged
         {
             get => m_OnValueChanged;
             set => m_OnValueChanged = value;
-        }
-
-        public RectTransform fillRect
-        {
-            get => m_FillRect;
-            set => m_FillRect = value;
-        }
-
-        public RectTransform handleRect
-        {
-            get => m_HandleRect;
-            set => m_HandleRect = value;
-        }
-
-        public Direction direction
-        {
-            get => m_Direction;
-            set => m_Direction = value;
-        }
-
-        public float minValue
-        {
-            get => m_MinValue;
-            set
-            {
-                m_MinValue = value;
-                Set(m_Value, true);
-            }
         }
 
         public float maxValue
@@ -87,17 +47,11 @@ namespace UnityEngine.UI
             set => Set(value, true);
         }
 
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
-            set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
-        }
-
         public virtual void SetValueWithoutNotify(float input) => Set(input, false);
 
         private float ClampValue(float input)
         {
-            var v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
+            var v = Mathf.Clamp(input, Mathf.Min(0f, m_MaxValue), Mathf.Max(0f, m_MaxValue));
             return m_WholeNumbers ? Mathf.Round(v) : v;
         }
 

@@ -14,31 +14,9 @@ namespace UnityEngine.Video
         Url
     }
 
-    public enum VideoRenderMode
-    {
-        CameraFarPlane,
-        CameraNearPlane,
-        RenderTexture,
-        MaterialOverride,
-        APIOnly
-    }
-
-    public enum VideoAudioOutputMode
-    {
-        None,
-        AudioSource,
-        Direct,
-        APIOnly
-    }
-
     public sealed class VideoClip : Object
     {
         public string originalPath { get; internal set; }
-        public double length { get; internal set; }
-        public ulong frameCount { get; internal set; }
-        public double frameRate { get; internal set; }
-        public uint width { get; internal set; }
-        public uint height { get; internal set; }
     }
 
     public sealed class VideoPlayer : Behaviour
@@ -64,13 +42,9 @@ namespace UnityEngine.Video
         public VideoSource source { get; set; } = VideoSource.VideoClip;
         public string url { get; set; }
         public VideoClip clip { get; set; }
-        public VideoRenderMode renderMode { get; set; } = VideoRenderMode.RenderTexture;
         public RenderTexture targetTexture { get; set; }
-        public VideoAudioOutputMode audioOutputMode { get; set; } = VideoAudioOutputMode.Direct;
         public bool playOnAwake { get; set; } = true;
         public bool isLooping { get; set; }
-        public bool waitForFirstFrame { get; set; } = true;
-        public bool skipOnDrop { get; set; } = true;
         public float playbackSpeed { get; set; } = 1f;
 
         public bool isPrepared => prepared;
@@ -82,7 +56,6 @@ namespace UnityEngine.Video
 
         public double length { get; private set; }
         public double frameRate { get; private set; }
-        public ulong frameCount => (ulong)Math.Round(length * frameRate);
         public uint width { get; private set; }
         public uint height { get; private set; }
 
@@ -91,24 +64,6 @@ namespace UnityEngine.Video
             get => playTime;
             set => playTime = Math.Max(0.0, length > 0 ? Math.Min(value, length) : value);
         }
-
-        public long frame
-        {
-            get => (long)(playTime * frameRate);
-            set => time = frameRate > 0 ? value / frameRate : 0;
-        }
-
-        public void SetDirectAudioVolume(ushort trackIndex, float volume) => directVolume = volume;
-
-        public float GetDirectAudioVolume(ushort trackIndex) => directVolume;
-
-        private float directVolume = 1f;
-
-        public void SetDirectAudioMute(ushort trackIndex, bool mute) => muted = mute;
-
-        public bool GetDirectAudioMute(ushort trackIndex) => muted;
-
-        private bool muted;
 
         /// <summary>Reads the video's properties; prepareCompleted is raised on the main thread once they are known.</summary>
         public void Prepare()
@@ -187,12 +142,6 @@ namespace UnityEngine.Video
             PlayerLoop.OnUpdate -= Tick;
             PlayerLoop.OnUpdate += Tick;
             started?.Invoke(this);
-        }
-
-        public void Pause()
-        {
-            if (!playing) return;
-            paused = true;
         }
 
         public void Stop()

@@ -2,7 +2,6 @@
 // wish, network reachability, OpenURL and Quit.
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
@@ -11,13 +10,6 @@ namespace UnityEngine
         NotReachable,
         ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
-    }
-
-    public enum RuntimePlatform
-    {
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        LinuxPlayer = 13
     }
 
     public static class Application
@@ -35,20 +27,6 @@ namespace UnityEngine
 
         public static string version => Version;
 
-        public static string unityVersion => "2019.4.40f1";
-
-        public static bool isPlaying => true;
-
-        public static bool isEditor => false;
-
-        public static bool isFocused => true;
-
-        public static bool runInBackground { get; set; } = true;
-
-        public static RuntimePlatform platform =>
-            RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer :
-            RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-
         /// <summary>The folder of the program and its data (StreamingAssets, Resources).</summary>
         public static string dataPath => AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 
@@ -65,24 +43,11 @@ namespace UnityEngine
             }
         }
 
-        public static string temporaryCachePath
-        {
-            get
-            {
-                var path = Path.Combine(Path.GetTempPath(), CompanyName, ProductName);
-                Directory.CreateDirectory(path);
-                return path;
-            }
-        }
-
         /// <summary>The frame rate the program asks for; -1 is the platform default. The host may read it.</summary>
         public static int targetFrameRate { get; set; } = -1;
 
-        /// <summary>Reachable over the local network unless the host or a test says otherwise (SimulateInternetReachability).</summary>
+        /// <summary>Reachable over the local network.</summary>
         public static NetworkReachability internetReachability => reachability;
-
-        /// <summary>Stand-in only: sets what internetReachability reports (the cable pulled or plugged in).</summary>
-        public static void SimulateInternetReachability(NetworkReachability value) => reachability = value;
 
         /// <summary>The last URL given to OpenURL (stand-in only: there is no browser, so tests read it here).</summary>
         public static string LastOpenedUrl { get; private set; }

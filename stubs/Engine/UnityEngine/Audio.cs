@@ -32,8 +32,6 @@ namespace UnityEngine
     {
         /// <summary>The master volume, 0..1.</summary>
         public static float volume { get; set; } = 1f;
-
-        public static bool pause { get; set; }
     }
 
     public sealed class AudioSource : Behaviour
@@ -46,7 +44,6 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
 
         /// <summary>Playing, not paused and not yet at the clip's end (which the frame loop notices as time passes).</summary>
         public bool isPlaying
@@ -55,20 +52,6 @@ namespace UnityEngine
             {
                 Advance();
                 return playing && !paused;
-            }
-        }
-
-        public float time
-        {
-            get
-            {
-                Advance();
-                return playTime;
-            }
-            set
-            {
-                playTime = Mathf.Max(0f, value);
-                started = Time.time - playTime / Mathf.Max(0.0001f, pitch);
             }
         }
 
@@ -117,10 +100,6 @@ namespace UnityEngine
             playing = false;
             paused = false;
             playTime = 0f;
-        }
-
-        public void PlayOneShot(AudioClip oneShot)
-        {
         }
     }
 }

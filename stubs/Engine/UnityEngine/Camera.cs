@@ -4,15 +4,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     public sealed class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
@@ -22,25 +13,16 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public int cullingMask { get; set; } = -1;
         public float depth { get; set; }
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture { get; set; }
-        public bool stereoEnabled => XR.XRSettings.isDeviceActive;
 
         /// <summary>The enabled camera tagged "MainCamera" in the scene, if any.</summary>
         public static Camera main => allCameras.FirstOrDefault(c => c.gameObject.tag == "MainCamera");
 
-        public static Camera current => main;
-
         public static Camera[] allCameras => FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).OrderBy(c => c.depth).ToArray();
-
-        public static int allCamerasCount => allCameras.Length;
 
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
 
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
-
-        public Rect pixelRect => new Rect(0f, 0f, pixelWidth, pixelHeight);
 
         public float aspect => pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight;
 
@@ -55,8 +37,6 @@ namespace UnityEngine
         }
 
         public Vector3 ViewportToWorldPoint(Vector3 position) => transform.position + transform.rotation * ViewportToLocal(position);
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {

@@ -5,9 +5,7 @@ namespace UnityEngine
 {
     public enum RenderMode
     {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
+        ScreenSpaceOverlay
     }
 
     /// <summary>
@@ -20,46 +18,10 @@ namespace UnityEngine
         public RenderMode renderMode { get; set; } = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera { get; set; }
         public float scaleFactor { get; set; } = 1f;
-        public float planeDistance { get; set; } = 100f;
-        public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool pixelPerfect { get; set; }
 
         public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null;
 
-        public Canvas rootCanvas
-        {
-            get
-            {
-                var c = this;
-                for (var t = transform.parent; t != null; t = t.parent)
-                {
-                    var up = t.GetComponent<Canvas>();
-                    if (up != null) c = up;
-                }
-                return c;
-            }
-        }
-
-        /// <summary>The camera that sees this canvas' UI: none for an overlay.</summary>
-        internal Camera EventCamera
-        {
-            get
-            {
-                var root = rootCanvas;
-                if (root.renderMode == RenderMode.ScreenSpaceOverlay) return null;
-                return root.worldCamera != null ? root.worldCamera : Camera.main;
-            }
-        }
-
         internal bool CoversScreen => renderMode == RenderMode.ScreenSpaceOverlay && isRootCanvas;
-
-        public Rect pixelRect => new Rect(0f, 0f, Screen.width, Screen.height);
-
-        public static void ForceUpdateCanvases()
-        {
-        }
     }
 
     public sealed class CanvasGroup : Behaviour

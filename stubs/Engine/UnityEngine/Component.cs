@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour. The MonoBehaviour messages
 // (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy) are found by reflection and
 // called by Lifecycle and the PlayerLoop as Unity calls them.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -34,10 +33,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => owner.GetComponent<T>();
-
-        public Component GetComponent(Type type) => owner.GetComponent(type);
-
-        public bool TryGetComponent<T>(out T component) => owner.TryGetComponent(out component);
 
         public T[] GetComponents<T>() => owner.GetComponents<T>();
 
@@ -115,14 +110,5 @@ namespace UnityEngine
             PlayerLoop.StartCoroutine(coroutine);
             return coroutine;
         }
-
-        public void StopCoroutine(Coroutine coroutine)
-        {
-            if (coroutine != null) coroutine.Finished = true;
-        }
-
-        public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

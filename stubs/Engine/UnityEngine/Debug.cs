@@ -33,8 +33,6 @@ namespace UnityEngine
 
         public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
 
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-
         private static void Write(LogType type, object message)
         {
             var text = message?.ToString() ?? "Null";

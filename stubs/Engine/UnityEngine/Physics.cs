@@ -15,8 +15,6 @@ namespace UnityEngine
             set => isEnabled = value;
         }
 
-        public bool isTrigger { get; set; }
-
         /// <summary>The world box around the collider.</summary>
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 
@@ -121,7 +119,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
 
         public override Bounds bounds => sharedMesh == null ? base.bounds : WorldBox(sharedMesh.bounds);
 
@@ -163,7 +160,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
         public static RaycastHit[] RaycastAll(Ray ray) => RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers);
 

@@ -1,15 +1,8 @@
 // Stand-in for Unity namespaces that the code imports but uses nothing from (UnityEngine.Assertions,
-// Playables, Rendering, Networking.Match): each holds one internal placeholder so that its `using` compiles.
+// Rendering, Networking.Match): each holds one internal placeholder so that its `using` compiles.
 namespace UnityEngine.Assertions
 {
     internal static class AssertionsPlaceholder
-    {
-    }
-}
-
-namespace UnityEngine.Playables
-{
-    internal static class PlayablesPlaceholder
     {
     }
 }

@@ -203,7 +203,6 @@ namespace UnityEngine
                         c.Frames.Push(nested);
                         continue;
                     }
-                    if (yielded is WaitForSeconds w) w.Until = Time.time + w.Seconds;
                     c.Waiting = yielded;
                     return true;
                 }
@@ -220,8 +219,6 @@ namespace UnityEngine
         {
             switch (waiting)
             {
-                case WaitForSeconds w:
-                    return Time.time >= w.Until;
                 case Coroutine other:
                     return other.Finished;
                 case CustomYieldInstruction custom:
@@ -284,14 +281,6 @@ namespace UnityEngine
                 }
             }
         }
-    }
-
-    public class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float Seconds;
-        internal float Until;
-
-        public WaitForSeconds(float seconds) => Seconds = seconds;
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction

@@ -13,14 +13,6 @@ namespace UnityEngine
             Vertical
         }
 
-        public enum Edge
-        {
-            Left,
-            Right,
-            Top,
-            Bottom
-        }
-
         private Vector2 anchorMinValue = new Vector2(0.5f, 0.5f);
         private Vector2 anchorMaxValue = new Vector2(0.5f, 0.5f);
         private Vector2 pivotValue = new Vector2(0.5f, 0.5f);
@@ -57,16 +49,6 @@ namespace UnityEngine
         {
             get => anchoredPositionValue;
             set => anchoredPositionValue = value;
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get => new Vector3(anchoredPositionValue.x, anchoredPositionValue.y, depth);
-            set
-            {
-                anchoredPositionValue = value;
-                depth = value.z;
-            }
         }
 
         public Vector2 offsetMin
@@ -152,47 +134,6 @@ namespace UnityEngine
             s[i] = size - ParentRect.size[i] * (anchorMaxValue[i] - anchorMinValue[i]);
             sizeDeltaValue = s;
         }
-
-        /// <summary>Anchors to one parent edge and places the rect inset from it with the given size.</summary>
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            var axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
-            var end = edge == Edge.Top || edge == Edge.Right;
-            var a = end ? 1f : 0f;
-            var min = anchorMinValue;
-            var max = anchorMaxValue;
-            min[axis] = a;
-            max[axis] = a;
-            anchorMinValue = min;
-            anchorMaxValue = max;
-            var sd = sizeDeltaValue;
-            sd[axis] = size;
-            sizeDeltaValue = sd;
-            var ap = anchoredPositionValue;
-            ap[axis] = end ? -inset - size * (1f - pivotValue[axis]) : inset + size * pivotValue[axis];
-            anchoredPositionValue = ap;
-        }
-
-        /// <summary>Corners in local space: bottom-left, top-left, top-right, bottom-right.</summary>
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            var r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
-            var m = localToWorldMatrix;
-            for (var i = 0; i < 4; i++) fourCornersArray[i] = m.MultiplyPoint3x4(fourCornersArray[i]);
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
-        }
     }
 
     public static class RectTransformUtility
@@ -227,14 +168,5 @@ namespace UnityEngine
             localPoint = rect.InverseTransformPoint(world);
             return true;
         }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) =>
-            RectangleContainsScreenPoint(rect, screenPoint, null);
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) =>
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local) && rect.rect.Contains(local);
-
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) =>
-            cam == null ? new Vector2(worldPoint.x, worldPoint.y) : (Vector2)cam.WorldToScreenPoint(worldPoint);
     }
 }

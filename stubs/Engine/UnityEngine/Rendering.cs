@@ -85,8 +85,6 @@ namespace UnityEngine
             set => SetTexture("_MainTex", value);
         }
 
-        public string[] shaderKeywords => keywords.ToArray();
-
         public void CopyPropertiesFromMaterial(Material m)
         {
             Copy(m.floats, floats);
@@ -109,20 +107,11 @@ namespace UnityEngine
 
         private static T Get<T>(Dictionary<int, T> d, int id, T fallback) => d.TryGetValue(id, out var v) ? v : fallback;
 
-        public bool HasProperty(string name) => HasProperty(Id(name));
-
-        public bool HasProperty(int id) =>
-            floats.ContainsKey(id) || ints.ContainsKey(id) || colors.ContainsKey(id) || vectors.ContainsKey(id) || matrices.ContainsKey(id) || textures.ContainsKey(id);
-
         public void SetFloat(string name, float value) => SetFloat(Id(name), value);
         public void SetFloat(int id, float value) => floats[id] = value;
-        public float GetFloat(string name) => GetFloat(Id(name));
-        public float GetFloat(int id) => Get(floats, id, ints.TryGetValue(id, out var i) ? i : 0f);
 
         public void SetInt(string name, int value) => SetInt(Id(name), value);
         public void SetInt(int id, int value) => ints[id] = value;
-        public int GetInt(string name) => GetInt(Id(name));
-        public int GetInt(int id) => Get(ints, id, floats.TryGetValue(id, out var f) ? (int)f : 0);
 
         public void SetColor(string name, Color value) => SetColor(Id(name), value);
         public void SetColor(int id, Color value) => colors[id] = value;
@@ -131,22 +120,14 @@ namespace UnityEngine
 
         public void SetVector(string name, Vector4 value) => SetVector(Id(name), value);
         public void SetVector(int id, Vector4 value) => vectors[id] = value;
-        public Vector4 GetVector(string name) => GetVector(Id(name));
-        public Vector4 GetVector(int id) => Get(vectors, id, colors.TryGetValue(id, out var c) ? (Vector4)c : Vector4.zero);
 
         public void SetMatrix(string name, Matrix4x4 value) => SetMatrix(Id(name), value);
         public void SetMatrix(int id, Matrix4x4 value) => matrices[id] = value;
-        public Matrix4x4 GetMatrix(string name) => GetMatrix(Id(name));
-        public Matrix4x4 GetMatrix(int id) => Get(matrices, id, Matrix4x4.identity);
 
         public void SetTexture(string name, Texture value) => SetTexture(Id(name), value);
         public void SetTexture(int id, Texture value) => textures[id] = value;
         public Texture GetTexture(string name) => GetTexture(Id(name));
         public Texture GetTexture(int id) => Get(textures, id, null);
-
-        public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
     }
 
     public class Renderer : Component
@@ -161,26 +142,12 @@ namespace UnityEngine
             set => isEnabled = value;
         }
 
-        public bool isVisible => isEnabled && gameObject.activeInHierarchy;
-
-        public int sortingOrder { get; set; }
-
         public Material sharedMaterial
         {
             get => shared.Length > 0 ? shared[0] : null;
             set
             {
                 shared = new[] { value };
-                ownsMaterials = false;
-            }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get => (Material[])shared.Clone();
-            set
-            {
-                shared = (Material[])value.Clone();
                 ownsMaterials = false;
             }
         }
@@ -196,40 +163,11 @@ namespace UnityEngine
             set => sharedMaterial = value;
         }
 
-        public Material[] materials
-        {
-            get
-            {
-                OwnMaterials();
-                return sharedMaterials;
-            }
-            set => sharedMaterials = value;
-        }
-
         private void OwnMaterials()
         {
             if (ownsMaterials) return;
             shared = shared.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
             ownsMaterials = true;
-        }
-
-        /// <summary>The world box of the drawn mesh (a mesh filter's, else a point at the object).</summary>
-        public Bounds bounds
-        {
-            get
-            {
-                var filter = GetComponent<MeshFilter>();
-                if (filter == null || filter.sharedMesh == null) return new Bounds(transform.position, Vector3.zero);
-                var local = filter.sharedMesh.bounds;
-                var world = new Bounds(transform.TransformPoint(local.min), Vector3.zero);
-                var min = local.min;
-                var max = local.max;
-                for (var i = 0; i < 8; i++)
-                {
-                    world.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
-                }
-                return world;
-            }
         }
     }
 
@@ -242,12 +180,7 @@ namespace UnityEngine
         private Vector3[] positions = new Vector3[0];
 
         public bool loop { get; set; }
-        public bool useWorldSpace { get; set; } = true;
         public float widthMultiplier { get; set; } = 1f;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
 
         public int positionCount
         {
@@ -260,19 +193,8 @@ namespace UnityEngine
             }
         }
 
-        public void SetPosition(int index, Vector3 position) => positions[index] = position;
-
-        public Vector3 GetPosition(int index) => positions[index];
-
         /// <summary>Sets as many positions as both the array and positionCount hold.</summary>
         public void SetPositions(Vector3[] newPositions) => Array.Copy(newPositions, positions, Math.Min(newPositions.Length, positions.Length));
-
-        public int GetPositions(Vector3[] result)
-        {
-            var n = Math.Min(result.Length, positions.Length);
-            Array.Copy(positions, result, n);
-            return n;
-        }
     }
 
     public sealed class Mesh : Object
@@ -290,38 +212,14 @@ namespace UnityEngine
             }
         }
 
-        public int vertexCount => vertexArray.Length;
-
         public int[] triangles
         {
             get => (int[])triangleArray.Clone();
             set => triangleArray = (int[])value.Clone();
         }
 
-        public Vector2[] uv { get; set; } = new Vector2[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
-        public Color[] colors { get; set; } = new Color[0];
         public Bounds bounds { get; set; }
-
-        public void Clear()
-        {
-            vertexArray = new Vector3[0];
-            triangleArray = new int[0];
-            uv = new Vector2[0];
-            normals = new Vector3[0];
-            colors = new Color[0];
-            bounds = new Bounds();
-        }
-
-        public void SetVertices(List<Vector3> inVertices) => vertices = inVertices.ToArray();
-
-        public void SetTriangles(int[] inTriangles, int submesh) => triangles = inTriangles;
-
-        public void SetTriangles(List<int> inTriangles, int submesh) => triangles = inTriangles.ToArray();
-
-        public void SetUVs(int channel, List<Vector2> inUvs) => uv = inUvs.ToArray();
-
-        public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
 
         public void RecalculateBounds()
         {

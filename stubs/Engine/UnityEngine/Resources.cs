@@ -23,8 +23,6 @@ namespace UnityEngine
         /// <summary>The content as UTF-8 (a BOM is dropped).</summary>
         public string text => new UTF8Encoding(false).GetString(content).TrimStart('\uFEFF');
 
-        public byte[] bytes => (byte[])content.Clone();
-
         public override string ToString() => text;
     }
 
@@ -77,19 +75,6 @@ namespace UnityEngine
             }
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var folder = Path.Combine(Root, path.Replace('/', Path.DirectorySeparatorChar));
-            var result = new List<T>();
-            if (!Directory.Exists(folder)) return result.ToArray();
-            foreach (var file in Directory.GetFiles(folder))
-            {
-                var relative = Path.Combine(path, Path.GetFileNameWithoutExtension(file)).Replace(Path.DirectorySeparatorChar, '/');
-                if (Load(relative, typeof(T)) is T t) result.Add(t);
-            }
-            return result.ToArray();
-        }
-
         /// <summary>Forgets loaded resources that the program no longer needs (all cached ones here); completes at once.</summary>
         public static AsyncOperation UnloadUnusedAssets()
         {
@@ -99,16 +84,10 @@ namespace UnityEngine
             op.Done();
             return op;
         }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
     }
 
     public class ResourceRequest : AsyncOperation
     {
-        public Object asset { get; internal set; }
-
         internal void Done() => Complete();
     }
 }

@@ -12,22 +12,6 @@ namespace UnityEngine
         Windowed
     }
 
-    public enum CursorLockMode
-    {
-        None,
-        Locked,
-        Confined
-    }
-
-    public struct Resolution
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-        public int refreshRate { get; set; }
-
-        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
-    }
-
     public static class Screen
     {
         private static int screenWidth = 1920;
@@ -41,12 +25,6 @@ namespace UnityEngine
 
         public static int height => screenHeight;
 
-        public static float dpi => 96f;
-
-        public static Resolution currentResolution => new Resolution { width = 1920, height = 1080, refreshRate = 60 };
-
-        public static Resolution[] resolutions => new[] { currentResolution };
-
         public static bool fullScreen
         {
             get => mode != FullScreenMode.Windowed;
@@ -56,20 +34,6 @@ namespace UnityEngine
                 Set(screenWidth, screenHeight, value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
             }
         }
-
-        public static FullScreenMode fullScreenMode
-        {
-            get => mode;
-            set => Set(screenWidth, screenHeight, value);
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen) =>
-            Set(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
-
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode) => Set(width, height, fullscreenMode);
-
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, int preferredRefreshRate) =>
-            Set(width, height, fullscreenMode);
 
         private static void Set(int w, int h, FullScreenMode m)
         {
@@ -84,7 +48,5 @@ namespace UnityEngine
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-
-        public static CursorLockMode lockState { get; set; }
     }
 }

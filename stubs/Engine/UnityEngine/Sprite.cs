@@ -19,8 +19,6 @@ namespace UnityEngine
         /// <summary>The sprite's rectangle in the texture, in pixels.</summary>
         public Rect rect { get; private set; }
 
-        public Rect textureRect => rect;
-
         /// <summary>The pivot in pixels from the rect's bottom-left corner.</summary>
         public Vector2 pivot { get; private set; }
 
@@ -28,16 +26,6 @@ namespace UnityEngine
 
         /// <summary>Left, bottom, right, top border widths in pixels.</summary>
         public Vector4 border { get; private set; }
-
-        public Bounds bounds
-        {
-            get
-            {
-                var size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f);
-                var centre = new Vector3((rect.width * 0.5f - pivot.x) / pixelsPerUnit, (rect.height * 0.5f - pivot.y) / pixelsPerUnit, 0f);
-                return new Bounds(centre, size);
-            }
-        }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f, 0, SpriteMeshType.Tight, Vector4.zero);
 
@@ -92,10 +80,5 @@ namespace UnityEngine.Sprites
             var b = sprite.border;
             return new Vector4((r.xMin + b.x) / s.x, (r.yMin + b.y) / s.y, (r.xMax - b.z) / s.x, (r.yMax - b.w) / s.y);
         }
-
-        public static Vector4 GetPadding(Sprite sprite) => Vector4.zero;
-
-        public static Vector2 GetMinSize(Sprite sprite) =>
-            sprite == null ? Vector2.zero : new Vector2(sprite.border.x + sprite.border.z, sprite.border.y + sprite.border.w);
     }
 }

@@ -8,26 +8,18 @@ namespace UnityEngine
     public enum TextureWrapMode
     {
         Repeat,
-        Clamp,
-        Mirror,
-        MirrorOnce
+        Clamp
     }
 
     public enum FilterMode
     {
         Point,
-        Bilinear,
-        Trilinear
+        Bilinear
     }
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5,
-        DXT1 = 10,
-        DXT5 = 12
+        RGBA32 = 4
     }
 
     public class Texture : Object
@@ -37,8 +29,6 @@ namespace UnityEngine
         public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public int anisoLevel { get; set; } = 1;
-        public int mipmapCount => 1;
-        public Vector2 texelSize => new Vector2(width == 0 ? 0f : 1f / width, height == 0 ? 0f : 1f / height);
     }
 
     public sealed class Texture2D : Texture
@@ -79,16 +69,6 @@ namespace UnityEngine
             }
         }
 
-        public static Texture2D blackTexture
-        {
-            get
-            {
-                var black = new Texture2D(4, 4) { name = "UnityBlack" };
-                black.Fill(new Color32(0, 0, 0, 255));
-                return black;
-            }
-        }
-
         /// <summary>New size; the pixels become white and any loaded image data is dropped.</summary>
         public bool Resize(int width, int height)
         {
@@ -98,8 +78,6 @@ namespace UnityEngine
             Encoded = null;
             return true;
         }
-
-        public bool Reinitialize(int width, int height) => Resize(width, height);
 
         /// <summary>Takes an encoded image: its size now, its pixels when first read.</summary>
         internal void SetEncoded(int w, int h, byte[] data, bool png)
@@ -149,99 +127,9 @@ namespace UnityEngine
         }
 
         public Color GetPixel(int x, int y) => width == 0 || height == 0 ? Color.clear : (Color)Pixels[Index(x, y)];
-
-        public Color GetPixelBilinear(float u, float v) => GetPixel(Mathf.FloorToInt(u * width), Mathf.FloorToInt(v * height));
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= width || y >= height) return;
-            Pixels[y * width + x] = color;
-            Encoded = null;
-        }
-
-        public Color[] GetPixels()
-        {
-            var p = Pixels;
-            var result = new Color[p.Length];
-            for (var i = 0; i < p.Length; i++) result[i] = p[i];
-            return result;
-        }
-
-        public Color32[] GetPixels32() => (Color32[])Pixels.Clone();
-
-        public void SetPixels(Color[] colors)
-        {
-            var p = Pixels;
-            for (var i = 0; i < p.Length && i < colors.Length; i++) p[i] = colors[i];
-            Encoded = null;
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            var p = Pixels;
-            Array.Copy(colors, p, Math.Min(p.Length, colors.Length));
-            Encoded = null;
-        }
-
-        /// <summary>Uploads to the GPU in Unity; here the pixels are already where they are read.</summary>
-        public void Apply()
-        {
-        }
-
-        public void Apply(bool updateMipmaps)
-        {
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-        {
-            if (makeNoLongerReadable) isReadable = false;
-        }
-
-        public byte[] GetRawTextureData()
-        {
-            var p = Pixels;
-            var data = new byte[p.Length * 4];
-            for (var i = 0; i < p.Length; i++)
-            {
-                data[i * 4] = p[i].r;
-                data[i * 4 + 1] = p[i].g;
-                data[i * 4 + 2] = p[i].b;
-                data[i * 4 + 3] = p[i].a;
-            }
-            return data;
-        }
-    }
-
-    public enum RenderTextureFormat
-    {
-        ARGB32 = 0,
-        Depth = 1,
-        Default = 7
     }
 
     public class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth)
-        {
-            this.width = width;
-            this.height = height;
-            this.depth = depth;
-        }
-
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth)
-        {
-        }
-
-        public int depth { get; set; }
-
-        public bool IsCreated() => created;
-
-        private bool created;
-
-        public bool Create() => created = true;
-
-        public void Release() => created = false;
-
-        public static RenderTexture active { get; set; }
     }
 }

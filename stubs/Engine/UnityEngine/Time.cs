@@ -9,8 +9,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledDeltaTime => deltaTime;
-
         public static float time { get; private set; }
 
         public static float unscaledTime => time;

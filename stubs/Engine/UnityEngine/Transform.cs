@@ -18,12 +18,6 @@ namespace UnityEngine
             set => SetParent(value);
         }
 
-        public int childCount => Children.Count;
-
-        public Transform root => parentTransform == null ? this : parentTransform.root;
-
-        public Transform GetChild(int index) => Children[index];
-
         public void SetParent(Transform newParent) => SetParent(newParent, true);
 
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -70,8 +64,6 @@ namespace UnityEngine
             CopyPose(old);
         }
 
-        public int GetSiblingIndex() => parentTransform == null ? 0 : parentTransform.Children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (parentTransform == null) return;
@@ -81,19 +73,6 @@ namespace UnityEngine
         }
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public Transform Find(string childName) => Children.FirstOrDefault(c => c.name == childName);
-
-        public bool IsChildOf(Transform other)
-        {
-            for (var t = this; t != null; t = t.parentTransform)
-            {
-                if (t == other) return true;
-            }
-            return false;
-        }
 
         public IEnumerator GetEnumerator() => Children.ToList().GetEnumerator();
     }

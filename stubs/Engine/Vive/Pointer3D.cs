@@ -52,12 +52,6 @@ namespace HTC.UnityPlugin.Pointer3D
         private Vector3 simulatedPoint;
         private Vector3 simulatedNormal;
 
-        public LayerMask RaycastMask
-        {
-            get => raycastMask;
-            set => raycastMask = value;
-        }
-
         /// <summary>
         /// What the pointer hits now, nearest first: the simulated hit if one is set, else the first
         /// collider along the ray. Not valid (isValid false) when nothing is hit.
@@ -97,23 +91,13 @@ namespace HTC.UnityPlugin.Pointer3D
 
         // ----- Device side: the host or a test says what the pointer points at ------------------
 
-        /// <summary>From now on the pointer hits this object at this point (until ClearSimulatedHit).</summary>
+        /// <summary>From now on the pointer hits this object at this point.</summary>
         public void SimulateHit(GameObject target, Vector3 worldPosition, Vector3 worldNormal)
         {
             simulated = true;
             simulatedTarget = target;
             simulatedPoint = worldPosition;
             simulatedNormal = worldNormal;
-        }
-
-        /// <summary>The pointer hits nothing from now on (until SimulateHit or ClearSimulatedHit).</summary>
-        public void SimulateMiss() => SimulateHit(null, Vector3.zero, Vector3.zero);
-
-        /// <summary>Back to casting the ray against the scene's colliders.</summary>
-        public void ClearSimulatedHit()
-        {
-            simulated = false;
-            simulatedTarget = null;
         }
     }
 }

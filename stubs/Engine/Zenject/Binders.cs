@@ -19,9 +19,6 @@ namespace Zenject
         protected internal BindInfo BindInfo { get; }
 
         internal DiContainer Container { get; }
-
-        /// <summary>Drops this binding for every contract (and id) that is already bound.</summary>
-        public void IfNotBound() => Container.DropIfAlreadyBound(BindInfo);
     }
 
     public class NonLazyBinder : IfNotBoundBinder
@@ -104,12 +101,6 @@ namespace Zenject
     {
         internal IdScopeConcreteIdArgConditionCopyNonLazyBinder(BindInfo bindInfo, DiContainer container) : base(bindInfo, container)
         {
-        }
-
-        public ScopeConcreteIdArgConditionCopyNonLazyBinder WithId(object identifier)
-        {
-            BindInfo.Identifier = identifier;
-            return this;
         }
     }
 
@@ -206,12 +197,6 @@ namespace Zenject
     {
         internal ConcreteIdBinderNonGeneric(BindInfo bindInfo, DiContainer container) : base(bindInfo, container)
         {
-        }
-
-        public ConcreteBinderNonGeneric WithId(object identifier)
-        {
-            BindInfo.Identifier = identifier;
-            return this;
         }
     }
 }

@@ -67,12 +67,6 @@ namespace Zenject
             return info;
         }
 
-        internal void DropIfAlreadyBound(BindInfo info)
-        {
-            info.ContractTypes.RemoveAll(contract => bindings.Any(other => other != info
-                && Equals(other.Identifier, info.Identifier) && other.ContractTypes.Contains(contract)));
-        }
-
         // ----- Resolving -----------------------------------------------------------------------
 
         public TContract Resolve<TContract>() => (TContract)Resolve(typeof(TContract));

@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         /// <summary>
         /// The layer table: Unity's built-in layers plus the user layers this project's code names
-        /// ("tourignorecollider", "tourinteractable"). A scene set up in code may add more with DefineLayer.
+        /// ("tourignorecollider", "tourinteractable").
         /// </summary>
         private static readonly Dictionary<int, string> layers = new Dictionary<int, string>
         {
@@ -23,12 +23,6 @@ namespace UnityEngine
         };
 
         private int m_Mask;
-
-        public int value
-        {
-            get => m_Mask;
-            set => m_Mask = value;
-        }
 
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
 
@@ -44,8 +38,6 @@ namespace UnityEngine
             return -1;
         }
 
-        public static string LayerToName(int layer) => layers.TryGetValue(layer, out var name) ? name : "";
-
         public static int GetMask(params string[] layerNames)
         {
             var mask = 0;
@@ -55,13 +47,6 @@ namespace UnityEngine
                 if (layer != -1) mask |= 1 << layer;
             }
             return mask;
-        }
-
-        /// <summary>Stand-in only: names a user layer (8..31), as the project's Tags and Layers settings would.</summary>
-        public static void DefineLayer(int layer, string layerName)
-        {
-            if (layer < 8 || layer > 31) throw new ArgumentOutOfRangeException(nameof(layer));
-            layers[layer] = layerName;
         }
     }
 }
