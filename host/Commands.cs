@@ -197,7 +197,6 @@ namespace Host
             var text = Text(go);
             if (!string.IsNullOrEmpty(text)) notes.Append($" \"{text}\"");
             if (go.GetComponent<TMP_InputField>() is TMP_InputField tmp) notes.Append($" [input '{tmp.text}']");
-            if (go.GetComponent<InputField>() is InputField input) notes.Append($" [input '{input.text}']");
             if (go.GetComponent<Toggle>() is Toggle toggle) notes.Append(toggle.isOn ? " [on]" : " [off]");
             if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown)
                 notes.Append($" [dropdown {dropdown.value} of {string.Join(", ", dropdown.options.Select(o => $"'{o.text}'"))}]");

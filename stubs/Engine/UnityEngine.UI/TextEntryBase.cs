@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.InputField, and the editing shared with TMPro's TMP_InputField: a
+// Stand-in for the editing of an input field, which TMPro's TMP_InputField is made of: a
 // text that fires onValueChanged on each change; selecting the field activates it,
 // Return ends the edit with a submit, Escape cancels it back to the text it had, and deselecting
 // ends the edit (onEndEdit), as in Unity. There is no keyboard: TypeText types characters.
@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    /// <summary>The stand-in's shared base of InputField and TMP_InputField (not a Unity type).</summary>
+    /// <summary>The stand-in's base of TMP_InputField (not a Unity type).</summary>
     public abstract class TextEntryBase : Selectable, IUpdateSelectedHandler, ISubmitHandler, IPointerClickHandler
     {
         internal enum Characters
@@ -178,64 +178,5 @@ namespace UnityEngine.UI
             DeactivateInputField();
             base.OnDisable();
         }
-    }
-
-    public class InputField : TextEntryBase
-    {
-        public enum ContentType
-        {
-            Standard,
-            Autocorrected,
-            IntegerNumber,
-            DecimalNumber,
-            Alphanumeric,
-            Name,
-            EmailAddress,
-            Password,
-            Pin
-        }
-
-        public enum LineType
-        {
-            SingleLine,
-            MultiLineSubmit,
-            MultiLineNewline
-        }
-
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
-        [SerializeField] private ContentType m_ContentType = ContentType.Standard;
-        [SerializeField] private LineType m_LineType = LineType.SingleLine;
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-
-        public OnChangeEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
-        public SubmitEvent onEndEdit
-        {
-            get => m_OnEndEdit;
-            set => m_OnEndEdit = value;
-        }
-
-        internal override Characters Allowed =>
-            m_ContentType == ContentType.IntegerNumber || m_ContentType == ContentType.Pin ? Characters.Integer :
-            m_ContentType == ContentType.DecimalNumber ? Characters.Decimal :
-            m_ContentType == ContentType.Alphanumeric ? Characters.Alphanumeric : Characters.Any;
-
-        internal override bool MultiLineNewline => m_LineType == LineType.MultiLineNewline;
-
-        internal override void RaiseValueChanged(string value) => m_OnValueChanged.Invoke(value);
-
-        internal override void RaiseEndEdit(string value) => m_OnEndEdit.Invoke(value);
     }
 }
