@@ -114,6 +114,9 @@ namespace App.Tests
             app.Run("click updateAllButton");
 
             app.Until(screen => Offline(screen, Ground) && !screen.Contains("availableUpdateGroup"));
+            // The offline group lists a row for each tour that its count says.
+            var offline = Regex.Match(Commands.Show(), @"parentOffline\s(.*)offlineSize ""(\d+) ", RegexOptions.Singleline);
+            Assert.Equal(int.Parse(offline.Groups[2].Value), Regex.Matches(offline.Groups[1].Value, "DownloadManagerElementUI").Count);
             var files = app.Resolve<ICache<Uri, byte[]>>();
             Assert.All(new[] { 1001, 1003 }, id => Assert.True(files.Has(new Uri($"{app.Server.BaseUrl}files/{id}/update.bin"))));
         }

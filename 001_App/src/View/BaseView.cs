@@ -10,8 +10,8 @@ namespace App.View
 
         /// <summary>
         /// Grows the list up to needCount by instantiating under patent; when the list is longer,
-        /// only the surplus tail is deactivated, not removed. Entries below needCount are not
-        /// reactivated here.
+        /// only the surplus tail is deactivated, not removed. Entries below needCount are active,
+        /// so a list that shrank and grows again shows its earlier entries once more.
         /// </summary>
         public static void CreatePrefabs<T>(List<T> list, T prefab, Transform patent, int needCount) where T : MonoBehaviour
         {
@@ -33,6 +33,9 @@ namespace App.View
                     list[list.Count - 1 - i].gameObject.SetActive(false);
                 }
             }
+
+            for (int i = 0; i < needCount; i++)
+                list[i].gameObject.SetActive(true);
         }
     }
 }
