@@ -95,6 +95,7 @@ namespace Host
             var settings = Modal<SettingsView>(b, monitor, "SettingsModal", "settingsView");
             Set(monitor, "settingsModal", settings.transform.parent.gameObject);
             Player(b, monitor, manipulating, launcher);
+            Set(monitor, "tourLauncher", launcher);
             TourViews(b, monitor);
             Set(monitor, "lockPanel", SceneBuilder.Child("lockPanel", monitor.transform, false));
 

@@ -119,7 +119,12 @@ namespace App.Tests
         {
             using var app = Loft();
             app.Run("click way");
-            app.Until(screen => screen.Contains("PointTitle \"Hall\"") && !screen.Contains("Overlays") && !screen.Contains("TourBadgeView"));
+            app.Until(screen => screen.Contains("PointTitle \"Kitchen\"") && !screen.Contains("Overlays") && !screen.Contains("TourBadgeView"));
+            // From its badge the same tour starts at its own start point.
+            app.Run("key Escape");
+            app.Until(screen => screen.Contains("Loft: living area") && !screen.Contains("PointTitle"));
+            app.Run("click ClickToEstates");
+            PlayerTests.Play(app, "Seaside villa", "Villa: ground floor", "Hall");
         }
 
         [Fact]

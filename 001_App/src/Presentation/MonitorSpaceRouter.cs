@@ -1,5 +1,6 @@
 using System;
 using App.Gateways;
+using App.Gateways.TourLauncher;
 using App.Gateways.TourLauncher.Mappers;
 using App.Gateways.TourLauncher.Vr;
 using App.Presentation.ButtonsBarComponents;
@@ -32,6 +33,7 @@ namespace App.Presentation
         [SerializeField] private MonitorMinimapWrapper minimap;
         [SerializeField] private TMP_Text pointTitle;
         [SerializeField] private UiKit.Base.BaseView[] tourViews;
+        [SerializeField] private TourLauncher tourLauncher;
 
         [SerializeField] private AuthFrame authFrame;
         [SerializeField] private UpdateFrame updateFrame;
@@ -67,11 +69,16 @@ namespace App.Presentation
             launchByIdFrame.LaunchIntent.Subscribe(ultimateUiController.IntentToPlay).AddTo(this);
             launchByIdFrame.Close.Subscribe(_ => Hide(launchByIdFrame)).AddTo(this);
             settingsModal.GetComponent<ModalComponent>().Close.Subscribe(_ => CloseSettingsModal()).AddTo(this);
-            // A tour action stops the tour for another one, which plays once the stop is done.
+            // A tour action stops the tour for another one, which plays from the action's start
+            // point once the stop is done.
             actionTour.LauchTourAsObservable().Subscribe(intent =>
             {
                 Clear();
-                Observable.NextFrame().Subscribe(_ => ultimateUiController.IntentToPlay(intent.id));
+                Observable.NextFrame().Subscribe(_ =>
+                {
+                    tourLauncher.StartPoint = intent.startPoint;
+                    ultimateUiController.IntentToPlay(intent.id);
+                });
             }).AddTo(this);
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Core;
+using Core.TourBuilder;
 using Core.TourModules.ActionModule;
 using Core.TourModules.OverlayModule;
 using Core.TourModules.RegularModule;
@@ -47,13 +48,19 @@ namespace App.Gateways.TourLauncher
 
         public IObservable<bool> InterruptionObservable => interruptions;
 
+        /// <summary>
+        /// Where the next tour starts (a tour action's point); null starts it at its meta's start
+        /// point. A stop, also the one after a failed launch, forgets it.
+        /// </summary>
+        public IStartPoint StartPoint { private get; set; }
+
         public async UniTask<ITourObject> Launch()
         {
             launcher = new CacheSupportTourLauncher(assets, root, leftEye, rightEye, monitorCamera.fieldOfView, headset.Has,
                 overlays, actions, shadows);
             launcher.InterruptionObservable.Subscribe(interruptions.OnNext);
             var meta = currentMeta.Get();
-            tour.Value = await launcher.Launch(meta, meta.Resolutions.Max());
+            tour.Value = await launcher.Launch(meta, meta.Resolutions.Max(), StartPoint);
             status.Set(new TourLaunchStatus.Playing(meta, meta.Resolutions.Max(), tour.Value));
             return tour.Value;
         }
@@ -61,6 +68,7 @@ namespace App.Gateways.TourLauncher
         public async UniTask Stop()
         {
             tour.Value = null;
+            StartPoint = null;
             if (launcher != null) await launcher.Stop();
             status.Set(new TourLaunchStatus.NothingIsHappening());
             rig.localPosition = Vector3.zero;
