@@ -1,7 +1,7 @@
 // The start, part 3: what Unity's input and screen would do, as typed commands: show (the active UI
-// tree with texts, input values and toggles; `show all` every active object), click <object, text
-// or public handler>, type <object> <text> (over the field's text; a dropdown: the option),
-// key <KeyCode>, headset on|off, mouse <x> <y> (moves the pointer: UI clicks happen there). A click
+// tree with texts, input values and toggles, where the camera looks in a tour; `show all` every
+// active object), click <object, text or public handler>, type <object> <text> (over the field's
+// text; a dropdown: the option), key <KeyCode>, headset on|off, mouse <x> <y> (moves the pointer: UI clicks happen there). A click
 // on an object of the scene (its collider, or its first child's) is a mouse click where the main
 // camera sees it, the mouse staying there; type on a slider moves
 // it, the pointer over it. In the headset: controller <left|right> <trigger|up|down|left|right>
@@ -211,6 +211,12 @@ namespace Host
                 notes.Append(FormattableString.Invariant($" [colour {c.r:0.##} {c.g:0.##} {c.b:0.##} {c.a:0.##}]"));
             if (go.GetComponent<VideoPlayer>() is VideoPlayer video && (video.isPrepared || video.isPlaying))
                 notes.Append(FormattableString.Invariant($" [video {(video.isPlaying ? "playing" : video.isPaused ? "paused" : "stopped")} {video.time:0.#} of {video.length:0.#} s]"));
+            // Where the main camera looks while a tour plays on the monitor, in whole degrees.
+            if (go.GetComponent<Camera>() is Camera camera && camera == Camera.main && GameObject.Find("PointTitle") != null)
+            {
+                var f = camera.transform.forward;
+                notes.Append($" [heading {(int)Math.Round(Math.Atan2(f.x, f.z) * 180 / Math.PI + 360) % 360}, pitch {(int)Math.Round(Math.Asin(Math.Clamp(f.y, -1, 1)) * 180 / Math.PI)}]");
+            }
             if (go.GetComponent<AudioSource>() is AudioSource sound && sound.clip != null) notes.Append($" [sound {(sound.isPlaying ? "playing" : "stopped")} {sound.clip.name}]");
 
             var children = new StringBuilder();

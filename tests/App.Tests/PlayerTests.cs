@@ -174,6 +174,26 @@ namespace App.Tests
         }
 
         [Fact]
+        public void TheArrowKeysTurnTheViewAStepAPress()
+        {
+            using var app = new AppSession();
+            Play(app, "Seaside villa", "Villa: garden", "Gate");
+            var (heading, pitch) = View();
+            app.Run("key RightArrow");
+            app.Run("key RightArrow");
+            Assert.Equal(((heading + 10) % 360, pitch), View());
+            app.Run("key UpArrow");
+            Assert.Equal(((heading + 10) % 360, pitch + 5), View());
+        }
+
+        /// <summary>The heading and pitch that `show` prints for the main camera.</summary>
+        private static (int, int) View()
+        {
+            var view = Regex.Match(Host.Commands.Show(), @"\[heading (\d+), pitch (-?\d+)\]");
+            return (int.Parse(view.Groups[1].Value), int.Parse(view.Groups[2].Value));
+        }
+
+        [Fact]
         public void EscapeAndTheExitButtonStopTheTourAndReturnToTheTourList()
         {
             using var app = new AppSession();

@@ -17,6 +17,10 @@ namespace UnityEngine
         V = 118,
         X = 120,
         Z = 122,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
         KeypadEnter = 271
     }
 

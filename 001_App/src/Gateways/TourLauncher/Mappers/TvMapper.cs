@@ -8,7 +8,8 @@ namespace App.Gateways.TourLauncher.Mappers
 {
     /// <summary>
     /// Per-keypress rotation step constants for TV keyboard control; horizontal and vertical are
-    /// kept separate so each axis can be tuned alone. Maps the monitor's mouse to the tour.
+    /// kept separate so each axis can be tuned alone. Maps the monitor's mouse and keyboard to the
+    /// tour.
     /// </summary>
     public static class TvMapper
     {
@@ -34,6 +35,18 @@ namespace App.Gateways.TourLauncher.Mappers
                         tourObject.RawPoint.OnNext(hit.point);
                 })
                 .AddTo(disposable);
+
+            // Each press of an arrow key turns the view a step that way (RotateSpectator turns x
+            // degrees to the left and y down).
+            foreach (var (key, turn) in new[]
+                     {
+                         (KeyCode.LeftArrow, Vector2.right * keyRotationHorizontal), (KeyCode.RightArrow, Vector2.left * keyRotationHorizontal),
+                         (KeyCode.UpArrow, Vector2.down * keyRotationVertical), (KeyCode.DownArrow, Vector2.up * keyRotationVertical)
+                     })
+                Observable.EveryUpdate()
+                    .Where(_ => Input.GetKeyDown(key))
+                    .Subscribe(_ => tourObject.RotateSpectator.OnNext(turn))
+                    .AddTo(disposable);
         }
     }
 }
