@@ -203,8 +203,11 @@ namespace Host
             if (go.GetComponent<Slider>() is Slider slider) notes.Append($" [slider {slider.value}]");
             if (go.GetComponent<Image>() is Image image && image.type == Image.Type.Filled) notes.Append($" [fill {image.fillAmount:0.##}]");
             if (go.GetComponent<Button>() is Button button) notes.Append(button.interactable ? " [button]" : " [button, disabled]");
-            // A tour's overlays: their images, what clicks reach, the colour of their shapes; its videos and sounds.
-            if (go.GetComponent<Image>()?.sprite is Sprite sprite && sprite.name != "") notes.Append($" [image {sprite.name}]");
+            // The image an Image shows (its override first): by its name, else by its size (a
+            // preview's downloaded texture). A tour's overlays: what clicks reach, the colour of
+            // their shapes; its videos and sounds.
+            if (go.GetComponent<Image>()?.overrideSprite is Sprite sprite)
+                notes.Append($" [image {(sprite.name != "" ? sprite.name : $"{sprite.rect.width}x{sprite.rect.height}")}]");
             var clickable = go.layer == LayerMask.NameToLayer("tourinteractable");
             if (clickable) notes.Append(" [clickable]");
             if ((clickable || go.layer == LayerMask.NameToLayer("tourignorecollider")) && go.GetComponent<MeshRenderer>()?.sharedMaterial?.color is Color c && c.a > 0)

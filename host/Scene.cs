@@ -109,7 +109,7 @@ namespace Host
             // The view prefabs of the two view providers.
             var views = new BaseView[]
             {
-                b.Prefab<EstateView>("EstateView"),
+                EstateViewPrefab(b),
                 TourViewPrefab(b),
                 b.Prefab<BlockView>("BlockView"),
                 DownloadManagerViewPrefab(b),
@@ -169,6 +169,22 @@ namespace Host
         {
             Wire(field, target, handler, "onSelect", true);
             Wire(field, target, handler, "onDeselect", false);
+        }
+
+        /// <summary>
+        /// The top panel's two tabs, the portfolio's and the user's estates; each has its mark (an
+        /// underline, blank art) that shows while it is the chosen one.
+        /// </summary>
+        private static BaseView EstateViewPrefab(SceneBuilder b)
+        {
+            var view = b.Prefab<EstateView>("EstateView");
+            foreach (var (tab, mark, handler) in new[] { ("Portfolio", "activePortfolioEstates", "ClickToPortfolioEstates"), ("My estates", "activeUserEstates", "ClickToUserEstates") })
+            {
+                var underline = ((GameObject[])Get(view, mark))[0];
+                underline.transform.SetParent(Wire(SceneBuilder.Child(tab, Obj(view, "upPanel").transform), view, handler).transform, false);
+                underline.AddComponent<Image>().sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            }
+            return view;
         }
 
         /// <summary>

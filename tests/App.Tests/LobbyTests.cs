@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using App.Violation;
 using Domain.Entities;
 using UnityEngine;
@@ -18,7 +19,9 @@ namespace App.Tests
         {
             using var app = new AppSession();
 
-            app.Until(screen => screen.Contains("\"Seaside villa\"") && screen.Contains("\"City loft\""));
+            // The previews are the server's 8×8 images.
+            app.Until(screen => screen.Contains("\"Seaside villa\"") && screen.Contains("\"City loft\"")
+                                && Regex.Matches(screen, @"preview \[image 8x8\]").Count == 2);
             Assert.True(File.Exists(Path.Combine(AppPath.Cache, "cache.db")));
             Assert.Equal("3.2.1", File.ReadAllText(Path.Combine(AppPath.Cache, "VERSION.txt")));
         }
@@ -27,11 +30,12 @@ namespace App.Tests
         public void OwnTabAsksToSignInWhileSignedOut()
         {
             using var app = new AppSession();
-            app.UntilShown("Seaside villa");
+            app.Until(screen => screen.Contains("Seaside villa") && screen.Contains("activePortfolioEstates"));
 
-            app.Run("click ClickToUserEstates");
+            app.Run("click My estates");
 
-            app.Until(screen => screen.Contains("AuthModal") && screen.Contains("loginField"));
+            app.Until(screen => screen.Contains("AuthModal") && screen.Contains("loginField")
+                                && screen.Contains("activeUserEstates") && !screen.Contains("activePortfolioEstates"));
         }
 
         [Fact]

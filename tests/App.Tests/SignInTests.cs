@@ -14,7 +14,7 @@ namespace App.Tests
     {
         private static void Submit(AppSession app, string email, string password, string message)
         {
-            app.Run("click ClickToUserEstates");
+            app.Run("click My estates");
             app.UntilShown("loginField");
             app.Run("type loginField " + email);
             app.Run("type passwordField " + password);
@@ -60,7 +60,7 @@ namespace App.Tests
 
             app.Restart();
             app.UntilShown("Seaside villa");
-            app.Run("click ClickToUserEstates");
+            app.Run("click My estates");
 
             app.Until(screen => screen.Contains("My flat") && !screen.Contains("AuthModal"));
         }
@@ -75,7 +75,7 @@ namespace App.Tests
 
             app.Restart();
             app.UntilShown("Seaside villa");
-            app.Run("click ClickToUserEstates");
+            app.Run("click My estates");
 
             app.Until(screen => screen.Contains("loginField") && !screen.Contains("My flat"));
             Assert.False(PlayerPrefs.HasKey("token"));
