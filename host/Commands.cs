@@ -1,9 +1,9 @@
 // The start, part 3: what Unity's input and screen would do, as typed commands: show (the active UI
 // tree with texts, input values and toggles, where the camera looks in a tour; `show all` every
 // active object), click <object, text or public handler>, type <object> <text> (over the field's
-// text; a dropdown: the option), key <KeyCode>, headset on|off, mouse <x> <y> (moves the pointer: UI clicks happen there). A click
-// on an object of the scene (its collider, or its first child's) is a mouse click where the main
-// camera sees it, the mouse staying there; type on a slider moves
+// text; a dropdown: the option), key <KeyCode>, headset on|off, mouse <x> <y> (moves the pointer:
+// UI clicks happen there). A click on an object of the scene (its collider, or its first child's)
+// is a mouse click where the main camera sees it, the mouse staying there; type on a slider moves
 // it, the pointer over it. In the headset: controller <left|right> <trigger|up|down|left|right>
 // [press|release] (a click, or held from press to release; up… right press the touchpad at that
 // edge), point <object> [<u> <v>] (the controllers' pointer hits it: at that fraction of its rectangle,

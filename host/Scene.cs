@@ -182,7 +182,7 @@ namespace Host
             {
                 var underline = ((GameObject[])Get(view, mark))[0];
                 underline.transform.SetParent(Wire(SceneBuilder.Child(tab, Obj(view, "upPanel").transform), view, handler).transform, false);
-                underline.AddComponent<Image>().sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+                underline.AddComponent<Image>().sprite = SceneBuilder.BlankSprite();
             }
             return view;
         }

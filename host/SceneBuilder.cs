@@ -113,7 +113,7 @@ namespace Host
         {
             if (type == typeof(GameObject)) return Child(field.Name, owner.transform);
             if (type == typeof(Transform)) return Child(field.Name, owner.transform).transform;
-            if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+            if (type == typeof(Sprite)) return BlankSprite();
             if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(1, 1);
             if (type == typeof(Material)) return new Material(Shader.Find("Unlit/Texture"));
             if (!typeof(Component).IsAssignableFrom(type)) return null;
@@ -132,6 +132,9 @@ namespace Host
             Fill(made, depth + 1);
             return made;
         }
+
+        /// <summary>Blank art: a sprite of one pixel.</summary>
+        public static Sprite BlankSprite() => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 
         private static IEnumerable<FieldInfo> SerializedFields(Type type)
         {

@@ -17,11 +17,11 @@ namespace UnityEngine
         V = 118,
         X = 120,
         Z = 122,
+        KeypadEnter = 271,
         UpArrow = 273,
         DownArrow = 274,
         RightArrow = 275,
-        LeftArrow = 276,
-        KeypadEnter = 271
+        LeftArrow = 276
     }
 
     public static class Input

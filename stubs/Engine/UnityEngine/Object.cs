@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Object: the base of every engine object. An object compares equal to
-// null once it is destroyed, as Unity's do, and a new one has an empty name. Destroy is carried out at
-// the end of the frame.
+// null once it is destroyed, as Unity's do, and a new one has an empty name. Destroy is carried out
+// at the end of the frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
