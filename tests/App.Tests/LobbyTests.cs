@@ -61,7 +61,8 @@ namespace App.Tests
             app.Server.Dispose();
             app.Restart();
 
-            app.Until(screen => screen.Contains("City loft") && screen.Contains(R.Toast_BadConnection.Localized()));
+            app.UntilShown(R.Toast_BadConnection.Localized());
+            app.UntilShown("City loft");
         }
 
         [Fact]
