@@ -1,5 +1,5 @@
 // Stand-in for TMPro.TMP_InputField: an edited text with TMP's events (onValueChanged, onEndEdit,
-// onSelect, onDeselect); the editing itself is shared with UnityEngine.UI.InputField.
+// onSelect, onDeselect); the editing itself is the stand-in's TextEntryBase.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
