@@ -24,6 +24,8 @@ namespace App
         [SerializeField] private Button closeButton;
         [SerializeField] private Button openButton;
 
+        private IDisposable sourceClick;
+
         /// <summary>
         /// The returned subscription is not kept, so these bindings live as long as the buttons.
         /// </summary>
@@ -72,8 +74,9 @@ namespace App
                 .Where(x => x != null)
                 .Subscribe(source =>
                 {
-                    // Input
-                    screenInput.Click.Subscribe(v2 => source.Click.Execute(v2));
+                    // Input, to the new source only
+                    sourceClick?.Dispose();
+                    sourceClick = screenInput.Click.Subscribe(v2 => source.Click.Execute(v2));
                     
                     // Open 실행
                     Open.Execute();

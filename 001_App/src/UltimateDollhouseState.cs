@@ -15,6 +15,7 @@ namespace App {
         public TourLauncher launcher;
 
         private DollhouseModule dollhouse;
+        private System.IDisposable point;
         
         /// <summary>
         /// Requests a switch to the regular view (true) or the dollhouse view (false); ignored with
@@ -55,14 +56,16 @@ namespace App {
             // Each tour change re-resolves the module and resets IsRegular to true, since a
             // freshly launched tour is assumed to start in the regular view.
             launcher.OnTourChanged.Subscribe(tourObject => {
+                point?.Dispose();
                 if (tourObject == null) {
+                    dollhouse = null;
                     IsDollohuseDed.Value = true;
                 } else {
                     dollhouse = tourObject.GetModule<DollhouseModule>();
                     IsDollohuseDed.Value = dollhouse == null;
 
                     // Any point change on the tour forces IsRegular back to true.
-                    tourObject.RawPoint.Subscribe(vector3 => {
+                    point = tourObject.RawPoint.Subscribe(vector3 => {
                         IsRegular.Value = true;
                     });
 

@@ -83,7 +83,7 @@ namespace App.Tests
 
             app.Run("click tv");
             app.Until(screen => screen.Contains("[video playing") && screen.Contains("of 2 s]"));
-            Assert.Equal(Path.Combine(AppPath.Cache, "clip.mp4"), Object.FindObjectOfType<VideoPlayer>().url);
+            Assert.Equal(Path.Combine(AppPath.Cache, "0_clip.mp4"), Object.FindObjectOfType<VideoPlayer>().url);
             app.Run("click closeVideoButton");
             app.Until(screen => !screen.Contains("[video"));
         }

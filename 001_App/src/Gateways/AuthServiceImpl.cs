@@ -91,10 +91,12 @@ namespace App.Gateways
 			await api.Deathentication();
 		}
 
+		private ReadOnlyReactiveProperty<Credentials?> readOnlyCredentials;
+
 		/// <summary>
-		/// Each access creates a new read-only wrapper over the same source.
+		/// One read-only wrapper over the source, made on the first access.
 		/// </summary>
-		public ReadOnlyReactiveProperty<Credentials?> Credentials => credentials.ToReadOnlyReactiveProperty();
+		public ReadOnlyReactiveProperty<Credentials?> Credentials => readOnlyCredentials ??= credentials.ToReadOnlyReactiveProperty();
 
 		#endregion
 	}

@@ -151,11 +151,12 @@ namespace App.Gateways
 
         public void SetTourIdsForEstate(int estateId, int[] tourIds)
         {
-            // Only the first write for an estate is persisted. Replacing an existing entry updates
-            // the dictionary and its subscribers but returns before writing to storage.
+            // Replacing an existing entry updates the dictionary and its subscribers, and storage
+            // too.
             if (toursOfEstateChanges.ContainsKey(estateId))
             {
                 toursOfEstateChanges[estateId] = tourIds;
+                io.Write(string.Format("tourOfEstate{0}", estateId), tourIds);
                 return;
             }
 

@@ -30,7 +30,7 @@ namespace App.Gateways
 
         private async void Start()
         {
-            var request = await UnityWebRequest.Get(url).SendWebRequest();
+            using var request = await UnityWebRequest.Get(url).SendWebRequest();
 
             string stringy = request.downloadHandler.text;
             System.DateTime.Parse("2019-05-30T11:05:29+03:00");

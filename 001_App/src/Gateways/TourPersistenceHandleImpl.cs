@@ -4,6 +4,7 @@ using Domain.Entities;
 using System;
 using System.Linq;
 using Domain.UseCases;
+using Domain.UseCases.Api;
 using UniRx.Async;
 using UnityEngine.Networking;
 
@@ -33,10 +34,11 @@ namespace App.Gateways
         public async UniTask DownloadForTour(int tourId, TourFile file)
         {
             var uri = ToUri(file);
-            var req = UnityWebRequest.Get(uri);
+            using var req = UnityWebRequest.Get(uri);
             await req.SendWebRequest();
 
-            // The response data is cached with no check of the request result.
+            // A failed request throws, so no error body is cached as the file.
+            UnityWebRequestExtensions.ThrowIfError(req);
             binaryCache.Put(uri, req.downloadHandler.data, true);
             linker.Link(tourId, uri.AbsoluteUri);
         }

@@ -30,9 +30,10 @@ namespace App.Presentation
             OnBeginShow();
 
             // Alpha is reset before the object is activated, so the panel never shows a frame at
-            // full opacity.
+            // full opacity. A hide still fading is stopped.
             cvGroup.alpha = 0;
             gameObject.SetActive(true);
+            StopAllCoroutines();
             StartCoroutine(fw());
         }
 
@@ -45,6 +46,8 @@ namespace App.Presentation
             OnBeginHide();
 
             cvGroup.alpha = 1;
+            // A show still fading is stopped.
+            StopAllCoroutines();
             StartCoroutine(fx());
         }
 

@@ -44,6 +44,8 @@ namespace App.Presentation
         [NonSerialized]
         public readonly ReactiveCommand Close = new ReactiveCommand();
 
+        private readonly CompositeDisposable sourceSubscriptions = new CompositeDisposable();
+
         private void Awake()
         {
             // Expand and Fold only change the image size; the floor stays the same.
@@ -59,16 +61,17 @@ namespace App.Presentation
             });
 
             // Floor is a ReactiveProperty, so subscribing replays the current floor and loads its
-            // texture straight away.
+            // texture straight away. A new source ends the subscriptions to the one before.
             DataSource
                 .Where(source => source != null)
                 .Subscribe(source =>
                 {
-                    DataSource.Value.MarkerPosition.Subscribe(v2 => marker.Position = v2);
-                    DataSource.Value.MarkerRotation.Subscribe(q => marker.Rotation = q);
+                    sourceSubscriptions.Clear();
+                    DataSource.Value.MarkerPosition.Subscribe(v2 => marker.Position = v2).AddTo(sourceSubscriptions);
+                    DataSource.Value.MarkerRotation.Subscribe(q => marker.Rotation = q).AddTo(sourceSubscriptions);
 
-                    DataSource.Value.Floor.Subscribe(i => floorSelector.Floor = i);
-                    DataSource.Value.Floor.Subscribe(i => SyncMinimapTexture());
+                    DataSource.Value.Floor.Subscribe(i => floorSelector.Floor = i).AddTo(sourceSubscriptions);
+                    DataSource.Value.Floor.Subscribe(i => SyncMinimapTexture()).AddTo(sourceSubscriptions);
                     
                     floorSelector.SetFloors(DataSource.Value.Floors);
                 });

@@ -12,9 +12,11 @@ namespace App.Presentation
     {
         private IAnimatedUiEntity previous;
         private IAnimatedUiEntity current;
+        private IAnimatedUiEntity next;
         public void Replace(IAnimatedUiEntity co)
         {
             previous = current;
+            next = co;
             if (previous != null)
             {
                 // The handler is declared first so the lambda can unsubscribe itself after it runs
@@ -23,9 +25,13 @@ namespace App.Presentation
                 onEndHide = () =>
                 {
                     // Until the hide ends, current still points at the outgoing entity. A second
-                    // Replace during that time chains another handler on the same entity.
-                    current = co;
-                    current?.Show();
+                    // Replace during that time chains another handler on the same entity; only
+                    // the entity of the latest Replace is shown.
+                    if (next == co)
+                    {
+                        current = co;
+                        current?.Show();
+                    }
                     if (previous != null)
                     {
                         previous.OnEndHide -= onEndHide;

@@ -242,12 +242,13 @@ namespace App.Presentation
             catch (MessageException me)
             {
                 // A MessageException returns to the lobby and shows its message; other exceptions
-                // only show a generic toast.
+                // return to it with a generic toast.
                 IntentToLobby();
                 ToastComponent.Toast.ErrorToast(me.Message, 2).Show();
             }
             catch (Exception e)
             {
+                IntentToLobby();
                 ToastComponent.Toast.ErrorToast(Localization.Localized(R.invalid_tour), 2).Show();
                 Debug.LogError(e, this);
             }

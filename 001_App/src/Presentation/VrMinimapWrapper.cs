@@ -20,16 +20,18 @@ namespace App.Presentation
         [SerializeField]
         private LayoutElement floorSelectorElement;
 
+        private System.IDisposable sourceClick;
+
         private void Start()
         {
             type = Minimap.MinimapImageType.Large;
             
-            // Every non-null data source adds one more subscription to vrInput.Click, and earlier
-            // ones are not disposed.
+            // Every non-null data source takes the place of the earlier one on vrInput.Click.
             DataSource.Where(x => x != null)
                 .Subscribe(source =>
                 {
-                    vrInput.Click.Subscribe(v2 =>
+                    sourceClick?.Dispose();
+                    sourceClick = vrInput.Click.Subscribe(v2 =>
                     {
                         Debug.Log($"source.Click {v2}");
                         source.Click.Execute(v2);
@@ -49,7 +51,7 @@ namespace App.Presentation
         public void BottomRightAlign2()
         {
             var tr = (RectTransform) container.transform;
-            tr.pivot = Vector2.zero;
+            tr.pivot = new Vector2(1, 0);
             tr.anchorMin = new Vector2(1, 0);
             tr.anchorMax = new Vector2(1, 0);
             tr.anchoredPosition = Vector2.zero;
@@ -58,9 +60,9 @@ namespace App.Presentation
         public void BottomLeftAlign2()
         {
             var tr = (RectTransform) container.transform;
-            tr.pivot = new Vector2(1, 0);
-            tr.anchorMin = new Vector2(1, 0);
-            tr.anchorMax = new Vector2(0, 0);
+            tr.pivot = Vector2.zero;
+            tr.anchorMin = Vector2.zero;
+            tr.anchorMax = Vector2.zero;
             tr.anchoredPosition = Vector2.zero;
         }
     }

@@ -35,6 +35,7 @@ namespace App.View
         [SerializeField] private BadgesController badgesController;
         [SerializeField] private BadgesCreator estateBadgeCreator;
         private PreviewSource previewSource;
+        private int refreshes;
 
         private CompositeDisposable disposablePresenter = new CompositeDisposable();
         private CompositeDisposable disposableViewElement = new CompositeDisposable();
@@ -266,9 +267,10 @@ namespace App.View
         private async UniTask Refresh(Estate[] estates)
         {
             var baseUri = new System.Uri(Configuration.Value<string>(Cfg.AppDomain), System.UriKind.Absolute);
+            var refresh = ++refreshes;
 
             // All preview images are requested at once; badges are refreshed only after every one
-            // has arrived.
+            // has arrived, unless a later refresh has started meanwhile.
             var payloads = await estates
                 .Select(async estate =>
                 {
@@ -284,6 +286,7 @@ namespace App.View
                     };
                 })
                 .ToArray();
+            if (refresh != refreshes) return;
 
             // Bind and Unbind cast each view to EstateBadgeView, so estateBadgeCreator must
             // produce that type.
@@ -299,7 +302,8 @@ namespace App.View
             info.SetActive(true);
             estateProblem.text = "";
             // Refresh is not awaited: the panel switches to the list at once and the badges fill
-            // in when the previews load; an error there is not seen here.
+            // in when the previews load (those of the latest list only); an error there is not
+            // seen here.
             Refresh(data);
 
             // The click subscription goes in disposableViewElement so the next Render or Hide

@@ -51,15 +51,17 @@ namespace App.View {
 		private BadgesCreator tourBadgeCreator;
 
 		private PreviewSource previewSource;
+		private int refreshes;
 
 
 		/// <summary>
 		/// Disposing both subscription groups on hide stops Render and badge clicks from reaching a
-		/// hidden view.
+		/// hidden view, and a refresh still loading its previews binds nothing.
 		/// </summary>
 		public override void Hide() {
 			gameObject.SetActive(false);
 			Unsubscribe();
+			refreshes++;
 		}
 
 		public override void Show() {
@@ -137,7 +139,8 @@ namespace App.View {
 				info.SetActive(true);
 				tourProblemText.text = "";
 				// Refresh is not awaited, so Render returns before previews load; a newer state
-				// can start a second Refresh that finishes first.
+				// can start a second Refresh that finishes first, and then the older one binds
+				// nothing.
 				Refresh(state.Tours);
 			}
 		}
@@ -150,6 +153,7 @@ namespace App.View {
 			// Tour preview paths are relative and resolve against the configured server URL, which
 			// must be absolute or the Uri constructor throws.
 			var baseUri = new Uri(Configuration.Value<string>(Cfg.AppDomain), UriKind.Absolute);
+			var refresh = ++refreshes;
 			// All preview loads start at once; awaiting the task array keeps the payload in the
 			// same order as tours.
 			var payload = await tours
@@ -162,6 +166,8 @@ namespace App.View {
 					};
 				})
 				.ToArray();
+			// A later refresh, or a hide, has started since: its badges stay.
+			if (refresh != refreshes) return;
 			// The binder casts each view to TourBadgeView, so tourBadgeCreator must produce that
 			// type.
 			badgesController.Refresh(tourBadgeCreator, payload,

@@ -67,6 +67,7 @@ namespace App.Violation
                 if (request.isHttpError || request.isNetworkError)
                 {
                     Debug.Log($".png file not found {request.url}. Try .jpg");
+                    request.Dispose();
                     filePath = Path.Combine(brandingCubemapPath, extra, $"{i}.jpg");
                     request = await UnityWebRequestTexture.GetTexture(filePath).SendWebRequest();
                 }
@@ -74,10 +75,12 @@ namespace App.Violation
                 if (request.isHttpError || request.isNetworkError)
                 {
                     // One missing face aborts the whole load; no partial cubemap is returned.
-                    throw new FileNotFoundException(request.url);
+                    using (request)
+                        throw new FileNotFoundException(request.url);
                 }
 
                 Texture2D tex = DownloadHandlerTexture.GetContent(request);
+                request.Dispose();
                 // Repeat wrap mode is set on every loaded face.
                 tex.wrapMode = TextureWrapMode.Repeat;
                 texs[i] = tex;

@@ -186,10 +186,10 @@ namespace Domain.UseCases
             if(!(our.PersistenceStatus is TourPersistenceStatus.Deprecated currentDeprecated))
                 return;
                 
-            // Keeps downloaded bytes from the badge passed in and takes the total from the file
+            // Keeps downloaded bytes from the badge re-read and takes the total from the file
             // list.
             this.tourRepo.SetTour(
-                                  tour.CopyWithChangedStatus(new TourPersistenceStatus.Deprecated(tour.PersistenceStatus.DownloadedBytes, files.TotalSize)));
+                                  our.CopyWithChangedStatus(new TourPersistenceStatus.Deprecated(our.PersistenceStatus.DownloadedBytes, files.TotalSize)));
 
         }
 

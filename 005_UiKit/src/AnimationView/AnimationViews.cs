@@ -56,8 +56,8 @@ namespace UiKit.AnimationView
         }
 
         /// <summary>
-        /// With immediately set, every view is toggled at once and Finished is never set, so
-        /// FinishSame keeps collecting views afterwards.
+        /// With immediately set, every view is toggled at once and the animation is finished at
+        /// once.
         /// </summary>
         public async UniTask Execute()
         {
@@ -65,6 +65,7 @@ namespace UiKit.AnimationView
             {
                 foreach (var item in views)
                     item.gameObject.SetActive(active);
+                Finished = true;
                 return;
             }
 

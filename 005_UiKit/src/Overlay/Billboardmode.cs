@@ -30,7 +30,8 @@ namespace UiKit.Overlay
                         .Subscribe(value =>
                         {
                             isVR = value;
-                        });
+                        })
+                        .AddTo(this);
                 }
                 // Outside VR the object copies the camera rotation, so it stays parallel to the
                 // screen.

@@ -13,6 +13,7 @@ namespace UiKit.Reticle
         private readonly Subject<Unit> disableSubject = new Subject<Unit>();
         
         private const float crossDurationInSeconds = 0.5f;
+        private IDisposable crossTimer;
 
         public void ChangePosition(ReticleState.IPosition position, ReticleState.ReticleObject hit, bool isVR, int layer)
         {
@@ -20,15 +21,15 @@ namespace UiKit.Reticle
         }
 
         /// <summary>
-        /// Each cross starts its own timer that nobody cancels. Crosses 0.3 s apart emit regular at
-        /// 0.5 s and 0.8 s, so the second cross shows for only 0.2 s.
+        /// Each cross starts its timer anew: crosses 0.3 s apart emit regular once, at 0.8 s.
         /// </summary>
         public void ChangeType(ReticleState.ReticleType type)
         {
             typeSubject.OnNext(type);
             if (type == ReticleState.ReticleType.cross)
             {
-                Observable.Timer(TimeSpan.FromSeconds(crossDurationInSeconds))
+                crossTimer?.Dispose();
+                crossTimer = Observable.Timer(TimeSpan.FromSeconds(crossDurationInSeconds))
                     .Subscribe(_ => typeSubject.OnNext(ReticleState.ReticleType.regular));
             }
         }

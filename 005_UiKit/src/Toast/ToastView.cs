@@ -41,6 +41,7 @@ namespace UiKit.Toast
         {
             toasts.ForEach(element =>
             {
+                toastSorter.Remove(element);
                 element.onHide -= OnHideToast;
                 element.ImmediatelyHide();
                 Destroy(element.gameObject);

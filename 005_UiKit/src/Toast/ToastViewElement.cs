@@ -86,18 +86,16 @@ namespace UiKit.Toast
 
         public async void Show(float durationInSec)
         {
-            // Durations shorter than the fade are treated as zero. The fade-in is always played
-            // and the total visible time includes it: 5 s is a 0.3 s fade plus a 4.7 s wait.
+            // Durations shorter than the fade are treated as the fade alone. The fade-in is always
+            // played and the total visible time includes it: 5 s is a 0.3 s fade plus a 4.7 s wait.
             if (durationInSec < FadeDuration)
             {
-                durationInSec = 0;
+                durationInSec = FadeDuration;
             }
             
             try
             {
                 await Tween.DoInOutCubicFloat(val => { canvasGroup.alpha = val; }, 0f, 1f, FadeDuration, cts.Token);
-                // For durations under 0.3 s the delay is negative; its behaviour depends on
-                // UniTask.Delay.
                 await UniTask.Delay(TimeSpan.FromSeconds(durationInSec - FadeDuration), cancellationToken: cts.Token);
             }
             catch (OperationCanceledException)

@@ -110,5 +110,7 @@ namespace UnityEngine
             PlayerLoop.StartCoroutine(coroutine);
             return coroutine;
         }
+
+        public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this);
     }
 }

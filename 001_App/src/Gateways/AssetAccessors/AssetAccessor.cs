@@ -22,7 +22,7 @@ namespace App.Gateways.AssetAccessors
       // Only Texture2D and string are supported; any other T throws NotSupportedException.
       if (typeof(T) == typeof(Texture2D))
       {
-        var uwr = UnityWebRequestTexture.GetTexture(path);
+        using var uwr = UnityWebRequestTexture.GetTexture(path);
         await uwr.SendWebRequest();
         ThrowIfUwrError(uwr);
 
@@ -37,7 +37,7 @@ namespace App.Gateways.AssetAccessors
 
       if (typeof(T) == typeof(string))
       {
-        var uwr = UnityWebRequest.Get(path);
+        using var uwr = UnityWebRequest.Get(path);
         await uwr.SendWebRequest();
         ThrowIfUwrError(uwr);
 

@@ -17,7 +17,7 @@ namespace App.Gateways.Cache {
 
             // The stored relative Destination is resolved against the cache domain, so a file URI
             // is read through UnityWebRequest.
-            var operation = await UnityWebRequest.Get(new Uri(cacheDatabase.Domain, rec.Value.Destination)).SendWebRequest().ConfigureAwait(cancellationToken: token);
+            using var operation = await UnityWebRequest.Get(new Uri(cacheDatabase.Domain, rec.Value.Destination)).SendWebRequest().ConfigureAwait(cancellationToken: token);
             return operation.downloadHandler.data;
         }
 

@@ -99,7 +99,7 @@ namespace App.Gateways.ContentPatcher
 		      // Progress counts down the remaining files: with 5 files it reports 5, 4, 3, 2, 1,
 		      // not a percentage.
 		      int percent = count;
-		      var webClient = new WebClient();
+		      using var webClient = new WebClient();
 		      
 		      foreach (var file in files)
 		      {

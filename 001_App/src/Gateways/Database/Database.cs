@@ -62,17 +62,16 @@ public class Database : ICacheDatabase, IDisposable, ICacheLinker, ITourCacheRec
         $"WHERE TourId = {tourId}");
 
     /// <summary>
-    /// Async void, so callers cannot await it, and any exception in the transaction is lost. It
-    /// runs on the same connection from a worker thread.
+    /// One transaction around the loop, on the caller's thread like every other call on the
+    /// connection; an exception reaches the caller.
     /// </summary>
-    public async void UnlinkBunch (int tourId, IEnumerable<string> records) =>
-        await Task.Run (() => {
-            connection.BeginTransaction ();
-            foreach (var record in records)
-                Unlink (tourId, record);
+    public void UnlinkBunch (int tourId, IEnumerable<string> records) {
+        connection.BeginTransaction ();
+        foreach (var record in records)
+            Unlink (tourId, record);
 
-            connection.Commit ();
-        });
+        connection.Commit ();
+    }
 
     public void Link (int tourId, string recordId) =>
         connection.Execute ("INSERT OR IGNORE INTO TourCacheLink VALUES(?, ?)", tourId, recordId);
@@ -119,8 +118,8 @@ public class Database : ICacheDatabase, IDisposable, ICacheLinker, ITourCacheRec
     public void AddOrUpdate (int tourId, bool isOffline) {
         var date = DateTime.Now;
 
-        // The timestamp uses 12-hour hh for the offset, so it is local time with no real timezone.
-        var px = $"INSERT OR REPLACE INTO {nameof(TourStateRecord)} VALUES ({tourId}, {(isOffline ? 1 : 0)}, '{date:yyyy-MM-dd HH:mm:ss+hh:mm}')";
+        // The timestamp is local time with its timezone offset.
+        var px = $"INSERT OR REPLACE INTO {nameof(TourStateRecord)} VALUES ({tourId}, {(isOffline ? 1 : 0)}, '{date:yyyy-MM-dd HH:mm:sszzz}')";
         connection.Execute (px);
     }
 

@@ -10,7 +10,7 @@ namespace App.Gateways.Migrator {
         public override void Execute(string cachePath) {
             // Create is allowed because this is the first migration, and on a fresh cache it has
             // to make cache.db.
-            var cacheDb = new SQLiteConnection(Path.Combine(cachePath, "cache.db"), SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create);
+            using var cacheDb = new SQLiteConnection(Path.Combine(cachePath, "cache.db"), SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create);
             var sql = Resources.Load<TextAsset>("320.sql").text;
             // Statements in the script are separated by a blank line with CRLF endings; a file
             // saved with LF endings would be sent as a single batch.

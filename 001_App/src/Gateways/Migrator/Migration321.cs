@@ -9,7 +9,7 @@ namespace App.Gateways.Migrator {
         public override void Execute(string cachePath) {
             // Opened without Create, so cache.db must already exist, which is why Migration320 has
             // to run first.
-            var cacheDb = new SQLiteConnection(Path.Combine(cachePath, "cache.db"), SQLiteOpenFlags.ReadWrite);
+            using var cacheDb = new SQLiteConnection(Path.Combine(cachePath, "cache.db"), SQLiteOpenFlags.ReadWrite);
             var sql = Resources.Load<TextAsset>("321.sql").text;
             // The same CRLF blank-line separator as 320.sql is expected, so a script with LF
             // endings would run as one statement.

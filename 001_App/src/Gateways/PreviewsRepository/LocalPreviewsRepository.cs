@@ -28,7 +28,7 @@ namespace App.Gateways.PreviewsRepository
 			// needs the URI variant.
 			var uri = evaluator.EvalForUwrLocal(previewName);
 
-			var uwr = UnityWebRequestTexture.GetTexture(uri);
+			using var uwr = UnityWebRequestTexture.GetTexture(uri);
 			await uwr.SendWebRequest();
 
 			// No error check is made, so a missing file yields whatever the handler returns for a

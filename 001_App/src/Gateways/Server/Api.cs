@@ -302,7 +302,7 @@ namespace App.Gateways.Server
 		{
 			string url = appDomain + previewName;
 			// false asks for a readable texture kept in memory, not a non-readable upload.
-			var webRequest = UnityWebRequestTexture.GetTexture(url, false);
+			using var webRequest = UnityWebRequestTexture.GetTexture(url, false);
 			var texture = await webRequest.SendWebRequest();
 
 			return DownloadHandlerTexture.GetContent(texture);

@@ -43,10 +43,7 @@ namespace App.Gateways.Server
 
 	public class VelvovexErrorException : System.Exception
 	{
-		/// <summary>
-		/// Static, so each new exception overwrites the list for every earlier instance.
-		/// </summary>
-		public static List<VelvovexError> ErrorsList;
+		public List<VelvovexError> ErrorsList;
 
 		public VelvovexErrorException(IEnumerable<VelvovexError> errors)
 		{

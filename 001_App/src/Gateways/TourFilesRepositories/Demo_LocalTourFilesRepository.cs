@@ -20,6 +20,7 @@ namespace App.Gateways.TourFilesRepositories
 		/// </summary>
 		[Inject(Id = "Demo")] private IDatabase db;
 		[Inject(Id = "Demo")] private IDatabaseDependencyRuleViolation dbvio;
+		[Inject(Id = "Demo")] private IPersistencePathsEvaluator evaluator;
 
 		/// <summary>
 		/// Получить загруженные файлы тура. Если тур целиком не загружен -- вернёт пустую коллекцию
@@ -42,9 +43,9 @@ namespace App.Gateways.TourFilesRepositories
 			// Отключиться от базы
 			dbvio.Close();
 
-			// This clears the same persistent data folder as the main repository, so the main tour
-			// data goes too.
-			var basePath = Application.persistentDataPath;
+			// Only the demo folder, where the demo database lies, is cleared; the main repository's
+			// tours stay.
+			var basePath = Path.GetDirectoryName(evaluator.EvalForDatabase());
 			var toursLocalPath = Path.Combine(basePath);
 
 			// Must come after Close; an open database file can make the recursive delete throw.

@@ -21,6 +21,7 @@ namespace App.Presentation.BadgesComponents
         [SerializeField] private TextMeshProUGUI deleteText;
         private TourBadgeExtraBehaviour extra;
         private IDisposable actsub;
+        private IDisposable statsub;
 
         public static TourBadgeContextMenu Instance
         {
@@ -50,9 +51,10 @@ namespace App.Presentation.BadgesComponents
             Observable.EveryUpdate().Where(_=> Input.GetMouseButtonUp(0)).Take(1)
                 .Subscribe(_ => { this.gameObject.SetActive(false); });
 
-            // This subscription is never disposed, so every Attach adds another one that stays
-            // alive.
-            extra.ExtraStat.Subscribe(status =>
+            // The subscription to the badge attached before is disposed first, so only this
+            // badge's status sets the buttons.
+            statsub?.Dispose();
+            statsub = extra.ExtraStat.Subscribe(status =>
             {
                 switch (status)
                 {  

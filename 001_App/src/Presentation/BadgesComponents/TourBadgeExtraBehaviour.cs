@@ -63,6 +63,8 @@ namespace App.Presentation.BadgesComponents
         [Inject]
         private DeleteTourContentUseCase del;
 
+        private IDisposable click;
+
 
         /// <summary>
         /// Maps the card state to ExtraStat, then arms the button to start a download on its next
@@ -100,15 +102,17 @@ namespace App.Presentation.BadgesComponents
 
 
         /// <summary>
-        /// A process that was attached and later cancelled no longer counts as running.
+        /// A process that was attached and later cancelled, or has ended, no longer counts as
+        /// running.
         /// </summary>
-        public bool IsProcessing => attachedProcess != null && !attachedProcess.IsCanceled();
+        public bool IsProcessing => attachedProcess != null && !attachedProcess.IsCanceled()
+                                    && attachedProcess.Status != PatchTaskStatus.Success && attachedProcess.Status != PatchTaskStatus.Faulted;
 
         private void Start()
         {
             LaunchThisOnline.Subscribe(unit =>
             {
-                uiCtrl.IntentToPlay(tourId, true);
+                uiCtrl.IntentToPlay(tourId);
             });
 
 
@@ -191,16 +195,18 @@ namespace App.Presentation.BadgesComponents
 
         /// <summary>
         /// Take(1) makes each arming good for one click only; the next status change has to arm it
-        /// again.
+        /// again, in place of any arming still waiting.
         /// </summary>
         private void ClickAsCancel()
         {
-            progressButton.Click.Take(1).Subscribe(x => { StopThis.Execute(); });
+            click?.Dispose();
+            click = progressButton.Click.Take(1).Subscribe(x => { StopThis.Execute(); });
         }
 
         private void ClickAsDownload()
         {
-            progressButton.Click.Take(1).Subscribe(_ => { DownloadThis.Execute(); });
+            click?.Dispose();
+            click = progressButton.Click.Take(1).Subscribe(_ => { DownloadThis.Execute(); });
         }
 
         private bool AttachProcessIfAvailable()

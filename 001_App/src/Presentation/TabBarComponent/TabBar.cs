@@ -29,10 +29,11 @@ namespace App.Presentation.TabBarComponent
 
         void OnDelegateChanged()
         {
-            // Destroy then return on null, so Create never reads a null Delegate.
+            // The tabs of the delegate before go first; return on null, so Create never reads a
+            // null Delegate.
+            Destroy();
             if (_delegate == null)
             {
-                Destroy();
                 return;
             }
             Create();
@@ -52,8 +53,6 @@ namespace App.Presentation.TabBarComponent
 
         private void Create()
         {
-            // Create does not clear old tabs first, so setting a second non-null delegate without
-            // null in between adds a second set.
             for(int i = 0; i< Delegate.TabsData.Count; i++)
             {
                 var tab = Delegate.MakeTab(i,Delegate.TabsData[i]);

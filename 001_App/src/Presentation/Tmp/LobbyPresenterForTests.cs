@@ -141,7 +141,7 @@ namespace App.Presentation.Tmp
 
 			if (currentEstate.Id != 0)
 			{
-				GUILayout.Label($"Estate : {estates}");
+				GUILayout.Label($"Estate : {currentEstate}");
 			}
 
 			if (tours != null)

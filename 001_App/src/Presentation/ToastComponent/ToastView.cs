@@ -95,11 +95,10 @@ namespace App.Presentation.ToastComponent
 
         public async void Show(float durationInSec)
         {
-            // For durations under 0.3 s the value is set to 0, so the delay below becomes
-            // negative.
+            // Durations under 0.3 s are set to the fade alone, so the delay below is zero.
             if (durationInSec < FadeDuration)
             {
-                durationInSec = 0;
+                durationInSec = FadeDuration;
             }
             
             try

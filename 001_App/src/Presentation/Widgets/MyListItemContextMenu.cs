@@ -37,9 +37,10 @@ namespace App.Presentation.Widgets {
         private IPatchProcess attachedProcess;
 
         /// <summary>
-        /// A canceled process does not block a new download.
+        /// A canceled, finished or faulted process does not block a new download.
         /// </summary>
-        public bool IsProcessing => attachedProcess != null && !attachedProcess.IsCanceled();
+        public bool IsProcessing => attachedProcess != null && !attachedProcess.IsCanceled()
+                                    && attachedProcess.Status != PatchTaskStatus.Success && attachedProcess.Status != PatchTaskStatus.Faulted;
 
         private int TourId => item.key;
 
@@ -149,7 +150,8 @@ namespace App.Presentation.Widgets {
         }
 
         private void PlayOffline() {
-            ultimateUiController.IntentToPlay(TourId, false);
+            // The launch plays the tour offline when it is in the cache.
+            ultimateUiController.IntentToPlay(TourId);
         }
     }
 }

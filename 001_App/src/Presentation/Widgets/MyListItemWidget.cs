@@ -21,6 +21,9 @@ namespace App.Presentation.Widgets {
 
         private void OnEnable() {
             img.rectTransform.localScale = Vector3.zero;
+            // A preview already loaded grows in again.
+            if (img.overrideSprite != null)
+                StartCoroutine(Lerp01());
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace App.Presentation.Widgets {
 
         [ContextMenu("ResetScroll")]
         private void ResetScroll() {
-            Content.anchoredPosition = new Vector3(Content.position.x, 0);
+            Content.anchoredPosition = new Vector3(Content.anchoredPosition.x, 0);
         }
 
         /// <summary>

@@ -98,8 +98,8 @@ namespace App.Ui.ButtonsBar
         }
 
         /// <summary>
-        /// Acts only in the two transitional states; in the stable regular or dollhouse states the
-        /// request is ignored.
+        /// Sends the module to the other view; a transition counts as the state it is reaching, as
+        /// in IsDollhouseIntent, so a press on the way turns it back.
         /// </summary>
         public void ChangeDollhouse(DollhouseModule dollModule)
         {
@@ -108,13 +108,15 @@ namespace App.Ui.ButtonsBar
                 return;
             }
 
-            if (dollModule.TransactionState.Value == DollhouseModule.DollhouseModuleTransactionState.RegularRegularTransitional)
-            {
-                dollModule.ToRegular();
-            }
-            else if (dollModule.TransactionState.Value == DollhouseModule.DollhouseModuleTransactionState.DollhouseRegularTransitional)
+            if (dollModule.TransactionState.Value == DollhouseModule.DollhouseModuleTransactionState.Regular
+                || dollModule.TransactionState.Value == DollhouseModule.DollhouseModuleTransactionState.RegularRegularTransitional)
             {
                 dollModule.ToDollhouse();
+            }
+            else if (dollModule.TransactionState.Value == DollhouseModule.DollhouseModuleTransactionState.Dollhouse
+                     || dollModule.TransactionState.Value == DollhouseModule.DollhouseModuleTransactionState.DollhouseRegularTransitional)
+            {
+                dollModule.ToRegular();
             }
         }
     }

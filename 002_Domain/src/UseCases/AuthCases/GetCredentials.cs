@@ -13,6 +13,6 @@ namespace Domain.UseCases.AuthCases
 
         public GetCredentials(IAuthService authService) => this.authService = authService;
 
-        IObservable<Credentials?> Observe() => authService.Credentials;
+        public IObservable<Credentials?> Observe() => authService.Credentials;
     }
 }

@@ -9,6 +9,7 @@ namespace Domain.UseCases.AuthCases
     {
         private readonly IAuthService authService;
         private readonly RefreshDataRenameMePlease refreshDataRenameMePlease;
+        private IDisposable pendingRefresh;
 
         public Login(IAuthService authService, RefreshDataRenameMePlease refreshDataRenameMePlease)
         {
@@ -18,13 +19,14 @@ namespace Domain.UseCases.AuthCases
 
         /// <summary>
         /// The refresh runs once, on the first credentials value that is present. A sign-in that
-        /// never yields credentials never triggers it.
+        /// never yields credentials never triggers it, and a new sign-in replaces its wait.
         /// </summary>
         public void Execute(string login, string password, bool remember)
         {
             authService.Login(login, password, remember);
 
-            authService.Credentials
+            pendingRefresh?.Dispose();
+            pendingRefresh = authService.Credentials
                 .Where(x => x.HasValue)
                 .Take(1)
                 .Subscribe(credentials =>

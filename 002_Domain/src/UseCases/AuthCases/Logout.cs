@@ -49,12 +49,14 @@ namespace Domain.UseCases.AuthCases
         }
 
         /// <summary>
-        /// Only the first Downloading tour among these estates goes back to Online, keeping its
+        /// Only the first Downloading tour of these estates' tours goes back to Online, keeping its
         /// downloaded bytes. Leaving Downloading makes a running download cancel at its next check.
         /// </summary>
         void MakeDownloadingToursOnline(int[] userEstateIds)
         {
-            tourRepo.GetTours(userEstateIds)
+            userEstateIds.Select(hierarchy.GetTourIdsOfEstate).CombineLatest()
+                .Take(1)
+                .SelectMany(tourIds => tourRepo.GetTours(tourIds.SelectMany(ids => ids).ToArray()))
                 .Take(1)
                 .WhereRight()
                 .Select(badges => badges.FirstOrDefault(x => x.PersistenceStatus is TourPersistenceStatus.Downloading))

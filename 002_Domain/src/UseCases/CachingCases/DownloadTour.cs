@@ -29,15 +29,15 @@ namespace Domain.UseCases.CachingCases
         }
 
         /// <summary>
-        /// Only Online or Deprecated tours become orders. Any other status passes through unchanged
-        /// and is then filtered out, so a tour already ordered, downloading or offline is not
-        /// scheduled again.
+        /// Only Online or Deprecated tours become orders. Any other status is filtered out, so a
+        /// tour already ordered, downloading or offline is not scheduled again.
         /// </summary>
         public void Execute(int tourId, int resolution)
         {
             tourRepo.GetTour(tourId)
                 .Take(1)
                 .WhereRight()
+                .Where(badge => !(badge.PersistenceStatus is TourPersistenceStatus.Order))
                 .Select(CreateOrderFromOnlineOrDeprecatedTour)
                 .Where(badge => badge.PersistenceStatus is TourPersistenceStatus.Order)
                 .Subscribe(badge =>

@@ -33,11 +33,16 @@ namespace Domain.UseCases.CoreCases
             // shutdown.
             statusRepo.Set(new TourLaunchStatus.Stopping(playing.Meta, playing.Resolution, playing.TourObject));
 
-            await tourLauncher.Stop();
-
-            // Returning to NothingIsHappening lets LaunchTour start again and makes
-            // DollhouseUseCase report false.
-            statusRepo.Set(new TourLaunchStatus.NothingIsHappening());
+            try
+            {
+                await tourLauncher.Stop();
+            }
+            finally
+            {
+                // Returning to NothingIsHappening, even when Stop throws, lets LaunchTour start
+                // again and makes DollhouseUseCase report false.
+                statusRepo.Set(new TourLaunchStatus.NothingIsHappening());
+            }
         }
     }
 }

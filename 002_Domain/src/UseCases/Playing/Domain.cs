@@ -288,7 +288,7 @@ namespace Domain.UseCases.Api
 
 		private async UniTask<string> GetStringAsync(string uri)
 		{
-			var response = await UnityWebRequest.Get(apiDomain + uri).SendWebRequest();
+			using var response = await UnityWebRequest.Get(apiDomain + uri).SendWebRequest();
 			UnityWebRequestExtensions.ThrowIfError(response);
 			return response.downloadHandler.text;
 		}
@@ -694,12 +694,11 @@ namespace Domain.UseCases.CachingCases
 
 					foreach (var record in records)
 					{
-						if (linker.LinkCount(record.Id) <= 1)
+						if (linker.LinkCount(record.Id) == 0)
 						{
-							// A file is deleted only when at most one link to it is counted, so
-							// files still shared with another tour stay on the device; the count
-							// is read after UnlinkAll, so it no longer includes this tour's own
-							// link.
+							// A file is deleted only when no link to it is left, so files still
+							// shared with another tour stay on the device; the count is read
+							// after UnlinkAll, so it no longer includes this tour's own link.
 							File.Delete(Path.Combine(Entities.AppPath.Cache, record.Destination));
 							cacheDatabase.Remove(record.Id);
 							counter++;

@@ -99,6 +99,7 @@ namespace Domain.UseCases.TourContentHandling
             // state.
             await UpdateTourPreviewStatusToOnline(tourId, localTourBadgesRepository);
 
+            patchProcess.Status = PatchTaskStatus.Success;
             return patchProcess;
         }
     }

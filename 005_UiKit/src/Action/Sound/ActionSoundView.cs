@@ -51,16 +51,17 @@ namespace UiKit.Action.Sound
         {
             actionSoundPresenter.Dispatch(new ActionSoundIntent.Close());
             // Subscriptions are cleared before the manager is disposed, so no late state can reach
-            // a disposed manager.
+            // a disposed manager; the next Show builds a new one.
             disposable.Clear();
 
             audioSourcesManager?.Dispose();
+            audioSourcesManager = null;
         }
 
         public override void Show()
         {
-            // The manager is built lazily and kept across Show/Hide cycles; Hide disposes it but
-            // does not null it.
+            // The manager is built lazily on each Show after Hide has disposed and dropped the last
+            // one.
             if (audioSourcesManager == null)
             {
                 var audioModuleAssetsProvider =
@@ -87,7 +88,7 @@ namespace UiKit.Action.Sound
 
             // The clip URL doubles as the cache key, so pushing the same clip again does not
             // restart playback.
-            if (state.ActionSound != null && audioKey != state.ActionSound.url.AbsoluteUri)
+            if (state?.ActionSound != null && audioKey != state.ActionSound.url.AbsoluteUri)
             {
                 // The previous clip is paused before the key is replaced, otherwise it would keep
                 // playing with no handle left to stop it.
@@ -102,7 +103,7 @@ namespace UiKit.Action.Sound
                 // completes, which keeps Update from closing early.
                 audioSource = await audioSourcesManager.Play(audioKey);
             }
-            else if (state.ActionSound == null && !string.IsNullOrEmpty(audioKey))
+            else if (state?.ActionSound == null && !string.IsNullOrEmpty(audioKey))
             {
                 audioSourcesManager.Pause(audioKey);
                 audioKey = null;

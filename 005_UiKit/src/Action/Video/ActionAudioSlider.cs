@@ -3,7 +3,7 @@ using UnityEngine;
 namespace  UiKit.Action.Video
 {
     /// <summary>
-    /// Sets the audio source volume to an integer every frame.
+    /// Sets the audio source volume every frame from a level of 0 to 100.
     /// </summary>
     public class ActionAudioSlider : MonoBehaviour
     {
@@ -17,8 +17,8 @@ namespace  UiKit.Action.Video
 
         private void Update()
         {
-            // volume takes 0 to 1, so any whole value from 1 up plays at full volume.
-            source.volume = Value;
+            // volume takes 0 to 1: a level of 75 plays at 0.75.
+            source.volume = Value / 100f;
         }
 
         public void SetValue(int vol)

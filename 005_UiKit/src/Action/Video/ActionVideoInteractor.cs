@@ -95,13 +95,13 @@ namespace UiKit.Action.Video
             if (binaryCache.Has(url))
             {
                 var bytes = await binaryCache.Get(url, default);
-                // The file is named after the last URL segment, so two URLs ending with the same
-                // name share one file.
-                var name = url.Segments[url.Segments.Length - 1];
+                // The file is named after the last URL segment, behind the number of files saved
+                // so far, so two URLs ending with the same name keep their own files.
+                var name = $"{videoFilesPath.Count}_{url.Segments[url.Segments.Length - 1]}";
                 var path = SaveVideoFile(name, bytes);
                 if (!string.IsNullOrEmpty(path))
                 {
-                    videoFilesPath.Add(url, path);
+                    videoFilesPath[url] = path;
                     actionSubject.OnNext((path, action.position));
                     return;
                 }
@@ -117,8 +117,8 @@ namespace UiKit.Action.Video
                 case TourLaunchStatus.Playing playing:
                     tourObjectSubject.OnNext(playing.TourObject);
                     break;
-                // When no tour is running, saved files are deleted; an error stops the loop and
-                // skips Clear, so the paths stay recorded.
+                // When no tour is running, saved files are deleted; an error stops the loop, and
+                // the paths are forgotten all the same.
                 case TourLaunchStatus.NothingIsHappening nothing:
                     DeleteVideo();
                     tourObjectSubject.OnNext(null);
@@ -134,10 +134,13 @@ namespace UiKit.Action.Video
                 {
                     File.Delete(item);
                 }
-                videoFilesPath.Clear();
             }
             catch (System.Exception)
             {
+            }
+            finally
+            {
+                videoFilesPath.Clear();
             }
         }
 
@@ -149,7 +152,7 @@ namespace UiKit.Action.Video
             string newVideoFile = Path.Combine(AppPath.Cache, saveFileName);
             try
             {
-                var fileStream = new FileStream(newVideoFile, FileMode.Create);
+                using var fileStream = new FileStream(newVideoFile, FileMode.Create);
                 fileStream.Write(vidData, 0, vidData.Length);
                 fileStream.Close();
 

@@ -79,13 +79,10 @@ namespace UiKit.Overlay.OverlayTooltip
             if (!string.IsNullOrEmpty(tooltip))
                 tooltipWorldPresenter.Dispatch(new OverlayTooltipWorldIntent.HideWorldTooltip(tooltip));
             if (changeActiveWorld != null)
-            {
                 changeActiveWorld.SetActiveColorVR(false);
-                // The TV highlight stays while the mouse still hovers; it is cleared here only
-                // when changeActiveWorld is present.
-                if (!tvActive && changeActiveMouse != null)
-                    changeActiveMouse.SetActiveColorTV(false);
-            }
+            // The TV highlight that the pointer turned on stays while the mouse still hovers.
+            if (!tvActive && changeActiveMouse != null)
+                changeActiveMouse.SetActiveColorTV(false);
         }
 
         public void OnPointerStay(Vector3 position, Vector3 normal)
