@@ -82,6 +82,21 @@ namespace App.Tests
         }
 
         [Fact]
+        public void AFileTheServerNoLongerHasIsNotCachedFromItsErrorReply()
+        {
+            using var chain = new GatewayChain();
+            chain.RefreshAll(1001);
+            var last = ServedFiles(chain, 1001).OrderBy(f => f.Name, StringComparer.Ordinal).Last();
+
+            chain.Download.Execute(1001, 9000);
+            chain.RunUntil(() => chain.Status(1001) is Status.Downloading d && d.DownloadedBytes > 0);
+            last.Delete();
+            chain.RunUntil(() => chain.Status(1001) is Status.Offline);
+
+            Assert.False(chain.Files.Has(new Uri($"{chain.Server.BaseUrl}files/1001/{last.Name}")));
+        }
+
+        [Fact]
         public void PausedDownloadResumesWithTheFilesItLacks()
         {
             using var chain = new GatewayChain();
@@ -120,13 +135,17 @@ namespace App.Tests
             chain.Download.Execute(1001, 9000);
             chain.RunUntil(() => chain.Status(1001) is Status.Offline);
             var records = chain.Database.GetLinkedRecords(1001).ToArray();
+            // A file that another tour links too stays for that tour.
+            var shared = records.First(r => r.Id != "meta1001");
+            chain.Database.Link(1002, shared.Id);
             chain.Await(chain.Delete.Execute(1001));
 
             Assert.Equal(0, Assert.IsType<Status.Online>(chain.Status(1001)).DownloadedBytes);
             Assert.Empty(chain.Database.GetLinkedRecords(1001));
-            Assert.All(records, r => Assert.Null(chain.Database.Get(r.Id)));
             Assert.Contains(records, r => r.Id == "meta1001");
-            Assert.All(records, r => Assert.False(File.Exists(Path.Combine(AppPath.Cache, r.Destination))));
+            Assert.All(records.Where(r => r.Id != shared.Id), r => Assert.Null(chain.Database.Get(r.Id)));
+            Assert.All(records.Where(r => r.Id != shared.Id), r => Assert.False(File.Exists(Path.Combine(AppPath.Cache, r.Destination))));
+            Assert.True(File.Exists(Path.Combine(AppPath.Cache, shared.Destination)));
         }
 
         [Fact]
@@ -186,6 +205,23 @@ namespace App.Tests
             chain.RunUntil(() => !chain.Api.HasAuth);
             Assert.False(PlayerPrefs.HasKey("token"));
             Assert.IsType<GetUserEstatesProblem.NoAuth>(((LeftEither<GetUserEstatesProblem, Estate[]>) chain.UserEstates.Observe().Take(1).Wait()).Value);
+        }
+
+        [Fact]
+        public void SigningOutPausesTheDownloadOfAnOwnTour()
+        {
+            using var chain = new GatewayChain();
+            chain.SignInAs("user@example.com", "secret");
+            chain.RefreshAll(AllTours);
+            // A download of an own tour that waits for the server's file list.
+            File.WriteAllText(Path.Combine(chain.Data, "estates.json"), "not json");
+            chain.Download.Execute(2001, 9000);
+            chain.RunUntil(() => chain.Status(2001) is Status.Downloading);
+
+            chain.Await(chain.Logout.AsyncExecution());
+
+            Assert.IsType<Status.Online>(chain.Status(2001));
+            Assert.False(chain.Api.HasAuth);
         }
 
         [Fact]

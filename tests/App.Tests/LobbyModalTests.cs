@@ -129,10 +129,13 @@ namespace App.Tests
             using var app = new AppSession();
             Toast.ErrorToast("Something failed").Show();
             new Toast { text = "Something to know", type = Toast.Type.INFO, durationInSeconds = Toast.Long }.Show();
-            app.Until(screen => screen.Contains("\"Something failed\"") && screen.Contains("\"Something to know\""));
+            // Shorter than its fade: it fades in and out at once.
+            new Toast { text = "A glimpse", type = Toast.Type.INFO, durationInSeconds = 0.1f }.Show();
+            app.Until(screen => screen.Contains("\"Something failed\"") && screen.Contains("\"Something to know\"") && screen.Contains("\"A glimpse\""));
 
             PlayerLoop.RunFor(2.5f);
             Assert.DoesNotContain("Something failed", Commands.Show());
+            Assert.DoesNotContain("A glimpse", Commands.Show());
             Assert.Contains("Something to know", Commands.Show());
             PlayerLoop.RunFor(3);
             Assert.DoesNotContain("Something to know", Commands.Show());

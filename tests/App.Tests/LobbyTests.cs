@@ -1,8 +1,12 @@
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using App.Violation;
 using Domain.Entities;
+using Host;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -63,6 +67,57 @@ namespace App.Tests
 
             app.UntilShown(R.Toast_BadConnection.Localized());
             app.UntilShown("City loft");
+        }
+
+        [Fact]
+        public void AListWhosePreviewsComeLastDoesNotReplaceTheTabChosenSince()
+        {
+            // A preview server that takes the request and does not answer until it stops.
+            var slow = new TcpListener(IPAddress.Loopback, 0);
+            slow.Start();
+            using var app = new AppSession(start: false);
+            var estates = Path.Combine(app.Data, "estates.json");
+            var json = JArray.Parse(File.ReadAllText(estates));
+            json.SelectToken("$[?(@.id == 202)]")["preview"] = $"http://127.0.0.1:{((IPEndPoint)slow.LocalEndpoint).Port}/estate-202.png";
+            File.WriteAllText(estates, json.ToString());
+            app.Start();
+            app.UntilShown("Seaside villa");
+            SignInTests.Submit(app, "user@example.com", "secret", "activeUserEstates");
+            Assert.True(PlayerLoop.RunUntil(slow.Pending, 20));
+
+            app.Run("click Portfolio");
+            app.Until(screen => screen.Contains("activePortfolioEstates") && screen.Contains("Seaside villa"));
+            slow.Stop();
+            PlayerLoop.RunFor(2);
+            Assert.Contains("Seaside villa", Commands.Show());
+            Assert.DoesNotContain("My flat", Commands.Show());
+        }
+
+        [Fact]
+        public void OfflineAnEstateListsTheToursItLastHadOnline()
+        {
+            using var app = new AppSession();
+            app.UntilShown("City loft");
+            // By now the lobby has read the stored tour lists (its availability check waits 3 s).
+            PlayerLoop.RunFor(4);
+            var estates = Path.Combine(app.Data, "estates.json");
+            var json = JArray.Parse(File.ReadAllText(estates));
+            json.SelectTokens("$..tours[?(@.id == 1003)]").Single().Remove();
+            File.WriteAllText(estates, json.ToString());
+
+            // The estates panel refreshes the lists each time it shows.
+            app.Run("click Seaside villa");
+            app.UntilShown("Villa: first floor");
+            app.Run("click ClickToEstates");
+            app.UntilShown("City loft");
+            app.Run("click Seaside villa");
+            app.Until(screen => screen.Contains("Villa: first floor") && !screen.Contains("Villa: garden"));
+
+            app.Server.Dispose();
+            app.Restart();
+            app.UntilShown("Seaside villa");
+            app.Run("click Seaside villa");
+            app.Until(screen => screen.Contains("Villa: first floor") && !screen.Contains("Villa: garden"));
         }
 
         [Fact]

@@ -12,7 +12,7 @@ namespace App.Tests
     /// </summary>
     public class SignInTests
     {
-        private static void Submit(AppSession app, string email, string password, string message)
+        internal static void Submit(AppSession app, string email, string password, string message)
         {
             app.Run("click My estates");
             app.UntilShown("loginField");
