@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Domain.Entities;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Video;
 using Xunit;
@@ -74,6 +75,16 @@ namespace App.Tests
         public void AVideoOfADownloadedTourPlaysFromTheCache()
         {
             using var app = new AppSession();
+            // A second video whose file has the same name as the first's.
+            var tour = Path.Combine(app.Data, "tours", "1004");
+            Directory.CreateDirectory(Path.Combine(tour, "more"));
+            File.Copy(Path.Combine(tour, "clip.mp4"), Path.Combine(tour, "more", "clip.mp4"));
+            var meta = JObject.Parse(File.ReadAllText(Path.Combine(tour, "meta.json")));
+            meta["actions"]["video2"] = new JObject { ["type"] = "video", ["urls"] = new JObject { ["mp4"] = "files/1004/more/clip.mp4" } };
+            meta["overlays"]["tv2"] = meta["overlays"]["tv"].DeepClone();
+            meta["overlays"]["tv2"]["actions"] = new JArray("video2");
+            meta["overlays"]["tv2"]["widget"]["pos"] = new JArray(3, -1, 0.7);
+            File.WriteAllText(Path.Combine(tour, "meta.json"), meta.ToString());
             app.UntilShown("City loft");
             app.Run("click City loft");
             app.UntilShown("Loft: living area");
@@ -83,9 +94,17 @@ namespace App.Tests
 
             app.Run("click tv");
             app.Until(screen => screen.Contains("[video playing") && screen.Contains("of 2 s]"));
-            Assert.Equal(Path.Combine(AppPath.Cache, "0_clip.mp4"), Object.FindObjectOfType<VideoPlayer>().url);
+            var first = Object.FindObjectOfType<VideoPlayer>().url;
+            Assert.StartsWith(AppPath.Cache, first);
             app.Run("click closeVideoButton");
             app.Until(screen => !screen.Contains("[video"));
+
+            app.Run("click tv2");
+            app.Until(screen => screen.Contains("[video playing") && screen.Contains("of 2 s]"));
+            var second = Object.FindObjectOfType<VideoPlayer>().url;
+            Assert.StartsWith(AppPath.Cache, second);
+            Assert.NotEqual(first, second);
+            Assert.True(File.Exists(first));
         }
 
         [Fact]
