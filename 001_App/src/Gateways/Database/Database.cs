@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using Domain.Contracts.Cache;
 using Domain.Entities;
 using SQLite4Unity3d;
