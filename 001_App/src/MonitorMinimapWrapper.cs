@@ -76,7 +76,7 @@ namespace App
                 {
                     // Input, to the new source only
                     sourceClick?.Dispose();
-                    sourceClick = screenInput.Click.Subscribe(v2 => source.Click.Execute(v2));
+                    sourceClick = screenInput.Click.Subscribe(position => source.Click.Execute(position));
                     
                     // Open 실행
                     Open.Execute();

@@ -15,7 +15,7 @@ namespace App {
         public TourLauncher launcher;
 
         private DollhouseModule dollhouse;
-        private System.IDisposable point;
+        private System.IDisposable pointSubscription;
         
         /// <summary>
         /// Requests a switch to the regular view (true) or the dollhouse view (false); ignored with
@@ -56,7 +56,7 @@ namespace App {
             // Each tour change re-resolves the module and resets IsRegular to true, since a
             // freshly launched tour is assumed to start in the regular view.
             launcher.OnTourChanged.Subscribe(tourObject => {
-                point?.Dispose();
+                pointSubscription?.Dispose();
                 if (tourObject == null) {
                     dollhouse = null;
                     IsDollohuseDed.Value = true;
@@ -65,7 +65,7 @@ namespace App {
                     IsDollohuseDed.Value = dollhouse == null;
 
                     // Any point change on the tour forces IsRegular back to true.
-                    point = tourObject.RawPoint.Subscribe(vector3 => {
+                    pointSubscription = tourObject.RawPoint.Subscribe(_ => {
                         IsRegular.Value = true;
                     });
 

@@ -94,15 +94,15 @@ namespace App.Di
                     new ProjectDependencyMonoInstaller.JsonConverter<TourBadge[]>()))
                 .AsSingle();
 
-            var currentTourMetaFile = Container.Resolve<ICurrentMetaRepository>();
+            var currentMetaRepository = Container.Resolve<ICurrentMetaRepository>();
             var tourLauncherService = Container.Resolve<ITourLauncherService>();
             var tourStateObservableRepository = Container.Resolve<ITourStateObservableRepository>();
             Container.Bind<LaunchTourUseCase>()
                 .FromInstance(new LaunchTourUseCase(tourLauncherService, tourStateObservableRepository,
-                    currentTourMetaFile, getTourMetaUseCase, database))
+                    currentMetaRepository, getTourMetaUseCase, database))
                 .AsSingle();
             Container.Bind<StopTourUseCase>()
-                .FromInstance(new StopTourUseCase(tourStateObservableRepository, tourLauncherService, currentTourMetaFile))
+                .FromInstance(new StopTourUseCase(tourStateObservableRepository, tourLauncherService, currentMetaRepository))
                 .AsSingle();
 
             Container.Bind<LoginUseCase>()
@@ -153,14 +153,14 @@ namespace App.Di
             var imaginaryDatabase = new ImaginaryDatabase(tourMetaCache, database);
             var estatesRepository = new EstatesRepositoryImpl(imaginaryDatabase);
             var hierarchyRepository = new HierarchyRepositoryImpl();
-            var api2 = new ServerApiImpl(api);
+            var serverApi = new ServerApiImpl(api);
             var tourMetaRepository = new TourMetaRepository(imaginaryDatabase);
             var tourPersistenceHandle = new TourPersistenceHandleImpl(database, binaryCache, authService, getTourFilesUseCase);
             var toursRepository = new ToursRepositoryImpl(imaginaryDatabase);
 
             // some use cases
             var refreshDataRenameMePleaseUseCase =
-                new RefreshDataRenameMePlease(toursRepository, estatesRepository, hierarchyRepository, authService, api2);
+                new RefreshDataRenameMePlease(toursRepository, estatesRepository, hierarchyRepository, authService, serverApi);
             // Unlike the other bindings this one has no AsSingle, but it is bound FromInstance, so
             // every injection still receives the same object.
             Container
@@ -176,10 +176,10 @@ namespace App.Di
                 .FromInstance(new Login(authService, refreshDataRenameMePleaseUseCase))
                 .AsSingle();
             // Kept as a variable because EstateInteractor also takes it.
-            var logoutUseCase2 = new Logout(authService, hierarchyRepository, toursRepository);
+            var logoutUseCase = new Logout(authService, hierarchyRepository, toursRepository);
             Container
                 .Bind<Logout>()
-                .FromInstance(logoutUseCase2)
+                .FromInstance(logoutUseCase)
                 .AsSingle();
             var getTourBadgeChanges = new GetTourBadgeChanges(hierarchyRepository, toursRepository);
             Container
@@ -201,7 +201,7 @@ namespace App.Di
             var scheduleSystem = new ScheduleSystemImpl();
             // The download pipeline is built in dependency order: persistence and server access
             // first, then the worker, then DownloadTour, which schedules it.
-            var actialDownloading = new ActualDownloading(tourPersistenceHandle, api2, tourMetaRepository, toursRepository, getTourBadgeChanges);
+            var actialDownloading = new ActualDownloading(tourPersistenceHandle, serverApi, tourMetaRepository, toursRepository, getTourBadgeChanges);
             var downloadTourUseCase = new DownloadTour(scheduleSystem, toursRepository, actialDownloading, deleteTourUseCase);
             Container
                 .Bind<DownloadTour>()
@@ -242,7 +242,7 @@ namespace App.Di
                 .Bind<UiKit.Settings.ISettingsInteractor>()
                 .FromInstance(new UiKit.Settings.SettingsInteractor(settingsUseCase))
                 .AsSingle();
-            var estateInteractor = new EstateInteractor(getUserEstates, getPortfolioEstates, refreshDataRenameMePleaseUseCase, logoutUseCase2);
+            var estateInteractor = new EstateInteractor(getUserEstates, getPortfolioEstates, refreshDataRenameMePleaseUseCase, logoutUseCase);
             Container
                 .Bind<IEstateInteractor>()
                 .FromInstance(estateInteractor)

@@ -33,7 +33,7 @@ namespace App.Gateways
 
 			// Polls the token every frame. A null or empty token clears the credentials, and any
 			// other token rebuilds them from the Api.
-			api.ObserveEveryValueChanged(api1 => api1.Token)
+			api.ObserveEveryValueChanged(observed => observed.Token)
 				.Subscribe(token =>
 				{
 					if (string.IsNullOrEmpty(token))

@@ -77,14 +77,14 @@ namespace App.Gateways
 
             // A Synced value becomes Unsynced here, so the next check also matches and rebuilds it
             // with the same problem and the same ids.
-            if (estatesForUserChanges.Value is UserEstateIdsResponse.Synced tuple1)
+            if (estatesForUserChanges.Value is UserEstateIdsResponse.Synced synced)
             {
-                estatesForUserChanges.Value = new UserEstateIdsResponse.Unsynced(problem, tuple1.EstateIds);
+                estatesForUserChanges.Value = new UserEstateIdsResponse.Unsynced(problem, synced.EstateIds);
             }
 
-            if (estatesForUserChanges.Value is UserEstateIdsResponse.Unsynced tuple2)
+            if (estatesForUserChanges.Value is UserEstateIdsResponse.Unsynced unsynced)
             {
-                estatesForUserChanges.Value = new UserEstateIdsResponse.Unsynced(problem, tuple2.CachedEstateIds);
+                estatesForUserChanges.Value = new UserEstateIdsResponse.Unsynced(problem, unsynced.CachedEstateIds);
             }
         }
 
@@ -103,14 +103,14 @@ namespace App.Gateways
 
         public void SetEstatesForPortfolioUnsync(ObservePortfolioEstatesProblem problem)
         {
-            if (estatesForPortfolioChanges.Value is PortfolioEstateIdsResponse.Synced tuple1)
+            if (estatesForPortfolioChanges.Value is PortfolioEstateIdsResponse.Synced synced)
             {
-                estatesForPortfolioChanges.Value = new PortfolioEstateIdsResponse.Unsynced(problem, tuple1.EstateIds);
+                estatesForPortfolioChanges.Value = new PortfolioEstateIdsResponse.Unsynced(problem, synced.EstateIds);
             }
 
-            if (estatesForPortfolioChanges.Value is PortfolioEstateIdsResponse.Unsynced tuple2)
+            if (estatesForPortfolioChanges.Value is PortfolioEstateIdsResponse.Unsynced unsynced)
             {
-                estatesForPortfolioChanges.Value = new PortfolioEstateIdsResponse.Unsynced(problem, tuple2.CachedEstateIds);
+                estatesForPortfolioChanges.Value = new PortfolioEstateIdsResponse.Unsynced(problem, unsynced.CachedEstateIds);
             }
         }
 

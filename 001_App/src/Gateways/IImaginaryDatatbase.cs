@@ -18,7 +18,7 @@ namespace App.Gateways
         /// <summary>
         /// Insert-or-replace means writing the same estate twice leaves one entry, not a duplicate.
         /// </summary>
-        void InsertOrReplace(Estate b);
+        void InsertOrReplace(Estate estate);
         
         IObservable<Either<Exception, TourMeta>> GetMeta(int tourId);
         /// <summary>
@@ -30,7 +30,7 @@ namespace App.Gateways
         IObservable<Either<Exception, TourBadge[]>> GetTours(int[] tourIds);
         IObservable<Either<Exception, TourBadge[]>> GetAllTours();
         
-        void InsertOrReplace(TourBadge b);
+        void InsertOrReplace(TourBadge badge);
 
     }
 }

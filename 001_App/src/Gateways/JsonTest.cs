@@ -32,11 +32,11 @@ namespace App.Gateways
         {
             using var request = await UnityWebRequest.Get(url).SendWebRequest();
 
-            string stringy = request.downloadHandler.text;
+            string json = request.downloadHandler.text;
             System.DateTime.Parse("2019-05-30T11:05:29+03:00");
             System.DateTime.Parse("2019-05-30T11:05:29.362771+03:00");
             JsonConvert.DeserializeObject<TourBadge[]>(
-                stringy, settings
+                json, settings
             );
         }
     }

@@ -54,14 +54,14 @@ namespace App.Gateways
         public async UniTask<Diff> EvaluateDiff(int tourId, TourFiles files)
         {
             // get all files that i don't have anywhere
-            var request = await getTourFiles.ExecuteAsync(new GetTourFilesParams
+            var allFiles = await getTourFiles.ExecuteAsync(new GetTourFilesParams
             {
                 TourId = tourId,
                 Resolution = files.Resolution,
                 AuthToken = auth.Credentials.Value?.Token ?? string.Empty
             });
 
-            var missing = request
+            var missing = allFiles
                 .Where(file => !binaryCache.Has(ToUri(file)))
                 .ToArray();
 

@@ -18,7 +18,7 @@ namespace App.State {
         public static DownloadManagerState ReductorTours(DownloadManagerState state, TourBadge change) {
             // Dictionaries from the previous state are changed in place and handed to the new
             // state, so the old state sees the same edits.
-            var onlineNow = state?.downloadingNowTours ?? new Dictionary<int, TourBadge>();
+            var downloadingNow = state?.downloadingNowTours ?? new Dictionary<int, TourBadge>();
             var offline = state?.offlineTours ?? new Dictionary<int, TourBadge>();
 
             // An Online status with zero bytes means nothing local, so the tour is dropped from
@@ -28,32 +28,32 @@ namespace App.State {
                 change.PersistenceStatus is TourPersistenceStatus.Deleting ||
                 (change.PersistenceStatus is TourPersistenceStatus.Online &&
                  change.PersistenceStatus.DownloadedBytes == 0)) {
-                onlineNow.Remove(change.Id);
+                downloadingNow.Remove(change.Id);
                 offline.Remove(change.Id);
             } else if (change.PersistenceStatus is TourPersistenceStatus.Offline ||
                        change.PersistenceStatus is TourPersistenceStatus.Deprecated) {
-                ChangeTour(onlineNow, offline, change);
+                ChangeTour(downloadingNow, offline, change);
             } else if ((change.PersistenceStatus is TourPersistenceStatus.Online && 
                         change.PersistenceStatus.DownloadedBytes > 0) ||
                        change.PersistenceStatus is TourPersistenceStatus.Order ||
                        change.PersistenceStatus is TourPersistenceStatus.Downloading) {
-                ChangeTour(offline, onlineNow, change);
+                ChangeTour(offline, downloadingNow, change);
             }
 
-            return new DownloadManagerState(onlineNow, offline);
+            return new DownloadManagerState(downloadingNow, offline);
         }
 
         /// <summary>
         /// A tour the user may no longer access is dropped from both maps.
         /// </summary>
         public static DownloadManagerState ReductorUnavailableTours(DownloadManagerState state, TourIsUnavailableForUser change) {
-            var onlineNow = state?.downloadingNowTours ?? new Dictionary<int, TourBadge>();
+            var downloadingNow = state?.downloadingNowTours ?? new Dictionary<int, TourBadge>();
             var offline = state?.offlineTours ?? new Dictionary<int, TourBadge>();
 
-            onlineNow.Remove(change.TourId);
+            downloadingNow.Remove(change.TourId);
             offline.Remove(change.TourId);
 
-            return new DownloadManagerState(onlineNow, offline);
+            return new DownloadManagerState(downloadingNow, offline);
         }
         
         public TourBadge[] GetTourDeprecated()

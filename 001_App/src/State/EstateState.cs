@@ -87,8 +87,8 @@ namespace App.State
             {
                 // A sync problem still carries cached estates, so the list shows them while the
                 // problem is kept for display.
-                case GetPortfolioEstatesProblem.SyncProblem reductorProblem:
-                    return new EstateState(reductorProblem.CachedEstates, state.UserEstates, state.ShowPortfolioEstates,
+                case GetPortfolioEstatesProblem.SyncProblem syncProblem:
+                    return new EstateState(syncProblem.CachedEstates, state.UserEstates, state.ShowPortfolioEstates,
                         value, state.GetUserEstatesProblem);
                 case GetPortfolioEstatesProblem.NotFound problem:
                     return new EstateState(null, state.UserEstates, state.ShowPortfolioEstates, value,
@@ -106,8 +106,8 @@ namespace App.State
         {
             switch (value)
             {
-                case GetUserEstatesProblem.SyncProblem reductorProblem:
-                    return new EstateState(state.PortfolioEstates, reductorProblem.CachedEstates, state.ShowPortfolioEstates,
+                case GetUserEstatesProblem.SyncProblem syncProblem:
+                    return new EstateState(state.PortfolioEstates, syncProblem.CachedEstates, state.ShowPortfolioEstates,
                         state.GetPortfolioEstatesProblem, value);
                 // Missing auth and not-found both clear the user list; with no estates the state
                 // stays loaded only because the problem is non-null.

@@ -96,9 +96,8 @@ namespace App.Gateways.ContentPatcher
 	      // main thread free.
 	      await Task.Run(() =>
 	      {
-		      // Progress counts down the remaining files: with 5 files it reports 5, 4, 3, 2, 1,
-		      // not a percentage.
-		      int percent = count;
+		      // Progress counts down the remaining files: with 5 files it reports 5, 4, 3, 2, 1.
+		      int remaining = count;
 		      using var webClient = new WebClient();
 		      
 		      foreach (var file in files)
@@ -120,8 +119,8 @@ namespace App.Gateways.ContentPatcher
 				      // survive a later failure.
 				      storageForFiles.MarkFileAsDownloaded(file.Id, destination);
 
-				      progress.Report(percent);
-				      --percent;
+				      progress.Report(remaining);
+				      --remaining;
 			      }
 			      catch (Exception e)
 			      {

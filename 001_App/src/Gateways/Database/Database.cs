@@ -118,8 +118,8 @@ public class Database : ICacheDatabase, IDisposable, ICacheLinker, ITourCacheRec
         var date = DateTime.Now;
 
         // The timestamp is local time with its timezone offset.
-        var px = $"INSERT OR REPLACE INTO {nameof(TourStateRecord)} VALUES ({tourId}, {(isOffline ? 1 : 0)}, '{date:yyyy-MM-dd HH:mm:sszzz}')";
-        connection.Execute (px);
+        var query = $"INSERT OR REPLACE INTO {nameof(TourStateRecord)} VALUES ({tourId}, {(isOffline ? 1 : 0)}, '{date:yyyy-MM-dd HH:mm:sszzz}')";
+        connection.Execute (query);
     }
 
     public TourStateRecord? Get (int tourId) {

@@ -80,10 +80,10 @@ public struct TourBadgeMediator {
                 // accepted as a reverted status.
                 var reverted = StringToStatus (parsed[3]); // вместо for loop. рекурсия на битых данных (если намеренно было портануто поле Reverted
                 switch (reverted) {
-                    case TourPersistenceStatus.Deprecated details1:
-                        return new TourPersistenceStatus.Order (details1);
-                    case TourPersistenceStatus.Online details1:
-                        return new TourPersistenceStatus.Order (details1);
+                    case TourPersistenceStatus.Deprecated deprecated:
+                        return new TourPersistenceStatus.Order (deprecated);
+                    case TourPersistenceStatus.Online online:
+                        return new TourPersistenceStatus.Order (online);
                 }
 
                 throw new Exception ("Такой тип статуса не может быть в origin");

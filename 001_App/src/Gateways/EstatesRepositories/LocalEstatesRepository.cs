@@ -16,8 +16,7 @@ namespace App.Gateways.EstatesRepositories
 		public async UniTask<global::Domain.Entities.Estate[]> Get()
 		{
 			// The database enumerable is materialised here so callers get a fixed array.
-			var estatesEnumerable = database.GetEstates();
-			return estatesEnumerable.ToArray();
+			return database.GetEstates().ToArray();
 		}
 
 		/// <summary>
@@ -32,7 +31,7 @@ namespace App.Gateways.EstatesRepositories
 			}
 			catch (System.Exception e)
 			{
-				Debug.Log((object) $"Не удалось сохранить эстейты локально : {e}");
+				Debug.Log($"Не удалось сохранить эстейты локально : {e}");
 			}
 		}
 	}

@@ -27,7 +27,7 @@ namespace App.Gateways.Migrator {
         {
             try {
                 var cachePath = AppPath.Cache;
-                var cacheVersionFilePath = Path.Combine(cachePath, "VERSION.txt");
+                var cacheVersionFilePath = GetVersionFilePath(cachePath);
                 SemVersion initialCacheVersion;
                 
                 // A version file marks a cache that is already versioned, so only the migrations
@@ -49,12 +49,12 @@ namespace App.Gateways.Migrator {
                     initialCacheVersion = ZeroVersion;
                 }
                 
-                var migrator = MigrateToLatest(initialCacheVersion, cachePath);
+                var cacheVersion = MigrateToLatest(initialCacheVersion, cachePath);
                 // Written only after all migrations succeed, so a failure partway leaves the old
                 // version in place and the run is retried on the next start.
-                File.WriteAllText(cacheVersionFilePath, migrator.ToString());
+                File.WriteAllText(cacheVersionFilePath, cacheVersion.ToString());
 
-                UnityEngine.Debug.Log($"Migration completed: Cache version is {migrator} now");
+                UnityEngine.Debug.Log($"Migration completed: Cache version is {cacheVersion} now");
                 
                 Configuration.Set(Cfg.FilesDomain, AppPath.DefaultCache);
             } catch (Exception e) {

@@ -303,9 +303,9 @@ namespace App.Gateways.Server
 			string url = appDomain + previewName;
 			// false asks for a readable texture kept in memory, not a non-readable upload.
 			using var webRequest = UnityWebRequestTexture.GetTexture(url, false);
-			var texture = await webRequest.SendWebRequest();
+			var response = await webRequest.SendWebRequest();
 
-			return DownloadHandlerTexture.GetContent(texture);
+			return DownloadHandlerTexture.GetContent(response);
 		}
 
 		public UniTask<Texture2D> Get(string previewName)

@@ -32,9 +32,7 @@ namespace App.Gateways.TourBadgeRepositories
 
 			// Reads previews already saved for this estate; no network is used.
 			var previews = database.GetToursPreviews(estateId);
-			var badgesFromRepo = previews.ToArray();
-
-			return badgesFromRepo;
+			return previews.ToArray();
 		}
 
 		/// <summary>

@@ -9,16 +9,16 @@ namespace App.Gateways.TourFilesRepositories
 		public IEnumerable<TourFile> Execute(string content)
 		{
 			// Expects a JSON array; only its first element's "files" array is read.
-			var meta = JArray.Parse(content);
-			var first = meta.First;
+			var jArray = JArray.Parse(content);
+			var first = jArray.First;
 			// If "files" is missing or not an array this is null and the loop throws.
-			var enumerable = first["files"] as JArray;
+			var jFiles = first["files"] as JArray;
 			var files = new List<TourFile>();
 
-			foreach (var jToken in enumerable)
+			foreach (var jToken in jFiles)
 			{
-				var tournceLocalResourceItem = jToken.ToObject<TourFile>();
-				files.Add(tournceLocalResourceItem);
+				var tourFile = jToken.ToObject<TourFile>();
+				files.Add(tourFile);
 			}
 
 			return files;

@@ -11,12 +11,12 @@ namespace App.Gateways.TourLauncher
     public class PointHandlerModule : ITourModule
     {
         private readonly ReactiveProperty<TourPoint> point = new ReactiveProperty<TourPoint>();
-        private IDisposable points;
+        private IDisposable subscription;
 
-        public void Bind(ITourComposition composition) => points = composition.Point.Subscribe(p => point.Value = p);
+        public void Bind(ITourComposition composition) => subscription = composition.Point.Subscribe(p => point.Value = p);
 
         public IObservable<TourPoint> AsObservable() => point.Where(p => p != null);
 
-        public void Dispose() => points?.Dispose();
+        public void Dispose() => subscription?.Dispose();
     }
 }

@@ -51,11 +51,11 @@ namespace App.Gateways.TourLauncher.Mappers
 			var startPosition = bounds.Bounds.min;
 
 			// Подписка на маркер
-			spectator.ObserveEveryValueChanged(spectator1 => spectator1.Position)
-				.Subscribe(vector3 =>
+			spectator.ObserveEveryValueChanged(observed => observed.Position)
+				.Subscribe(position =>
 				{
 					// Only x and z are used, so height never moves the minimap marker.
-					var delta = vector3 - startPosition;
+					var delta = position - startPosition;
 					// A flat bounds axis of zero size gives infinity or NaN here.
 					var x = delta.x / basis.x;
 					var z = delta.z / basis.z;
@@ -64,7 +64,7 @@ namespace App.Gateways.TourLauncher.Mappers
 
 			// ObserveEveryValueChanged polls each frame and emits only when the rotation differs
 			// from the last one.
-			spectator.ObserveEveryValueChanged(spectator1 => spectator1.Rotation)
+			spectator.ObserveEveryValueChanged(observed => observed.Rotation)
 				.Subscribe(rot =>
 				{
 					// Only yaw is shown; pitch and roll of the view are dropped.
@@ -83,14 +83,13 @@ namespace App.Gateways.TourLauncher.Mappers
 			manipulator.vrMinimapChin.Caption = tourObject.CurrentTourPoint.Title;
 
 			manipulator.IndirectShot
-				.Select(vector2 =>
+				.Select(minimapPoint =>
 				{
 					// Reverses the marker mapping: a minimap point 0..1 goes back to world x and
 					// z, e.g. 0.5 on a 20 wide mesh from -5 gives 5.
-					var u = new Vector2(startPosition.x + vector2.x * basis.x, startPosition.z + vector2.y * basis.z);
-					return u;
+					return new Vector2(startPosition.x + minimapPoint.x * basis.x, startPosition.z + minimapPoint.y * basis.z);
 				})
-				.Select(v2 => (v2, manipulator.minimap.Value.Floor.Value))
+				.Select(point => (point, manipulator.minimap.Value.Floor.Value))
 				.Subscribe(tuple =>
 				{
 					Debug.Log($"RawPoint2D {tuple.Item1}");

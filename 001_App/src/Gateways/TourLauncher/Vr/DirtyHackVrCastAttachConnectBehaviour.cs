@@ -29,11 +29,11 @@ namespace App.Gateways.TourLauncher.Vr
         {
             pointerAttacher.AttachToRight();
 
-            Foo(left);
-            Foo(right);
+            BindController(left);
+            BindController(right);
         }
 
-        private void Foo(VrController controller)
+        private void BindController(VrController controller)
         {
             // The trigger shoots only from the hand holding the pointer; from the other hand it
             // moves the pointer over.
