@@ -34,7 +34,7 @@ namespace App.Presentation
             cvGroup.alpha = 0;
             gameObject.SetActive(true);
             StopAllCoroutines();
-            StartCoroutine(fw());
+            StartCoroutine(FadeIn());
         }
 
         #region events
@@ -48,10 +48,10 @@ namespace App.Presentation
             cvGroup.alpha = 1;
             // A show still fading is stopped.
             StopAllCoroutines();
-            StartCoroutine(fx());
+            StartCoroutine(FadeOut());
         }
 
-        private IEnumerator fw()
+        private IEnumerator FadeIn()
         {
             float t = 0;
             // Mathf.Lerp clamps t to 0..1, so alpha lands exactly on 1 and the loop ends.
@@ -65,7 +65,7 @@ namespace App.Presentation
             OnEndShow();
         }
 
-        private IEnumerator fx()
+        private IEnumerator FadeOut()
         {
             float t = 0;
             while (cvGroup.alpha > 0)

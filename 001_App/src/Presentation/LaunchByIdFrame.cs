@@ -73,8 +73,8 @@ namespace App.Presentation
             }
         }
 
-        IObservable<bool> inputFilesSelectObservable;
-        IObservable<bool> enterDownObservableObservable;
+        IObservable<bool> inputFieldSelectObservable;
+        IObservable<bool> enterDownObservable;
 
         /// <summary>
         /// Input that cannot be parsed shows the error and keeps the modal open. Valid input raises
@@ -82,15 +82,15 @@ namespace App.Presentation
         /// </summary>
         private void Submit()
         {
-            var success = TourIdRegexExtractor.Execute(input.text);
-            if (!success.HasValue)
+            var tourId = TourIdRegexExtractor.Execute(input.text);
+            if (!tourId.HasValue)
             {
                 errorMessage.text = Localization.Localized(R.Empty_Input_TourId);
                 errorMessage.gameObject.SetActive(true);
             }
             else
             {
-                LaunchIntent.Execute(success.Value);
+                LaunchIntent.Execute(tourId.Value);
                 Close.Execute();
             }
         }
@@ -110,17 +110,15 @@ namespace App.Presentation
         /// </summary>
         public static int? Execute(string input)
         {
-            var success = MethodOne(input);
+            var tourId = ParseTourLink(input);
 
-            if (success.HasValue)
-                return success.Value;
+            if (tourId.HasValue)
+                return tourId.Value;
 
-            success = MethodTwo(input);
-
-            return success;
+            return ParseFirstNumber(input);
         }
 
-        static int? MethodOne(string input)
+        static int? ParseTourLink(string input)
         {
             // A tour link on the app's own domain.
             var host = System.Text.RegularExpressions.Regex.Escape(new Uri(Configuration.Value<string>(Cfg.AppDomain)).Authority);
@@ -139,7 +137,7 @@ namespace App.Presentation
             }
         }
 
-        static int? MethodTwo(string input)
+        static int? ParseFirstNumber(string input)
         {
             // The first digit run wins: "abc 12 x 34" yields 12.
             var output = System.Text.RegularExpressions.Regex.Match(input, @"\d+");

@@ -76,11 +76,11 @@ namespace App.Presentation {
 
             if (hasHeadset) {
                 // Evaluated on each call, so the sprite follows the mode after manman.Switch().
-                Sprite HasSprite() => !manman.IsInVr ? scr.HeadsetOn : scr.HeadsetOff;
+                Sprite HeadsetSprite() => !manman.IsInVr ? scr.HeadsetOn : scr.HeadsetOff;
 
-                createWithImage(Localization.Localized(R.Headset), HasSprite(), image => {
+                createWithImage(Localization.Localized(R.Headset), HeadsetSprite(), image => {
                     manman.Switch();
-                    image.overrideSprite = HasSprite();
+                    image.overrideSprite = HeadsetSprite();
                 });
             }
 
@@ -98,11 +98,11 @@ namespace App.Presentation {
             create(Localization.Localized(R.Launch), scr.LaunchTourById, monitorSpaceRouter.OpenLaunchByIdModal);
             
             if (hasHeadset) {
-                Sprite HasSprite() => !manman.IsInVr ? scr.HeadsetOn : scr.HeadsetOff;
+                Sprite HeadsetSprite() => !manman.IsInVr ? scr.HeadsetOn : scr.HeadsetOff;
 
-                createWithImage(Localization.Localized(R.Headset), HasSprite(), image => {
+                createWithImage(Localization.Localized(R.Headset), HeadsetSprite(), image => {
                     manman.Switch();
-                    image.overrideSprite = HasSprite();
+                    image.overrideSprite = HeadsetSprite();
                 });
             }
 

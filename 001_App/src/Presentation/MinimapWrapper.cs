@@ -81,7 +81,7 @@ namespace App.Presentation
             floorSelector.DidSelect.Subscribe(i => DataSource.Value.Floor.Value = i);
         }
 
-        async UniRx.Async.UniTask<Texture2D> gh()
+        async UniRx.Async.UniTask<Texture2D> GetCurrentFloorTexture()
         {
             // With no source there is no texture, which hides the map.
             if (DataSource == null || !DataSource.HasValue || DataSource.Value == null)
@@ -95,7 +95,7 @@ namespace App.Presentation
 
         protected virtual async UniRx.Async.UniTask<bool> SyncMinimapTexture()
         {
-            var texture = await gh();
+            var texture = await GetCurrentFloorTexture();
 
             if (texture == null)
             {

@@ -137,7 +137,7 @@ namespace App.Presentation
         private void ChangeTours(Either<GetToursOfEstateProblems, int[]> obj)
         {
             obj.Match(problem => { SetState(TourState.Reductor(State.Value, problem)); },
-                tourId => { SetState(TourState.Reductor(State.Value, tourId)); });
+                toursId => { SetState(TourState.Reductor(State.Value, toursId)); });
         }
 
         /// <summary>

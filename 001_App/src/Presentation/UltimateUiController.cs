@@ -244,12 +244,12 @@ namespace App.Presentation
                 // A MessageException returns to the lobby and shows its message; other exceptions
                 // return to it with a generic toast.
                 IntentToLobby();
-                ToastComponent.Toast.ErrorToast(me.Message, 2).Show();
+                ToastComponent.Toast.ErrorToast(me.Message, ToastComponent.Toast.Short).Show();
             }
             catch (Exception e)
             {
                 IntentToLobby();
-                ToastComponent.Toast.ErrorToast(Localization.Localized(R.invalid_tour), 2).Show();
+                ToastComponent.Toast.ErrorToast(Localization.Localized(R.invalid_tour), ToastComponent.Toast.Short).Show();
                 Debug.LogError(e, this);
             }
         }

@@ -37,18 +37,18 @@ namespace App.Presentation
                         source.Click.Execute(v2);
                     });
                 });
-            vrInput.Click.Subscribe(v2 => { Debug.Log($"VrInput.Click {v2}"); });
+            vrInput.Click.Subscribe(position => { Debug.Log($"VrInput.Click {position}"); });
         }
 
         protected override async UniTask<bool> SyncMinimapTexture()
         {
-            var data = await base.SyncMinimapTexture();
+            var hasTexture = await base.SyncMinimapTexture();
             // If the sync returns true, the floor selector is 140 wide; otherwise it is 280.
-            floorSelectorElement.preferredWidth = data ? 140 : 280;
-            return data;
+            floorSelectorElement.preferredWidth = hasTexture ? 140 : 280;
+            return hasTexture;
         }
 
-        public void BottomRightAlign2()
+        public void BottomRightAlign()
         {
             var tr = (RectTransform) container.transform;
             tr.pivot = new Vector2(1, 0);
@@ -57,7 +57,7 @@ namespace App.Presentation
             tr.anchoredPosition = Vector2.zero;
         }
         
-        public void BottomLeftAlign2()
+        public void BottomLeftAlign()
         {
             var tr = (RectTransform) container.transform;
             tr.pivot = Vector2.zero;

@@ -90,10 +90,10 @@ namespace App.Presentation.BadgesComponents
         {
             for (var i = 0; i < length; i++)
             {
-                var v = badgesCreator.Pop();
-                badges.Add(v);
-                v.transform.SetParent(GetParentForItem(i), false);
-                v.transform.localScale = Vector3.one;
+                var badge = badgesCreator.Pop();
+                badges.Add(badge);
+                badge.transform.SetParent(GetParentForItem(i), false);
+                badge.transform.localScale = Vector3.one;
             }
         }
 
@@ -162,7 +162,7 @@ namespace App.Presentation.BadgesComponents
         {
             view.OnPointerDownAsObservable()
                 .Where(d => d.button == PointerEventData.InputButton.Left)
-                .Subscribe(key => badgeClick.Execute(data))
+                .Subscribe(_ => badgeClick.Execute(data))
                 .AddTo(badgesSubs);
         }
     }

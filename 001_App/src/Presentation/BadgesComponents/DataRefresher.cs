@@ -59,15 +59,14 @@ namespace App.Presentation.BadgesComponents
 
 			if (gridMode == GridMode.Estates)
 			{
-				// This local hides the field of the same name; it holds the use case chosen by
-				// isDemo.
-				var processDisposable = isDemo ? 
+				// The use case is chosen by isDemo.
+				var useCase = isDemo ? 
 					getDemoEstatesLocalThenRemoteIfPossible:
 					getEstatesLocalThenRemoteIfPossible;
 				
 				// The result callback may run more than once (local, then remote), and each run
 				// refreshes the grid.
-				this.processDisposable = processDisposable.Execute(rs =>
+				this.processDisposable = useCase.Execute(rs =>
 				{
 					badgesController.Refresh(estateBadgeCreator,rs,
 						(estate, view) =>
@@ -93,11 +92,11 @@ namespace App.Presentation.BadgesComponents
 			}
 			if (gridMode == GridMode.Tours)
 			{
-				var processDisposable = isDemo ? 
+				var useCase = isDemo ? 
 					getDemoToursBadgesLocalThenRemoteIfPossible:
 					getToursBadgesLocalThenRemoteIfPossible;
 				
-				this.processDisposable = processDisposable.Execute(EstateId, rs =>
+				this.processDisposable = useCase.Execute(EstateId, rs =>
 					{
 						badgesController.Refresh(tourBadgeCreator,rs,
 							(tour, view) =>

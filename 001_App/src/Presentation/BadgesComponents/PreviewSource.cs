@@ -15,9 +15,9 @@ namespace App.Presentation.BadgesComponents
         private Sprite nullSprite;
         private Dictionary<Uri, Sprite> cache = new Dictionary<Uri, Sprite>();
 
-        public PreviewSource(Func<Uri, CancellationToken, UniTask<Texture2D>> texture)
+        public PreviewSource(Func<Uri, CancellationToken, UniTask<Texture2D>> getTexture)
         {
-            getTexture = texture;
+            this.getTexture = getTexture;
         }
 
         protected Func<Uri, CancellationToken, UniTask<Texture2D>> getTexture { get; }
@@ -29,7 +29,7 @@ namespace App.Presentation.BadgesComponents
                 return cache[preview];
             }
 
-            var web = await getTexture(preview, default(CancellationToken));
+            var texture = await getTexture(preview, default(CancellationToken));
             // Another request for the same URI may have finished during the await; its sprite is
             // returned so the key is never added twice.
             if (cache.ContainsKey(preview))
@@ -37,13 +37,13 @@ namespace App.Presentation.BadgesComponents
                 return cache[preview];
             }
 
-            if (web == null)
+            if (texture == null)
             {
                 nullSprite = CreateSprite(Texture2D.whiteTexture);
                 return nullSprite;
             }
 
-            var result = CreateSprite(web);
+            var result = CreateSprite(texture);
             cache.Add(preview, result);
             return result;
         }

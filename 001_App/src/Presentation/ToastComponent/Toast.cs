@@ -40,14 +40,14 @@ namespace App.Presentation.ToastComponent
         /// Duration in seconds, including the fade-in; values below the fade time give no visible
         /// hold time.
         /// </summary>
-        public float durationInSeconds = 2;
+        public float durationInSeconds = Short;
         
         public void Show()
         {
             ToastManager.Instance.Show(this, durationInSeconds);
         }
 
-        public static Toast ErrorToast(string text, float durationInSec = 2) =>
+        public static Toast ErrorToast(string text, float durationInSec = Short) =>
             new Toast
             {
                 text = text,

@@ -27,9 +27,9 @@ namespace App.Presentation.Minimap.Input
         /// </summary>
         private static Vector2 GetLocalNormalPosition(Vector2 screenPosition, RectTransform rect, Camera eventCam)
         {
-            var vector2 = rect.sizeDelta;
+            var sizeDelta = rect.sizeDelta;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, screenPosition, eventCam, out var local);
-            return local / vector2 + rect.pivot;
+            return local / sizeDelta + rect.pivot;
         }
 
         /// <summary>
