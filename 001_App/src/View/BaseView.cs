@@ -21,8 +21,7 @@ namespace App.View
             {
                 for (int i = 0; i < diffCount; i++)
                 {
-                    var button = Object.Instantiate(prefab, patent);
-                    list.Add(button);
+                    list.Add(Object.Instantiate(prefab, patent));
                 }
             }
 

@@ -24,15 +24,15 @@ namespace App.ViewProvider
 
         public T GetView<T>(UnityEngine.Transform transform = null) where T : BaseView
         {
-            // Uses the first prefab of type T in the list; if none matches, t is null and
+            // Uses the first prefab of type T in the list; if none matches, prefab is null and
             // Instantiate fails.
-            var t = scriptableObj.view.Find(x => x is T) as T;
+            var prefab = scriptableObj.view.Find(x => x is T) as T;
             
             T instance;
             if(transform != null)
-                instance = Object.Instantiate(t, transform);
+                instance = Object.Instantiate(prefab, transform);
             else 
-                instance = Object.Instantiate(t);
+                instance = Object.Instantiate(prefab);
             
             // Injection is done by hand because Object.Instantiate does not run Zenject.
             container.Inject(instance);

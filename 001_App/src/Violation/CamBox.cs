@@ -147,7 +147,7 @@ namespace App.Violation
         /// is not left behind; e.g. 1 to 0 with step 0.3 gives 0.7, 0.4, 0.1, -0.2, then 0. If the
         /// value already equals target, finish is not called.
         /// </summary>
-        private IEnumerator Foo(Action<float> set, Func<float> get, float target, float step, Action finish = null)
+        private IEnumerator StepTowards(Action<float> set, Func<float> get, float target, float step, Action finish = null)
         {
             float value = get();
             if (value > target)
@@ -179,7 +179,7 @@ namespace App.Violation
         /// nothing to animate (same state, or a pair not listed). Step is captured from
         /// Time.deltaTime once, at call time.
         /// </summary>
-        public IEnumerator GetE(BoxState state)
+        public IEnumerator GetTransition(BoxState state)
         {
             //상태가 같다면 아무것도 하지 않음
             if (currentState == state)
@@ -194,7 +194,7 @@ namespace App.Violation
                         return null;
                     
                     case BoxState.Black:
-                        return Foo(
+                        return StepTowards(
                             val => Black = val, 
                             () => Black,
                             0, 
@@ -202,7 +202,7 @@ namespace App.Violation
                         
                     case BoxState.Clear:
                         Black = 0; //즉시 black을 0으로 세팅한다 (Color.black)
-                        return Foo( //alpha를 0에서 1로 전개하여 color와 black을 보이게 한다
+                        return StepTowards( //alpha를 0에서 1로 전개하여 color와 black을 보이게 한다
                             val => Alpha = val,
                             () => Alpha,
                             1,
@@ -215,7 +215,7 @@ namespace App.Violation
                 switch (currentState)
                 {
                     case BoxState.Cubemap:
-                        return Foo(
+                        return StepTowards(
                             val => Black = val,
                             () => Black,
                             1,
@@ -223,7 +223,7 @@ namespace App.Violation
                         
                     case BoxState.Clear:
                         Black = 1; //즉시 black을 1로 해서 Color.black을 보이게 한다
-                        return Foo( //alpha를 0에서 1로 전개하여 보이게 한다
+                        return StepTowards( //alpha를 0에서 1로 전개하여 보이게 한다
                             val => Alpha = val,
                             () => Alpha,
                             1,
@@ -237,7 +237,7 @@ namespace App.Violation
                 {
                     case BoxState.Cubemap:
                         Black = 0; //black을 즉시 0으로 한다
-                        return Foo(
+                        return StepTowards(
                             val => Alpha = val, 
                             () => Alpha, 
                             0, 
@@ -247,7 +247,7 @@ namespace App.Violation
                         // Black snaps to 1 so the fade out shows black, as it does in the Cubemap
                         // case with 0.
                         Black = 1;
-                        return Foo(
+                        return StepTowards(
                             val => Alpha = val,
                             () => Alpha,
                             0,
@@ -313,7 +313,7 @@ namespace App.Violation
         {
             SafeCancel();
 
-            var enumerator = GetE(state);
+            var enumerator = GetTransition(state);
             
             if (enumerator == null)
                 return;

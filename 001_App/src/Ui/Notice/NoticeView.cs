@@ -32,7 +32,7 @@ namespace App.Ui.Notice {
 
         public override void Hide() {
             // Clears the text on hide so the notice does not remain set.
-            noticePresenter.Dispatch(new NoticeIntent.NoticeText((string)null));
+            noticePresenter.Dispatch(new NoticeIntent.NoticeText(null));
             // Moves the panel back under this view when hidden.
             attachToCamera.SetParent(transform);
             disposable.Clear();
@@ -65,7 +65,7 @@ namespace App.Ui.Notice {
                 if (timer < 0 || (Input.anyKeyDown && timer + 1 < maxTime)) {
                     timer = -1;
                     // Null goes back through the presenter to Render, which hides the panel.
-                    noticePresenter.Dispatch(new NoticeIntent.NoticeText((string) null));
+                    noticePresenter.Dispatch(new NoticeIntent.NoticeText(null));
                 }
             }            
         }

@@ -116,7 +116,7 @@ namespace App.View.DownloadManager
             updateButton.SetActive(false);
             pauseButton.SetActive(false);
             resumeButton.SetActive(false);
-            processObj.gameObject.SetActive(false);
+            processObj.SetActive(false);
             sizeText.text = TourSize.SizeToString(tourStatus.PersistenceStatus.DownloadedBytes);
         }
 
@@ -136,7 +136,7 @@ namespace App.View.DownloadManager
             updateButton.SetActive(true);
             pauseButton.SetActive(false);
             resumeButton.SetActive(false);
-            processObj.gameObject.SetActive(false);
+            processObj.SetActive(false);
             var deprecatedState = tourStatus.PersistenceStatus as TourPersistenceStatus.Deprecated;
             sizeText.text = TourSize.SizeToString(deprecatedState.TargetSizeAfterUpdate);
         }

@@ -30,8 +30,7 @@ namespace UiKit.Action.Video
         {
             // Settings keep 0–100 and the listener wants 0–1, e.g. 75 gives 0.75; the float cast
             // keeps values below 100 from dividing to 0.
-            float realValue = (float)value / 100;
-            AudioListener.volume = realValue;
+            AudioListener.volume = (float)value / 100;
             settingsUseCase.SettingsSave(Cfg.Volume, value);
         }
     }
