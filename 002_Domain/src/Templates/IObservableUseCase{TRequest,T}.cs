@@ -2,13 +2,13 @@ using System;
 
 namespace Domain.Templates
 {
-  public interface IObservableUseCase<in TR, out T>
+  public interface IObservableUseCase<in TRequest, out T>
   {
     /// <summary>
-    /// The first parameter carries the request despite its name.
+    /// The first parameter carries the request.
     /// </summary>
     IDisposable Execute(
-      TR estates,
+      TRequest message,
       Action<T> onNext,
       Action<Exception> onError = null,
       Action onCompleted = null);
