@@ -44,8 +44,7 @@ namespace Domain.UseCases
         /// </summary>
         public async UniTask<IEnumerable<TourFile>> ExecuteAsync(GetTourFilesParams args, CancellationToken cancellationToken = default)
         {
-            var rawFromCache = await this.filesListCache.Get(ParamsToKey(args));
-            var raw = rawFromCache;
+            var raw = await this.filesListCache.Get(ParamsToKey(args));
             if (!string.IsNullOrEmpty(raw))
                 return await Task.Factory.StartNew(() =>
                      {
@@ -55,9 +54,7 @@ namespace Domain.UseCases
 
             // The fetched list is never written back to filesListCache, so every cache miss goes
             // to the server again.
-            rawFromCache = await this.api.ToursDotGetFilesAsync(args.TourId, args.Resolution, args.AuthToken);
-
-            raw = rawFromCache;
+            raw = await this.api.ToursDotGetFilesAsync(args.TourId, args.Resolution, args.AuthToken);
 
             this.ThrowIfVelvovexError(raw);
 

@@ -19,9 +19,9 @@ namespace UiKit.Overlay
         IObservable<Dictionary<string, IOverlayElement>> ChangeOverlayElementsAsObservable();
         void ResetOverlays();
         /// <summary>
-        /// Runs the actions named by the index array at a world position.
+        /// Runs the actions named by the ids at a world position.
         /// </summary>
-        void ExecuteAction(string[] index, Vector3 position);
+        void ExecuteAction(string[] actionIds, Vector3 position);
         /// <summary>
         /// Replaces the element map, which is published on ChangeOverlayElementsAsObservable.
         /// </summary>

@@ -43,7 +43,7 @@ namespace UiKit.Overlay
 
         public void ResetOverlays() => reset.OnNext(Unit.Default);
 
-        public void ExecuteAction(string[] index, Vector3 position) => executeActionUseCase.Execute(index, position);
+        public void ExecuteAction(string[] actionIds, Vector3 position) => executeActionUseCase.Execute(actionIds, position);
 
         public void ChangeOverlayElements(Dictionary<string, IOverlayElement> overlayElements) => elements.OnNext(overlayElements);
     }

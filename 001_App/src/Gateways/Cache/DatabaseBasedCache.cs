@@ -10,18 +10,18 @@ namespace App.Gateways.Cache {
     /// Writes data under a random file name and records the mapping from key to relative path in
     /// the database.
     /// </summary>
-    public abstract class DatabaseBasedCache<T, TR> : ICache<T, TR> {
+    public abstract class DatabaseBasedCache<TKey, TValue> : ICache<TKey, TValue> {
         protected readonly ICacheDatabase cacheDatabase;
 
         public DatabaseBasedCache(ICacheDatabase cacheDatabase) {
             this.cacheDatabase = cacheDatabase;
         }
         
-        protected abstract UniTask<TR> GetData(CacheRecord? rec, CancellationToken token = default);
-        protected abstract void WriteToDisk(string filePath, TR data);
-        protected abstract string ToDatabaseKey(T key);
+        protected abstract UniTask<TValue> GetData(CacheRecord? rec, CancellationToken token = default);
+        protected abstract void WriteToDisk(string filePath, TValue data);
+        protected abstract string ToDatabaseKey(TKey key);
 
-        public async UniTask<TR> Get(T id, CancellationToken token = default) {
+        public async UniTask<TValue> Get(TKey id, CancellationToken token = default) {
             var record = cacheDatabase.Get(ToDatabaseKey(id));
 
             return await GetData(record, token);
@@ -30,7 +30,7 @@ namespace App.Gateways.Cache {
         /// <summary>
         /// Completes synchronously. Without replace, an existing key is left untouched.
         /// </summary>
-        public UniTask Put(T id, TR data, bool replace = false) {
+        public UniTask Put(TKey id, TValue data, bool replace = false) {
             if (!replace && Has(id))
                 return UniTask.CompletedTask;
 
@@ -60,6 +60,6 @@ namespace App.Gateways.Cache {
             return UniTask.CompletedTask;
         }
 
-        public bool Has(T id) => cacheDatabase.Has(ToDatabaseKey(id));
+        public bool Has(TKey id) => cacheDatabase.Has(ToDatabaseKey(id));
     }
 }

@@ -6,10 +6,10 @@ namespace Domain.Contracts.Cache
     /// <summary>
     /// Put keeps existing data unless replace is true.
     /// </summary>
-    public interface ICache<in TR, T>
+    public interface ICache<in TKey, TValue>
     {
-        UniTask<T> Get(TR id, CancellationToken token = default);
-        UniTask Put(TR id, T data, bool replace = false);
-        bool Has(TR id);
+        UniTask<TValue> Get(TKey id, CancellationToken token = default);
+        UniTask Put(TKey id, TValue data, bool replace = false);
+        bool Has(TKey id);
     }
 }

@@ -30,11 +30,11 @@ namespace Domain.UseCases.ActionCases
         /// Ids are processed in the given order; unknown ids are skipped and duplicates fire
         /// repeatedly.
         /// </summary>
-        public void Execute(string[] index, Vector3 position)
+        public void Execute(string[] actionIds, Vector3 position)
         {
-            if (actions is null || index is null) return;
+            if (actions is null || actionIds is null) return;
 
-            foreach (var id in index)
+            foreach (var id in actionIds)
             {
                 if (actions.ContainsKey(id))
                 {

@@ -37,10 +37,10 @@ namespace Domain.UseCases.CachingCases
         /// </summary>
         private static bool EitherReferencesToTour(Either<TourIsUnavailableForUser, TourBadge> either, int tourId)
         {
-            return (either is LeftEither<TourIsUnavailableForUser, TourBadge> e &&
-                    e.Value.TourId == tourId)
-                   || (either is RightEither<TourIsUnavailableForUser, TourBadge> e1 &&
-                       e1.Value.Id == tourId);
+            return (either is LeftEither<TourIsUnavailableForUser, TourBadge> left &&
+                    left.Value.TourId == tourId)
+                   || (either is RightEither<TourIsUnavailableForUser, TourBadge> right &&
+                       right.Value.Id == tourId);
         }
 
         public async UniTask<DownloadingProcessResponse> Execute(int tourId, int resolution)

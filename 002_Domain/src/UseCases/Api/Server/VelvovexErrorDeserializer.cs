@@ -38,9 +38,7 @@ namespace Domain.UseCases.Api.Server
 
 		public static VelvovexErrorException DeserializeAsException(string json)
 		{
-			var velvovexErrors = Deserialize(json);
-
-			return new VelvovexErrorException(velvovexErrors);
+			return new VelvovexErrorException(Deserialize(json));
 		}
 
 		/// <summary>
