@@ -12,14 +12,14 @@ namespace UiKit.Overlay
     public class Billboardmode : MonoBehaviour, INeedInjectBeforeUse
     {
         public bool Billboard;
-        [global::Zenject.Inject] private CameraMarker cameraTransform;
+        [global::Zenject.Inject] private CameraMarker cameraMarker;
         [global::Zenject.Inject] private IChangeModeInteractor changeModeInteractor;
 
         private bool? isVR;
 
         private void Update()
         {
-            if (cameraTransform != null && Billboard)
+            if (cameraMarker != null && Billboard)
             {
                 // The VR flag is read once, the first time it is needed, then kept current through
                 // the subscription.
@@ -37,14 +37,14 @@ namespace UiKit.Overlay
                 // screen.
                 if (isVR.HasValue && !isVR.Value)
                 {
-                    transform.rotation = cameraTransform.gameObject.transform.rotation;
+                    transform.rotation = cameraMarker.gameObject.transform.rotation;
                     return;
                 }
                 else
                 {
                     // In VR, or while the mode is still unknown, the object faces away from the
                     // camera position, so its front side looks at the viewer.
-                    transform.rotation = Quaternion.LookRotation(transform.position - cameraTransform.gameObject.transform.position, Vector3.up);
+                    transform.rotation = Quaternion.LookRotation(transform.position - cameraMarker.gameObject.transform.position, Vector3.up);
                 }
             }
         }

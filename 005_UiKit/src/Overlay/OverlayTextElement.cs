@@ -145,7 +145,7 @@ namespace UiKit.Overlay
             text.color = font.color;
             if (font.outline != null)
             {
-                text.outlineColor = (Color32)font.outline.color;
+                text.outlineColor = font.outline.color;
                 // Outline width is relative to font size and capped at 1; for example width 2 on
                 // size 10 gives 0.2.
                 text.fontMaterial.SetFloat("_OutlineWidth", Mathf.Min(font.outline.width / font.size, 1));

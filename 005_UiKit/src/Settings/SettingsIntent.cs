@@ -1,11 +1,10 @@
 using UiKit.Base;
-using Unit = Domain.Entities.Cfg;
+using Cfg = Domain.Entities.Cfg;
 
 namespace UiKit.Settings
 {
     /// <summary>
-    /// Unit here aliases Domain.Entities.Cfg, not UniRx's Unit. Each subclass fixes which Cfg key
-    /// its value is written under, so views pass only the value.
+    /// Each subclass fixes which Cfg key its value is written under, so views pass only the value.
     /// </summary>
     public abstract class SettingsIntent : IIntent
     {
@@ -15,9 +14,9 @@ namespace UiKit.Settings
         /// </summary>
         public abstract class ChangeSettings<T>: SettingsIntent
         {
-            public readonly Unit Cfg;
+            public readonly Cfg Cfg;
             public readonly T Value;
-            public ChangeSettings(Unit cfg, T value)
+            public ChangeSettings(Cfg cfg, T value)
             {
                 Cfg = cfg;
                 Value = value;
@@ -26,20 +25,20 @@ namespace UiKit.Settings
 
         public class ChangeLanguage : ChangeSettings<string>
         {
-            public ChangeLanguage(string value) : base(Unit.Lang, value) { }
+            public ChangeLanguage(string value) : base(Cfg.Lang, value) { }
         }
 
         public class ChangeUseAzimuth : ChangeSettings<bool>
         {
-            public ChangeUseAzimuth(bool value) : base(Unit.UseAzimuth, value) { }
+            public ChangeUseAzimuth(bool value) : base(Cfg.UseAzimuth, value) { }
         }
         
         public class ChangeTeleport : ChangeSettings<bool> {
-            public ChangeTeleport(bool value) : base(Unit.Teleport, value) { }
+            public ChangeTeleport(bool value) : base(Cfg.Teleport, value) { }
         }
 
         public class ChangeTeleportDistance : ChangeSettings<float> {
-            public ChangeTeleportDistance(float value) : base(Unit.TeleportDistance, value) { }
+            public ChangeTeleportDistance(float value) : base(Cfg.TeleportDistance, value) { }
         }
         
         /// <summary>

@@ -184,7 +184,7 @@ namespace UiKit.Settings
             {
                 text = Domain.Entities.Localization.Localized(Domain.Entities.R.hint_language_change),
                 type = App.Presentation.ToastComponent.Toast.Type.INFO,
-                durationInSeconds = 5
+                durationInSeconds = App.Presentation.ToastComponent.Toast.Long
             }.Show();
         }
     }

@@ -51,8 +51,7 @@ namespace UiKit.Toast
             playing.TourObject.ErrorObservable
                 .Subscribe(exception =>
                 {
-                    var toast = Toast.ErrorToast(exception.Message);
-                    toastSubject.OnNext(toast);
+                    toastSubject.OnNext(Toast.ErrorToast(exception.Message));
                 })
                 .AddTo(disposable);
         }

@@ -35,14 +35,14 @@ namespace UiKit.Utils
             // The text is optional; without it only the sprite changes.
             if (text != null)
             {
-                var soText = value ? Localization.Localized(trueLocalization) : Localization.Localized(falseLocalization);
+                var label = value ? Localization.Localized(trueLocalization) : Localization.Localized(falseLocalization);
 
                 if (value && trueCaps || !value && falseCaps)
                 {
-                    soText = soText.ToUpper();
+                    label = label.ToUpper();
                 }
 
-                text.text = soText;
+                text.text = label;
             }
         }
     }

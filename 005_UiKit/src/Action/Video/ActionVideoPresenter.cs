@@ -38,7 +38,7 @@ namespace UiKit.Action.Video
 
         private void ClosePopup(ActionVideoIntent.Close intent)
         {
-            SetState(ActionVideoState.CreateState((string)null, Vector3.zero, State.Value));
+            SetState(ActionVideoState.CreateState(null, Vector3.zero, State.Value));
         }
 
         private void ChangeVideo((string url, Vector3 postion) action)
