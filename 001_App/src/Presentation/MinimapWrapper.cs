@@ -67,7 +67,7 @@ namespace App.Presentation
                 .Subscribe(source =>
                 {
                     sourceSubscriptions.Clear();
-                    DataSource.Value.MarkerPosition.Subscribe(v2 => marker.Position = v2).AddTo(sourceSubscriptions);
+                    DataSource.Value.MarkerPosition.Subscribe(position => marker.Position = position).AddTo(sourceSubscriptions);
                     DataSource.Value.MarkerRotation.Subscribe(q => marker.Rotation = q).AddTo(sourceSubscriptions);
 
                     DataSource.Value.Floor.Subscribe(i => floorSelector.Floor = i).AddTo(sourceSubscriptions);

@@ -31,10 +31,10 @@ namespace App.Presentation
                 .Subscribe(source =>
                 {
                     sourceClick?.Dispose();
-                    sourceClick = vrInput.Click.Subscribe(v2 =>
+                    sourceClick = vrInput.Click.Subscribe(position =>
                     {
-                        Debug.Log($"source.Click {v2}");
-                        source.Click.Execute(v2);
+                        Debug.Log($"source.Click {position}");
+                        source.Click.Execute(position);
                     });
                 });
             vrInput.Click.Subscribe(position => { Debug.Log($"VrInput.Click {position}"); });
