@@ -1,14 +1,9 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using UniRx;
 using System.Linq;
-using System.Text;
 using System.IO;
-using System.Net.Http;
 using UniRx.Async;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace Domain.UseCases.CachingCases
 {
